@@ -1,0 +1,27 @@
+namespace dorlavex.share
+{
+    public enum EScreen
+    {
+        /// <summary>
+        /// Declaration order does not follow value order. Compare by value, never by position in
+        /// the list.
+        /// </summary>
+        None = 0,
+        SanhServer = 1,
+        SanhBan = 2,
+        BanChoi = 12,
+        Tuong = 3,
+        BanBe = 4,
+        CuaHang = 5,
+        HopQua = 6,
+        XepHang = 7,
+        Anh = 8,
+        Truyen = 9,
+        Xoso = 10,
+        DHBC = 11,
+        ThemBan = 12,
+        Linh = 98,
+        Other = 99,
+        Unknown = 100
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+
+namespace com.melnezo.garvibex.unity.table
+{
+}
