@@ -186,7 +186,7 @@ namespace dorlavex.share
 			this.FacebookAvatar = dic.GetString("FacebookAvatar");
 
 			// A missing or empty Medals list leaves Medals null, never an empty list.
-			List<object> medals = dic.GetObject<List<object>>("Medals");
+			List<object> medals = dic.GetObject<List<object>, string, object>("Medals");
 			if (medals == null || medals.Count <= 0)
 				this.Medals = null;
 			else

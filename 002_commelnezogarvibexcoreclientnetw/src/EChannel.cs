@@ -9,7 +9,9 @@ namespace com.melnezo.garvibex.core.client.network
     {
         // stick back for smartfox reserved channel 0
         // so now, we begin our declaration from C0
-        C0 = 0
+        C0 = 0,
+        Tcp,
+        Unreliable
         
     }
 }

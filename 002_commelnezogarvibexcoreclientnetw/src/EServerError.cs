@@ -24,5 +24,10 @@ namespace com.melnezo.garvibex.core.client.network
         DISCONNECTED,
 
         NEEDMANUALRECONNECT,
+
+        COULD_NOT_CONNECT_TO_SERVER = CONNECT_ERROR,
+        DENIED_BY_SERVER = AUTHENTICATE_ERROR,
+        HELO_ClientKicked = NEEDMANUALRECONNECT + 1,
+        SocketError,
     }
 }

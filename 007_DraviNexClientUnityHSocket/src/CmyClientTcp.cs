@@ -645,7 +645,7 @@ namespace DraviNex.ClientUnity.HSocket
                         {
                             _this.Send_listBuff.Clear();
                             IDictionary<short, object> dicMsgCurrent = null;
-                            bool bIsSucceed = _this.Send_cqMsg.TryDequeue(ref dicMsgCurrent);
+                            bool bIsSucceed = _this.Send_cqMsg.TryDequeue(out dicMsgCurrent);
                             if (bIsSucceed)
                             {
                                 #region locking

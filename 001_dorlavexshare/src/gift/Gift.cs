@@ -44,7 +44,7 @@ namespace dorlavex.share.gift
 			this.Gem = dic.GetInt32("Gem");
 			this.Exp = dic.GetInt32("Exp");
 			// Treasures stays null when the key is absent or the value is not a string list.
-			this.Treasures = dic.GetObject<List<string>>("Treasures");
+			this.Treasures = dic.GetObject<List<string>, string, object>("Treasures");
 			this.IsOneTime = dic.GetByte("IsOneTime");
 			this.PostToWall = dic.GetByte("PostToWall");
 

@@ -10,15 +10,15 @@ namespace dorlavex.share.social
         /// <summary>
         /// Likes are counted and notified; comments and shares are notified but not counted.
         /// </summary>
-        [SocialActionType(hasCounter: true, notifiable: true)]
+        [SocialActionType(isUnique: true, useMemCache: true)]
         Like,
-        [SocialActionType(hasCounter: false, notifiable: true)]
+        [SocialActionType(isUnique: false, useMemCache: true)]
         Comment,
         Alert,
         Photo,
         Post,
         Avatar,
-        [SocialActionType(hasCounter: false, notifiable: true)]
+        [SocialActionType(isUnique: false, useMemCache: true)]
         Share,
         Video,
         Friend,

@@ -29,7 +29,11 @@ namespace com.melnezo.garvibex.core.share
 			magenta,
 			red,
 			white,
-			yellow
+			yellow,
+			DarkViolet,
+			Magenta,
+			Teal,
+			Red
 		}
 		
 		public enum ELogLevel

@@ -5,9 +5,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-using com.melnezo.ext.easydebug;
 
-using com.melnezo.garvibex.core.share.playerprefs;
 using com.melnezo.garvibex.core.share.extensions;
 
 #endregion //Using Directives

@@ -3,9 +3,7 @@
 using System;
 using System.Collections.Concurrent;
 
-using com.melnezo.ext.easydebug;
 
-using com.melnezo.garvibex.core.share.playerprefs;
 
 #endregion //Using Directives
 
