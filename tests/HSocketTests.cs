@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DraviNex.ClientUnity.CmLib;
+using DraviNex.ClientUnity.HSocket;
+using Xunit;
+
+namespace Tests
+{
+    public class HSocketTests
+    {
+        static byte[] ReadExactly(Socket s, int n)
+        {
+            var buf = new byte[n];
+            int got = 0;
+            while (got < n) got += s.Receive(buf, got, n - got, SocketFlags.None);
+            return buf;
+        }
+
+        static Dictionary<short, object> ReadFrame(Socket s, out byte type, int encKey)
+        {
+            byte[] head = ReadExactly(s, 1);
+            while (head[0] == (byte)CMyEnumTypeMsg.HeartBeat) head = ReadExactly(s, 1);
+            type = head[0];
+            byte[] len = ReadExactly(s, 2);
+            byte[] body = ReadExactly(s, BitConverter.ToUInt16(len, 0));
+            byte[] frame = new byte[] { type }.Concat(len).Concat(body).ToArray();
+            if (type == (byte)CMyEnumTypeMsg.MsgEncrypt)
+            {
+                CMyEncryptBase.DecryptData(encKey, frame, 3, body.Length);
+                frame[0] = (byte)CMyEnumTypeMsg.MsgCache;
+            }
+            int idx = 0;
+            IDictionary<short, object> dic = new Dictionary<short, object>();
+            CMySerialize.DeSerializeDictionary(ref frame, ref idx, ref dic);
+            return (Dictionary<short, object>)dic;
+        }
+
+        [Fact]
+        public void ClientShakesHandsSendsFramedCommandsAndReceivesAResponse()
+        {
+            const int encKey = 5, id = 1;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var received = new List<IDictionary<short, object>>();
+            var gotResponse = new ManualResetEventSlim();
+            byte[] auth = null;
+            byte plainType = 0, encryptedType = 0;
+            Dictionary<short, object> plain = null, encrypted = null;
+
+            var server = new Thread(() =>
+            {
+                using Socket s = listener.AcceptSocket();
+                var info = new List<byte> { (byte)CMyEnumTypeMsg.ServerInfo };
+                info.AddRange(BitConverter.GetBytes(encKey + 123456));
+                info.AddRange(BitConverter.GetBytes(id + 123456));
+                info.AddRange(BitConverter.GetBytes(DateTime.Now.Ticks));
+                s.Send(info.ToArray());
+                auth = ReadExactly(s, 2);
+                CMyEncryptBase.DecryptData(encKey + id, auth, 0, auth.Length);
+
+                plain = ReadFrame(s, out plainType, encKey);
+                encrypted = ReadFrame(s, out encryptedType, encKey);
+                var ack = new List<byte> { (byte)CMyEnumTypeMsg.MsgAck };
+                ack.AddRange(BitConverter.GetBytes((short)plain[-1]));
+                s.Send(ack.ToArray());
+
+                var reply = new Dictionary<short, object> { { 10, (short)200 }, { 20, plain[20] }, { 19, "0" }, { 300, "pong" } };
+                var buff = CMySerialize.GetNewBufferDefault();
+                CMySerialize.SerializeObject(ref buff, reply);
+                s.Send(buff.ToArray());
+                gotResponse.Wait(10000);
+            });
+            server.Start();
+
+            var client = new CMyClientTcp();
+            client.InitConfig($"Type=TCP:IP:P;Address=127.0.0.1:{port};TimeOut=3000;Password=pw",
+                (c, ex) => { }, (c, dic) => { lock (received) received.Add(dic); gotResponse.Set(); }, (c, errs) => { }, (c, dic) => { });
+            client.MyConnect();
+            Assert.True(client.IsConnected);
+            Assert.Equal(1, client.Id);
+            Assert.NotNull(client.GetServerTime());
+
+            client.SendData(false, new Dictionary<short, object> { { 10, (short)200 }, { 20, 777 }, { 11, "R" } });
+            client.SendData(true, new Dictionary<short, object> { { 10, (short)41 }, { 20, 778 }, { 305, "player1" } });
+            Assert.True(gotResponse.Wait(10000));
+            client.MyClose(null);
+            server.Join(10000);
+            listener.Stop();
+
+            Assert.Equal("pw", Encoding.UTF8.GetString(auth));
+            Assert.Equal((byte)CMyEnumTypeMsg.MsgCache, plainType);
+            Assert.Equal("R", plain[11]);
+            Assert.True(plain.ContainsKey(-1));
+            Assert.Equal((byte)CMyEnumTypeMsg.MsgEncrypt, encryptedType);
+            Assert.Equal("player1", encrypted[305]);
+            lock (received)
+            {
+                Assert.Single(received);
+                Assert.Equal("pong", received[0][300]);
+                Assert.Equal(777, received[0][20]);
+            }
+        }
+    }
+}
