@@ -11,15 +11,12 @@ using Extensions = com.melnezo.garvibex.core.share.extensions.Extensions;
 
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.signal;
-using com.melnezo.garvibex.core.share.info;
 using com.melnezo.garvibex.core.share.thread;
-using com.melnezo.garvibex.core.path;
 using com.melnezo.garvibex.core.client;
 using com.melnezo.garvibex.core.client.unity;
 using com.melnezo.garvibex.core.client.network;
 using com.melnezo.garvibex.core.client.unity.threading;
 using com.melnezo.garvibex.unity.shop.command;
-using com.melnezo.garvibex.unity.common.database;
 using DraviNex.ClientUnity.CmLib;
 using UnityEngine;
 using UnityEngine.Purchasing;

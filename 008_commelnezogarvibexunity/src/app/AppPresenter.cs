@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DraviNex.Client.Common.Poco;
-using DraviNex.Client.Unity;
 using DraviNex.ClientUnity.CmLib;
 using UnityEngine;
 using com.melnezo.garvibex.unity.common.command;
 using com.melnezo.garvibex.core.client.network;
 using com.melnezo.garvibex.core.client.network.signal;
-using com.melnezo.garvibex.core.client.platform;
 using com.melnezo.garvibex.core.client.unity;
-using com.melnezo.garvibex.core.client.unity.metadata;
 using com.melnezo.garvibex.core.client.unity.threading;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;
@@ -19,19 +15,8 @@ using com.melnezo.garvibex.core.share.thread;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.common.data;
 using com.melnezo.garvibex.unity.common.model;
-using com.melnezo.garvibex.unity.common.Network.Command;
-using com.melnezo.garvibex.unity.common.Network.Command.History;
-using com.melnezo.garvibex.unity.common.Network.Command.Table;
-using com.melnezo.garvibex.unity.common.Network.model.Table;
-using com.melnezo.garvibex.unity.common.Network.model.Tournament;
-using com.melnezo.garvibex.unity.common.Network.model.User;
 using com.melnezo.garvibex.unity.common.signal;
-using com.melnezo.garvibex.unity.common.signal.client;
 using UnityEngine.Purchasing;
-using DraviNex.Share.NetObject;
-using DraviNex.Share.Common.CMyDLL;
-using com.melnezo.garvibex.core.share.networkinformation;
-using com.melnezo.garvibex.core.client.extensionnetwork;
 using com.melnezo.garvibex.unity.app.command;
 
 namespace com.melnezo.garvibex.unity.app

@@ -1,4 +1,3 @@
-using DraviNex.Share.Message;
 
 namespace com.melnezo.garvibex.unity.app
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using dorlavex.define;
 using dorlavex.share.network;
 using com.melnezo.garvibex.core.client.network;
 using UnityEngine;

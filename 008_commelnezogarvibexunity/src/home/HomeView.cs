@@ -14,7 +14,6 @@ using I2.Loc;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.common.model;
 using com.melnezo.garvibex.unity.login;
-using com.melnezo.garvibex.unity.quickplay;
 using GoogleMobileAds.Api;
 using System.IO;
 using com.melnezo.garvibex.unity.widgets.dialog;

@@ -1,7 +1,6 @@
 using com.melnezo.garvibex.core.client.unity.threading;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;
-using com.melnezo.garvibex.smartmahjong.data.dialog;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.widgets;
 using com.melnezo.garvibex.unity.widgets.dialog;

@@ -7,7 +7,6 @@ using com.melnezo.garvibex.unity.app;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.common.model;
 using com.melnezo.garvibex.unity.widgets.dialog;
-using com.melnezo.garvibex.unity.widgets.dropdownlist;
 using com.melnezo.garvibex.unity.widgets.input;
 using com.melnezo.garvibex.unity.widgets.panel;
 using com.melnezo.garvibex.unity.widgets.tooltip;
@@ -15,7 +14,6 @@ using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using com.melnezo.garvibex.core.client.unity;
-using PolylineWar.Data;
 using com.melnezo.garvibex.unity.home;
 
 namespace com.melnezo.garvibex.unity.login

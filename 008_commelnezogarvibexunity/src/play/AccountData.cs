@@ -12,11 +12,9 @@ namespace com.melnezo.garvibex.unity.play
     using core.client.unity.extensions;
     using core.client.unity.threading;
     using core.share;
-    using core.share.collections.generic;
     using core.share.extensions;
     using core.share.thread;
     using signal;
-    using widgets.card;
     using widgets.dialog;
     using widgets.panel;
     using widgets.tooltip;

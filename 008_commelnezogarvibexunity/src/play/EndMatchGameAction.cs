@@ -1,5 +1,4 @@
 using dorlavex.share;
-using dorlavex.share.cmd.auth;
 using com.melnezo.garvibex.core.client.network;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,7 @@
 using com.melnezo.garvibex.core.share;
-using com.melnezo.garvibex.core.share.attribute;
 using com.melnezo.garvibex.core.share.signal;
-using com.melnezo.garvibex.unity.common.Language;
 using com.melnezo.garvibex.unity.play.signal;
-using com.melnezo.garvibex.unity.play.theme;
 using com.melnezo.garvibex.unity.widgets;
-using DYMO.GA;
 using System;
 using UnityEngine;
 

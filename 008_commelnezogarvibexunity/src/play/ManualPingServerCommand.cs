@@ -1,6 +1,4 @@
-using dorlavex.auth.share;
 using dorlavex.share.network;
-using com.melnezo.garvibex.core.client.unity.util;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.common.command;
 using com.melnezo.garvibex.unity.common.data;

@@ -3,8 +3,6 @@ using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.signal;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.play.signal;
-using com.melnezo.garvibex.unity.utils;
-using Stores;
 using UnityEngine;
 
 namespace com.melnezo.garvibex.unity.play

@@ -10,7 +10,6 @@ using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.play.signal;
 using dorlavex.share;
 using com.melnezo.garvibex.core.client.network.subscription;
-using com.melnezo.garvibex.core.client.utility;
 using com.melnezo.garvibex.unity.widgets;
 
 namespace com.melnezo.garvibex.unity.play

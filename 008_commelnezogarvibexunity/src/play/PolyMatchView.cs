@@ -8,7 +8,6 @@ using com.melnezo.garvibex.core.share.signal;
 using com.melnezo.garvibex.core.share.thread;
 
 using UnityEngine;
-using com.melnezo.garvibex.unity.common.cache;
 using com.melnezo.garvibex.core.client.unity.threading;
 
 using com.melnezo.garvibex.core.share;
@@ -16,8 +15,6 @@ using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.core.client.unity.extensions;
 using System.Linq;
 using com.melnezo.garvibex.core.client.unity;
-using com.melnezo.garvibex.core.client.decorators;
-using com.melnezo.logging;
 using com.melnezo.garvibex.unity.app;
 using com.melnezo.garvibex.unity.room;
 using com.melnezo.garvibex.unity.table;

@@ -1,6 +1,5 @@
 using dorlavex.share;
 using com.melnezo.garvibex.core.client.network;
-using com.melnezo.garvibex.core.client.network.impl.threeway;
 using com.melnezo.garvibex.unity.common.command;
 
 namespace com.melnezo.garvibex.unity.play

@@ -1,7 +1,6 @@
 using dorlavex.share;
 using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.unity.common.command;
-using com.melnezo.garvibex.unity.controller.lobby.info;
 
 namespace com.melnezo.garvibex.unity.play
 {

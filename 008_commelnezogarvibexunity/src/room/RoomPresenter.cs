@@ -12,12 +12,10 @@ namespace com.melnezo.garvibex.unity.room
     using com.melnezo.garvibex.core.client.network.subscription;
 
     using com.melnezo.garvibex.unity.common;
-    using com.melnezo.garvibex.core.share.utils;
 
 
     using com.melnezo.garvibex.core.client.unity;
     using com.melnezo.garvibex.unity.common.command;
-    using com.melnezo.garvibex.unity.common.command.politaire.offline;
     using com.melnezo.garvibex.unity.app;
 
     public class RoomPresenter : UICommandPresenter<RoomView>

@@ -4,10 +4,7 @@ using System.Linq;
 using com.melnezo.garvibex.core.client.collections.generic;
 using com.melnezo.garvibex.core.client.unity;
 using com.melnezo.garvibex.core.client.unity.threading;
-using com.melnezo.garvibex.core.client.unity.util;
 using com.melnezo.garvibex.core.share;
-using com.melnezo.garvibex.core.share.diagnostic;
-using com.melnezo.garvibex.core.share.enumeration;
 using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.core.share.thread;
 using com.melnezo.garvibex.unity.app;
@@ -15,8 +12,6 @@ using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.common.command;
 using com.melnezo.garvibex.unity.common.data;
 using com.melnezo.garvibex.unity.common.model;
-using com.melnezo.garvibex.unity.messages.command;
-using com.melnezo.garvibex.unity.service;
 using com.melnezo.garvibex.unity.shop;
 using com.melnezo.garvibex.unity.sever;
 using com.melnezo.garvibex.unity.top;
@@ -26,7 +21,6 @@ using com.melnezo.garvibex.unity.widgets.input;
 using com.melnezo.garvibex.unity.widgets.tooltip;
 using Newtonsoft.Json;
 using UnityEngine;
-using room;
 
 //============================================================================================================
 // MAIN CLASS

@@ -11,18 +11,12 @@ using com.melnezo.garvibex.unity.common.model;
 using com.melnezo.garvibex.unity.common;
 using DraviNex.ClientUnity.CmLib;
 using com.melnezo.garvibex.core.client.unity.threading;
-using com.melnezo.garvibex.core.clientlite;
 using com.melnezo.garvibex.unity.widgets.dialog;
-using com.melnezo.garvibex.unity.widgets.popup.askfor;
-using com.melnezo.garvibex.unity.widgets.popup.confirm;
 using com.melnezo.garvibex.unity.widgets;
 using System.Threading;
 using com.melnezo.garvibex.unity.shop;
 using com.melnezo.garvibex.unity.shop.command;
 using com.melnezo.garvibex.core.client;
-using com.melnezo.garvibex.core.client.unity.config;
-using com.melnezo.garvibex.unity.ui.elements;
-using com.melnezo.garvibex.unity.widgets.popup.sms;
 using BaseView = com.melnezo.garvibex.unity.common.model.UICommandView<com.melnezo.garvibex.unity.sever.SeverPresenter>;
 using com.melnezo.garvibex.unity.sever.command;
 

@@ -11,8 +11,6 @@ using com.melnezo.garvibex.unity.common;
 using DraviNex.ClientUnity.CmLib;
 using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.unity.common.command;
-using com.melnezo.garvibex.core.path;
-using com.melnezo.garvibex.unity.common.database;
 using System;
 using System.Collections.Generic;
 using System.Text;

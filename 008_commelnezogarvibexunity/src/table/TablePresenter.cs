@@ -12,14 +12,9 @@ using com.melnezo.garvibex.unity.table.command;
 
 using dorlavex.share;
 
-using ccc.share.bean.data.bns;
 
-using Commons;
-using NZ.Common;
 using com.melnezo.garvibex.unity.app;
-using com.melnezo.garvibex.unity.common.cfg.data;
 using com.melnezo.garvibex.core.share.extensions;
-using com.melnezo.garvibex.core.share.data;
 
 using DraviNex.ClientUnity.CmLib;
 

@@ -22,9 +22,6 @@ namespace com.melnezo.garvibex.unity.table
     using core.share.thread;
     using room;
     using sever;
-    using share;
-    using share.extensions;
-    using signal;
     using widgets.dialog;
     using widgets.panel;
     using widgets.tooltip;

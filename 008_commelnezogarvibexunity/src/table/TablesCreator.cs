@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 
 using dorlavex.share;
-using ccc.share.bean.data.bns;
 
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.widgets.dialog;
 using com.melnezo.garvibex.unity.common.data;
-using com.melnezo.garvibex.unity.common.cfg.data;
-using com.melnezo.garvibex.unity.common.cfg;
 using System;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;

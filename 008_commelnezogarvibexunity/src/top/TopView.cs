@@ -3,7 +3,6 @@ namespace com.melnezo.garvibex.unity.top
     using System;
     using com.melnezo.garvibex.core.share.signal;
     using com.melnezo.garvibex.core.client.unity;
-    using com.melnezo.garvibex.supportclass;
     using com.melnezo.garvibex.unity.app;
     using com.melnezo.garvibex.unity.common.model;
     using com.melnezo.garvibex.unity.room;

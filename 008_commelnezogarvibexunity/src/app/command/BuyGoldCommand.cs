@@ -2,7 +2,6 @@ using com.melnezo.garvibex.core.client.network;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.common.command;
 using com.melnezo.garvibex.unity.common.model;
-using com.melnezo.garvibex.unity.common.service;
 using com.melnezo.garvibex.unity.common.signal;
 using dorlavex.share.network;
 using System.Runtime;

@@ -1,16 +1,10 @@
 using System;
-using dorlavex.share.model;
-using com.melnezo.garvibex.dorlavex.share;
-using com.melnezo.garvibex.dorlavex.share.action.res.player;
-using com.melnezo.garvibex.dorlavex.share.action.result.domain;
 using com.melnezo.garvibex.core.client.unity.extensions;
-using com.melnezo.garvibex.core.client.unity.manager;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.widgets.input;
 using com.melnezo.garvibex.unity.widgets.panel;
-using com.melnezo.garvibex.unity.widgets.scene;
 using com.melnezo.garvibex.unity.widgets.tooltip;
 using DraviNex.ClientUnity.HSocket;
 using UnityEngine;

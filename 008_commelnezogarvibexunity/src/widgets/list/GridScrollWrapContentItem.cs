@@ -1,20 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using com.melnezo.garvibex.core.client.extentions;
-using com.melnezo.garvibex.core.client.unity.asset;
-using com.melnezo.garvibex.core.client.unity.asset.action;
-using com.melnezo.garvibex.core.client.unity.extentions;
-using com.melnezo.garvibex.core.client.unity.extentions.action;
 using com.melnezo.garvibex.core.client.unity.model;
-using com.melnezo.garvibex.core.client.unity.sharing;
-using com.melnezo.garvibex.core.client.unity.sharing.action;
 using com.melnezo.garvibex.core.client.unity.threading;
-using com.melnezo.garvibex.core.client.unity.utils;
-using com.melnezo.garvibex.core.client.utils;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.common;
-using com.melnezo.garvibex.unity.widgets.tabelman;
 using UnityEngine;
 
 namespace com.melnezo.garvibex.unity.widgets.list {

@@ -1,4 +1,3 @@
-using CommonModel;
 using com.melnezo.garvibex.core.client.unity.model;
 using com.melnezo.garvibex.core.client.unity.threading;
 using com.melnezo.garvibex.unity.common;

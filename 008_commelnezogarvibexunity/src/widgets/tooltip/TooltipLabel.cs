@@ -1,7 +1,6 @@
 using com.melnezo.garvibex.core.share;
 using UnityEngine;
 using com.melnezo.garvibex.unity.common;
-using com.melnezo.garvibex.unity.forms;
 
 namespace com.melnezo.garvibex.unity.widgets.tooltip
 {
