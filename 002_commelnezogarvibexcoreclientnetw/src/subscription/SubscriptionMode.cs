@@ -23,5 +23,7 @@ namespace com.melnezo.garvibex.core.client.network.subscription
         /// server event will fire via channel Cx.
         /// </summary>
         MODE2,
+
+        LISTENING_AND_POLLING,
     }
 }
