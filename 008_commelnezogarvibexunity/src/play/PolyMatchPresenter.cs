@@ -177,6 +177,11 @@ namespace com.melnezo.garvibex.unity.play
             GameActionProcessor.INSTANCE.Put(action);
         }
 
+        private void FlushMyTable()
+        {
+            _subscriptionDataProcessor.Flush();
+        }
+
         internal void ReplayOfflineMatch(string tableNo, dorlavex.share.EMatchType matchType, int mapType)
         {
         }
