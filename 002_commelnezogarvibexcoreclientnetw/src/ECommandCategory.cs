@@ -8,6 +8,11 @@ namespace com.melnezo.garvibex.core.client.network
         COMMAND_RESPONSE = 0x00,
         REALTIME_UPDATE,
 
-        SERVER_CONTROL = 0x03
+        SERVER_CONTROL = 0x03,
+
+        // Names used by the client's network engine for the same three categories.
+        UpdateBackground = COMMAND_RESPONSE,
+        Update = REALTIME_UPDATE,
+        System = SERVER_CONTROL
     }
 }

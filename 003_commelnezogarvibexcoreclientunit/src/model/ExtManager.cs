@@ -15,7 +15,6 @@ using dorlavex.share.shop;
 using com.melnezo.garvibex.core.client.network;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;
-using com.melnezo.garvibex.unity;
 
 namespace com.melnezo.garvibex.core.client.unity.model
 {
@@ -1113,7 +1112,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class UpdateUserBasicInfoCommand : CommandBase
 		{
 			public UpdateUserBasicInfoCommand(string userID, string fieldID, object data)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("UpdateUserBasicInfoCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1002";
@@ -1128,7 +1127,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class UpdateUserExtInfoCommand : CommandBase
 		{
 			public UpdateUserExtInfoCommand(UserData info)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("UpdateUserExtInfoCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1003";
@@ -1142,7 +1141,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class SetAvatarCommand : CommandBase
 		{
 			public SetAvatarCommand(string userID, string assetID, bool isDefaultAvatar)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SetAvatarCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1004";
@@ -1157,7 +1156,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class UpdateGPSCommand : CommandBase
 		{
 			public UpdateGPSCommand(string userID, string address, string ids)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("UpdateGPSCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1005";
@@ -1172,7 +1171,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class UpdateFriendableListCommand : CommandBase
 		{
 			public UpdateFriendableListCommand(string userID, EFriendableType type, List<FriendableData> list)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("UpdateFriendableListCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1007";
@@ -1232,7 +1231,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		{
 			public MakeRequestFriendCommand(string fromUserID, string fromUserName, string fromUserAvatar,
 			                                string toUserID, string text = null)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("MakeRequestFriendCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1102";
@@ -1249,7 +1248,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class DenyRequestFriendCommand : CommandBase
 		{
 			public DenyRequestFriendCommand(string fromUserID, string toUserID, string chatEntityRowKey)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("DenyRequestFriendCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1103";
@@ -1264,7 +1263,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class SpamRequestFriendCommand : CommandBase
 		{
 			public SpamRequestFriendCommand(string fromUserID, string toUserID, string chatEntityRowKey)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SpamRequestFriendCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1104";
@@ -1333,7 +1332,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class BreakFriendCommand : CommandBase
 		{
 			public BreakFriendCommand(string fromUserID, string fromUserName, string fromUserAvatar, string toUserID)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("BreakFriendCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1106";
@@ -1465,7 +1464,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 
 		private class AddLoveCommand : CommandBase
 		{
-			public AddLoveCommand(string fromUserID, string toUserID) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+			public AddLoveCommand(string fromUserID, string toUserID) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("AddLoveCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1350";
@@ -1618,7 +1617,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class ClearChannelUnreadCountCommand : CommandBase
 		{
 			public ClearChannelUnreadCountCommand(uint commandID, String[] channelIDs, String actorID)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("ClearChannelUnreadCountCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1403";
@@ -1635,7 +1634,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class RegisterForGlobalChannelCommand : CommandBase
 		{
 			public RegisterForGlobalChannelCommand(uint commandID, string actorID)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("RegisterForGlobalChannelCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1404";
@@ -1647,7 +1646,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class UnregisterForGlobalChannelCommand : CommandBase
 		{
 			public UnregisterForGlobalChannelCommand(uint commandID, string actorID)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("UnregisterForGlobalChannelCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1405";
@@ -1671,7 +1670,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 			                    string googleplusId = null, string facebookId = null, string build = null,
 			                    string engineVersion = null, string iosIdfv = null, string connectionType = null,
 			                    string iosIdfa = null, string googleAid = null)
-				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				: base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("LoginCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9000";
@@ -1715,7 +1714,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 
 		private class LogoutCommand : CommandBase
 		{
-			public LogoutCommand(string userID) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+			public LogoutCommand(string userID) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("LogoutCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9001";
@@ -1768,7 +1767,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 
 		private class SaveSystemConfigCommand : CommandBase
 		{
-			public SaveSystemConfigCommand(string key, string value) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+			public SaveSystemConfigCommand(string key, string value) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SaveSystemConfigCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9003";
@@ -1786,7 +1785,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class SetExperienceCommand : CommandBase
 		{
 			public SetExperienceCommand(string userID, EGameType gameType, int expScore, int winMatch, int playedMatch) :
-				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SetExperienceCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9005";
@@ -1804,7 +1803,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class SetGemChipCommand : CommandBase
 		{
 			public SetGemChipCommand(string userID, EVirtualCurrency currency, int amount) :
-				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SetGemChipCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9006";
@@ -1819,7 +1818,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class SetStorageTimeCommand : CommandBase
 		{
 			public SetStorageTimeCommand(string userID, DateTime time) :
-				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SetStorageTimeCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9007";
@@ -2049,7 +2048,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class CompleteGiftTaskCommand : CommandBase
 		{
 			public CompleteGiftTaskCommand(string userID, EGiftTaskType taskType, int count) :
-				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("CompleteGiftTaskCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1456";
@@ -2084,7 +2083,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class CompleteUpgradeCommand : CommandBase
 		{
 			public CompleteUpgradeCommand(string userID, EUpgradeType upgradeType, int newLevel) : base(
-				NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("CompleteUpgradeCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "1500";
@@ -2210,7 +2209,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class TrackViewForAnalyticsCommand : CommandBase
 		{
 			public TrackViewForAnalyticsCommand(string userID, EScreen screen, EGameType gameType, DateTime startTime, DateTime endTime):
-				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("TrackViewForAnalyticsCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9100";
@@ -2228,7 +2227,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		private class TrackErrorForAnalyticsCommand : CommandBase
 		{
 			public TrackErrorForAnalyticsCommand(string userID, string message) : base(
-				NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+				NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("TrackErrorForAnalyticsCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9101";
@@ -2247,7 +2246,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		{
 			public SpendForAnalyticsCommand(string userID, EVirtualCurrency virtualCurrency,
 			                                EResourceItemType itemType, string itemID,
-			                                int amount) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+			                                int amount) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("SpendForAnalyticsCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9102";
@@ -2265,7 +2264,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 		{
 			public GainForAnalyticsCommand(string userID, EVirtualCurrency virtualCurrency,
 			                               EResourceItemType itemType, string itemID,
-			                               int amount) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd)
+			                               int amount) : base(NetworkCommandConstants.COMMAND_CODE_XSysCmd, EChannel.Tcp, false, true)
 			{
 				SetName("GainForAnalyticsCommand");
 				this[NetworkConstants.OP_PARAM_SUB_COMMAND] = "9103";
@@ -2364,19 +2363,19 @@ namespace com.melnezo.garvibex.core.client.unity.model
 			{
 				short index = NetworkConstants.OP_PARAM_START_CUSTOM_INDEX;
 				var result = (ENetworkDataResult) responseData.GetByte(index++);
-				if (result == ENetworkDataResult.DATA_RESULT_SUCCESS)
+				if (result == ENetworkDataResult.NONE)
 					return null;
 
 				// A success with data carries the JSON text in the single slot right after the
 				// result byte, and it is returned without decompression.
-				if (result == ENetworkDataResult.DATA_RESULT_SUCCESS_WITH_DATA)
+				if (result == ENetworkDataResult.PLAIN)
 					return responseData.GetString(index++);
 
 				string responseText = null;
 
 				// Compressed or MultiDataList
 
-				if (result == ENetworkDataResult.DATA_RESULT_FAILURE_COMPRESSED_WITH_DATA)
+				if (result == ENetworkDataResult.COMPRESS)
 					responseText = responseData.GetString(index++);
 				else
 				{
@@ -2403,7 +2402,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
 
 				// Only the compressed and multi-data-list codes are decompressed. Text gathered by
 				// the loop under any other code is returned as it arrived.
-				if (result == ENetworkDataResult.DATA_RESULT_FAILURE_COMPRESSED_WITH_DATA || result == ENetworkDataResult.DATA_RESULT_FAILURE_MULTIDATALIST)
+				if (result == ENetworkDataResult.COMPRESS || result == ENetworkDataResult.SPLIT_COMPRESS)
 					responseText = Decompress(ref responseText);
 
 				return responseText;

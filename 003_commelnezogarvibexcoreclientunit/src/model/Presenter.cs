@@ -1,8 +1,6 @@
 using MovementEffects;
 using System;
-using com.melnezo.garvibex.core.client.unity.manager;
 using com.melnezo.garvibex.core.share;
-using com.melnezo.garvibex.core.client.network.tunnel;
 
 namespace com.melnezo.garvibex.core.client.unity.model
 {

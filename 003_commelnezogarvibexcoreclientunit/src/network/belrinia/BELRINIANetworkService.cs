@@ -1,8 +1,6 @@
-using com.melnezo.garvibex.core.common;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.client.network;
 using System.Collections.Generic;
-using com.melnezo.garvibex.core.token;
 using com.melnezo.garvibex.core.client.unity.network;
 using dorlavex.share.network;
 using dorlavex.share;
