@@ -22,6 +22,20 @@ namespace dorlavex.share
         ThemBan = 12,
         Linh = 98,
         Other = 99,
-        Unknown = 100
+        Unknown = 100,
+
+        /// <summary>
+        /// The game's own screen names: new values for App, Home, Login, the lobby screens (rooms,
+        /// tables, top ranks), the play table (COMPONENT) and popups; the rest name screens above.
+        /// </summary>
+        App = 13,
+        Home = 14,
+        Login = 15,
+        LOBBY = 16,
+        COMPONENT = 17,
+        popup = 18,
+        none = None,
+        SHOP = CuaHang,
+        SEVER = SanhServer
     }
 }

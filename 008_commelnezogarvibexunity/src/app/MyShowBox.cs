@@ -13,7 +13,7 @@ namespace com.melnezo.garvibex.unity.app
 		public UILabel lbTitle;
 		public GameObject buttonCan;
 
-		public void SetData(bool Showtitle, string strTitle, string strMain, bool okCan)
+		public void SetData(bool Showtitle, string strTitle, string strMain, bool okCan = false)
 		{
 			NGUITools.SetActive(Title, Showtitle);
 			if (Showtitle)

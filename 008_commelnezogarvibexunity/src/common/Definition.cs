@@ -54,6 +54,21 @@ namespace com.melnezo.garvibex.unity.common {
 		public const String SCENE_TOP = "Top";
         public const String SCENE_SEVER = "Sever";
 
+        /// <summary>
+        /// The same scene names under the names the table view uses.
+        /// </summary>
+        public const String SCENE_NAME_LOGIN = SCENE_LOGIN;
+        public const String SCENE_NAME_ROOM = SCENE_ROOM;
+        public const String SCENE_NAME_PLAY = SCENE_PLAY;
+        public const String SCENE_NAME_SHOP = SCENE_SHOP;
+        public const String SCENE_NAME_TOP = SCENE_TOP;
+        public const String SCENE_NAME_SEVER = SCENE_SEVER;
+
+        /// <summary>
+        /// Frames per second the client asks of the engine (vSync is off).
+        /// </summary>
+        public const int Frame_Rate = 60;
+
 		public const String SEPARATE_ITEM = "|";
 		public const String TAG_ROOT = "_myroot_";
 
@@ -691,7 +706,7 @@ namespace com.melnezo.garvibex.unity.common {
 
 		public static GameObject AppTabPanel = null;
 
-		public static bool GetActive(Component c) {
+		public static bool GetActive(this Component c) {
 			return c != null && NGUITools.GetActive(c.gameObject);
 		}
 

@@ -54,7 +54,7 @@ namespace com.melnezo.garvibex.unity.home
                 string strContentHashResult = CMyEncryptBase.GetSimpleHash(strContent);
                 // The hash is put straight before the Base64 body in the CI parameter with no
                 // separator, so the server must split it by the hash length.
-                string strFinalUrlParam = sb.Concat(strMasterServer, "?GwUC=", strDevice, "&CI=", strContentHashResult, strContent).ToString();
+                string strFinalUrlParam = string.Concat(strMasterServer, "?GwUC=", strDevice, "&CI=", strContentHashResult, strContent).ToString();
                 CMyWSUtils.CallXWebWithCallBack(strFinalUrlParam, (object[] arrObjReturn) =>
                 {
                     try

@@ -15,6 +15,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using com.melnezo.garvibex.core.client.unity;
 using com.melnezo.garvibex.unity.home;
+using Extensions = com.melnezo.garvibex.core.client.unity.extensions.Extensions;
 
 namespace com.melnezo.garvibex.unity.login
 {
@@ -209,7 +210,7 @@ namespace com.melnezo.garvibex.unity.login
 
                         if (Definition.GetActive(this.GetLoginContainer()))
                         {
-                            if (InputValueManager.Get(this._chbLoginRemember.name).ConvertBool(false))
+                            if (InputValueManager.Get(this._chbLoginRemember.name).ToBool(false))
                             {
                                 LocalStorage.SetString("LSLOk_IsSavePw", "1");
                             }
@@ -829,7 +830,7 @@ namespace com.melnezo.garvibex.unity.login
                 Vector3 position = TooltipManager.GetLocalPosition(obj, UIWidget.Pivot.Left);
                 position = new Vector3(position.x - 20, position.y, position.z);
 
-                newLabel.Move(position, position).Alpha(0, 1, 250, true, true, 5000);
+                newLabel.Move(position, position, 0, false).Alpha(0, 1, 250, true, true, 5000);
 
             }
             catch (Exception ex)

@@ -123,7 +123,7 @@ namespace com.melnezo.garvibex.unity.play
                     int nMapCount = 0;
                     // The board bytes and their count are filled in by reference, and the shuffle
                     // action below carries them.
-                    mapMgr.Map_InitRandom(ref byteMapXYS, ref nMapCount);
+                    mapMgr.Map_InitRandom(out byteMapXYS, out nMapCount);
                 
                     Random random = new Random();
                     // Random.Next(0, 60) yields a value from 0 to 59.

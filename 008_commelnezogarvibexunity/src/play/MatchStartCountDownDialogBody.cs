@@ -1,4 +1,5 @@
 using System;
+using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.widgets.dialog;
 

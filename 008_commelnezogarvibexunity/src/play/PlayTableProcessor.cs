@@ -11,7 +11,7 @@ namespace com.melnezo.garvibex.unity.play
     /// </summary>
     public class PlayTableProcessor : ActionProcessor<PlayActionInfo>
     {
-        public PlayTableProcessor(string name) : base(name)
+        public PlayTableProcessor(string name) : base(name, null)
         {
             _action = ProcessItem;
         }

@@ -108,8 +108,8 @@ namespace com.melnezo.garvibex.unity.play
                     // Map_ConnectCreate changes this seat's board, so an exception here is treated
                     // as a link that cannot be made, and no attack action is produced.
                     seatData.MapManager.Map_ConnectCreate(cell1, cell2, seatData.CanCrossConnect,
-                        ref shortestConnect, ref connectedPath, ref movedCells,
-                        ref mapClone, ref mapClonePlayerID);
+                        out shortestConnect, out connectedPath, out movedCells,
+                        out mapClone, out mapClonePlayerID);
                 }
                 catch (Exception ex)
                 {
@@ -141,8 +141,8 @@ namespace com.melnezo.garvibex.unity.play
                 // above; if it stays null, the outer catch returns false.
                 Int32 damage = 30 + CMyMapManager.CalcDistance(shortestConnect.ListCellsPath);
 
-                attackAction = new AttackGameAction(id: AbstractGameAction.GenerateID(seatNo), isOnline: MatchType != EMatchType.OFFLINE, tableNo : TableNo, matchNo: MatchNo, attackerSeatNo: seatNo, atTime: utcNow, isCrossAttack: seatData.CanCrossConnect, seatNo: seatNo, row1: cell1.Row, col1: cell1.Col, row2: cell2.Row, col2: cell2.Col, damage: damage, damageRatio: seatData.CurrentDamageRatio, specialRatio: seatData.CurrentSpecialRatio,
-                    mapClonePlayerID: mapClonePlayerID, mapClone: mapClone, connectedPath: connectedPath, movedCells: movedCells);
+                attackAction = new AttackGameAction(id: AbstractGameAction.GenerateID(seatNo), isFakeAction: MatchType != EMatchType.OFFLINE, tableNo : TableNo, matchNo: MatchNo, causedSeatNo: seatNo, actionTime: utcNow, isCrossAttack: seatData.CanCrossConnect, seatNo: seatNo, row1: cell1.Row, col1: cell1.Col, row2: cell2.Row, col2: cell2.Col, damageScore: damage, damageRatio: seatData.CurrentDamageRatio, specialRatio: seatData.CurrentSpecialRatio,
+                    hashCheck: mapClonePlayerID, changedData: mapClone, connectedPath: connectedPath, movedCells: movedCells);
 
                 // Recording the action here marks it as already applied to this board, so TanCong
                 // does not run Map_ConnectCreate on it a second time.
@@ -320,8 +320,8 @@ namespace com.melnezo.garvibex.unity.play
                         return null;
                     }
                     seatData.MapManager.Map_ConnectCreate(cell11, cell21, action.IsCrossAttack,
-                        ref shortestConnect, ref connectedPath, ref movedCells,
-                        ref mapClone, ref mapClonePlayerID);
+                        out shortestConnect, out connectedPath, out movedCells,
+                        out mapClone, out mapClonePlayerID);
                     // The action is recorded before the path fields are copied, so an action that
                     // reaches this point is never rebuilt, even if it is delivered again.
                     _setProcessedConnections.Add(action);

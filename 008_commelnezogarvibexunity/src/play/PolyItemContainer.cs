@@ -330,7 +330,7 @@ namespace com.melnezo.garvibex.unity.play
                     //Cal new map
                     byte[] mapTag = null;
                     int rtMapOffset = 0;
-                    mapManager.Map_Shuffle(ref mapTag, ref rtMapOffset);
+                    mapManager.Map_Shuffle(out mapTag, out rtMapOffset);
                     var shuffleAction = new ReshuffleGameAction(AbstractGameAction.GenerateID(seatData.SeatNo), true, action.TableNo, action.MatchNo, -1, DateTime.Now, seatData.SeatNo, seatData.MapOffset, rtMapOffset, mapTag, seatData.MapType);
                     // The reshuffle action is sent 300 ms after the current animation task so the
                     // deadlock notice and connect line can be seen first.

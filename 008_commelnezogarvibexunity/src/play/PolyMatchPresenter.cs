@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using com.melnezo.garvibex.core.share.signal;
 using com.melnezo.garvibex.unity.app;
 using com.melnezo.garvibex.unity.common;
+using com.melnezo.garvibex.unity.common.model;
 using com.melnezo.garvibex.unity.widgets.dialog;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.unity.play.signal;
@@ -123,7 +124,7 @@ namespace com.melnezo.garvibex.unity.play
                 // Unregistering the table must come before Stop, while the processor can still
                 // resolve this table's data manager.
                 GameActionProcessor.INSTANCE.Unregister(_gamePlayManager.GetCurrentDataManager<PolyDataManager>().TableNo);
-                GameActionProcessor.INSTANCE.Stop();
+                GameActionProcessor.INSTANCE.Stop(false);
             }
             catch (Exception ex)
             {
@@ -182,7 +183,7 @@ namespace com.melnezo.garvibex.unity.play
             _subscriptionDataProcessor.Flush();
         }
 
-        internal void ReplayOfflineMatch(string tableNo, dorlavex.share.EMatchType matchType, int mapType)
+        internal void ReplayOfflineMatch(string tableNo, EMatchType matchType, int mapType)
         {
         }
 
@@ -402,7 +403,7 @@ namespace com.melnezo.garvibex.unity.play
                         if (result != DialogResult.Yes)
                             return;
                         // The trailing -1 is passed through to TakeSeatCommand as is.
-                        TakeSeatCommand command = new TakeSeatCommand(_pmd.GameType, _pmd.RoomID, _pmd.TableID, _pmd.TablePassword, (short)seatNo, -1);
+                        TakeSeatCommand command = new TakeSeatCommand(_pmd.GameType, _pmd.RoomID, _pmd.TableID, _pmd.TablePassword, (short)seatNo, -1, true);
                         this.CoreNetwork.Execute<TakeSeatCommand>(command, OnTakeSeatResponsed);
                     }
                     catch (Exception ex)

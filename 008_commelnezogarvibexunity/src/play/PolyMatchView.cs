@@ -25,8 +25,6 @@ using System.Threading;
 
 namespace com.melnezo.garvibex.unity.play
 {
-    using AnimationProcessor = com.melnezo.garvibex.unity.play.signal.AnimationProcessor<AbstractGameAction, AnimationTask>;
-    using AnimationProcessorManager = com.melnezo.garvibex.unity.play.signal.AnimationProcessorManager<AbstractGameAction, AnimationTask>;
     using Extensions = com.melnezo.garvibex.core.client.unity.extensions.Extensions;
     public class PolyMatchView : UICommandView<PolyMatchPresenter>
     {

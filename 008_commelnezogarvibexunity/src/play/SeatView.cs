@@ -33,7 +33,7 @@ namespace com.melnezo.garvibex.unity.play
 
         private int _scoreLabelAnimationID = -1;
         private int _magicSliderAnimationID = -1;
-        private readonly NumberFormatter _formatterRatio = new NumberFormatter(0, false);
+        private readonly NumberFormatter _formatterRatio = new NumberFormatter(0, false, NumberFormatter.DECIMAL_DIGITS_INFINITE, false);
         private ECharacterState _nextCharacterState;
         /// <summary>
         /// Starts at -100 so the first attack's ID differs from it. After that, an attack with the

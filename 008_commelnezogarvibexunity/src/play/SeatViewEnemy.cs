@@ -386,18 +386,6 @@ namespace com.melnezo.garvibex.unity.play
             _nextCharacterState = state;
         }
 
-        private enum ECharacterState
-        {
-            NONE,
-            IDLE,
-            WALK,
-            RUN,
-            JUMP,
-            ATTACK,
-            DEFEND,
-            DEAD,
-        }
-
         private void ClearMagicSlider()
         {
             MagicSlider.value = 0.0f;

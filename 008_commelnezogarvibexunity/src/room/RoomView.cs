@@ -7,6 +7,7 @@ using com.melnezo.garvibex.core.client.unity.threading;
 using com.melnezo.garvibex.core.share;
 using com.melnezo.garvibex.core.share.extensions;
 using com.melnezo.garvibex.core.share.thread;
+using dorlavex.share;
 using com.melnezo.garvibex.unity.app;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.common.command;
@@ -421,7 +422,7 @@ namespace com.melnezo.garvibex.unity.room
                 pos = new Vector3(pos.x - 20, pos.y, pos.z);
 
                 // Fades in over 250 ms and stays for 5000 ms.
-                tooltipLabel.Move(pos, pos).Alpha(0, 1, 250, true, true, 5000);
+                tooltipLabel.Move(pos, pos, 0, false).Alpha(0, 1, 250, true, true, 5000);
             }
             catch (Exception ex)
             {

@@ -307,7 +307,7 @@ namespace com.melnezo.garvibex.unity.shop
         private void CallWebBuyGold(string strItemId)
         {
             StringBuilder sb = new StringBuilder(1 * 1024);
-            string encoding1 = sb.Concat(
+            string encoding1 = string.Concat(
                      CMyGlobalData.LoginOk_AccCode
                 , "|", CMyGlobalData.LoginOk_AccName
                 , "|", strItemId
@@ -315,7 +315,7 @@ namespace com.melnezo.garvibex.unity.shop
                 , "|", CMyGlobalData.LoginOk_ServerCode
                 , "|", CMyGlobalData.LoginOk_ServerWSUrl
                 );
-            string url = sb.Concat("https://payment.example/Paypal", "?CI=", encoding1.MyToBase64());
+            string url = string.Concat("https://payment.example/Paypal", "?CI=", encoding1.MyToBase64());
             Device.OpenWebsite(url);
         }
     }

@@ -208,7 +208,7 @@ namespace com.melnezo.garvibex.unity.table
 
                     // The first custom field is read only to move the index on; the table list is
                     // the field after it.
-                    var listInfo = responseData.GetString(nIndex++);
+                    var listInfo = responseData.GetString((short)nIndex++);
 
                     object tmpObj;
                     responseData.TryGetValue((short)nIndex++, out tmpObj);

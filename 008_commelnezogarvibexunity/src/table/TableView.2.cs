@@ -404,7 +404,7 @@ namespace com.melnezo.garvibex.unity.table
                 // appears. The unused widget is destroyed either way.
                 if (!creator.SetData(_gameType, _roomID, Presenter.MyProfile.MyAvailableChip, Definition.GetMinTableSmallBlind(_gameType), false, _language))
                 {
-                    if (Definition.GetMaxTableSmallBlind(_gameType, Presenter.MyProfile.MyTotalChip) <= 0)
+                    if (Definition.GetMaxTableSmallBlind(_gameType, Presenter.MyProfile.MyTotalChip, true) <= 0)
                     {
                         AppView.MyShowTextBox(false, null, CMyLanguage.GetMsg(CMyLanguage.ST11_TABLE_CREATION_ERROR_WAIT));
                     }
@@ -733,7 +733,7 @@ namespace com.melnezo.garvibex.unity.table
                 // The tooltip sits 20 units left of the field's left edge, with its right side as
                 // the pivot.
                 vStart = new Vector3(vStart.x - 20, vStart.y, vStart.z);
-                label.Move(vStart, vStart).
+                label.Move(vStart, vStart, 0, false).
                     Alpha(0, 1, 250, true, true, 5000);
 
             }

@@ -1,6 +1,7 @@
 namespace com.melnezo.garvibex.unity.top
 {
     using System;
+    using com.melnezo.garvibex.core.share;
     using com.melnezo.garvibex.core.share.signal;
     using com.melnezo.garvibex.core.client.unity;
     using com.melnezo.garvibex.unity.app;

@@ -33,7 +33,19 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 
 			FADEOUT_TO_RIGHT,
 
-			SCALE
+			SCALE,
+
+			None = NONE,
+
+			Zoom = SCALE
+		}
+
+		/// <summary>
+		/// The result a dialog's owner reads as OK; the project's dialogs close with 3 for OK.
+		/// </summary>
+		public enum ResultType
+		{
+			OK = 3
 		}
 
 		public Transform WidgetContainer;

@@ -14,6 +14,21 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 	{
 		public event Action<int, object> OnClosed;
 
+		/// <summary>
+		/// Button close codes; OK is the DialogBase.ResultType.OK the dialog's owner checks for.
+		/// </summary>
+		public enum EndType
+		{
+			BUTTON_OK_ID = (int)DialogBase.ResultType.OK,
+
+			BUTTON_CANCEL_ID = 4
+		}
+
+		public void Close(int result)
+		{
+			Close(result, null);
+		}
+
 		public virtual void Close(int result, object data)
 		{
 			try

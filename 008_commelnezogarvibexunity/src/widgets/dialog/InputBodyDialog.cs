@@ -84,7 +84,7 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 							// Positioned 20 units above the top of the field and faded in over 250
 							// ms.
 							posTop = new Vector3(posTop.x, posTop.y + 20f, posTop.z);
-							tt.Move(posTop, posTop).Alpha(0, 1, 250);
+							tt.Move(posTop, posTop, 0, false).Alpha(0, 1, 250);
 						}
 						return;
 					}

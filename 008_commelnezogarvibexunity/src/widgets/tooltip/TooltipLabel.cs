@@ -61,7 +61,7 @@ namespace com.melnezo.garvibex.unity.widgets.tooltip
             return SetFont(fontSize);
         }
 
-        public override TooltipBase SetChildrenPivot(UIWidget.Pivot pivot)
+        public override TooltipLabel SetChildrenPivot(UIWidget.Pivot pivot)
         {
             base.SetChildrenPivot(pivot);
             Label.transform.localPosition = Vector3.zero;
