@@ -471,7 +471,7 @@ namespace com.melnezo.garvibex.unity.app
 				MyShowBox a1 = Extensions.CreateGameObjectFromPrefab<MyShowBox> (@"Prefabs\MyShowBox", true);
 				a1.SetData (true, CMyLanguage.Cm_Sys_Inform,
 					CMyLanguage.GetMsgWithFormat (CMyLanguage.SA05_APP_NETWORK_DISCONNECTED, strServerIpPort), true);
-				MyPanel1.Show (a1, DialogBase.AnimationType.SCALE, (r, d) => {
+				MyPanel.Show (a1, DialogBase.AnimationType.SCALE, (r, d) => {
 					try {
 						// Result 3 means Retry, and it asks the Login scene to log in again. Any
 						// other result opens Login with no reason.
@@ -491,7 +491,7 @@ namespace com.melnezo.garvibex.unity.app
 		{
 			MyShowBox a1 = Extensions.CreateGameObjectFromPrefab<MyShowBox> (@"Prefabs\MyShowBox", false);
 			a1.SetData (isShowTitle, Title, texBody, false);
-			MyPanel1.Show (a1, DialogBase.AnimationType.SCALE, (r, d) => {
+			MyPanel.Show (a1, DialogBase.AnimationType.SCALE, (r, d) => {
 				try {
 					if (r == 3) { //Retry
 					}

@@ -211,7 +211,7 @@ namespace com.melnezo.garvibex.unity.common
         {
             var mb = Extensions.CreateGameObjectFromPrefab<MyShowBox>("Prefabs\\MyShowBox", false);
             mb.SetData(true, strTitle, strMsg, bIsOkCancel);
-            MyPanel1.Show(mb, DialogBase.AnimationType.SCALE, funcWhenFinish);
+            MyPanel.Show(mb, DialogBase.AnimationType.SCALE, funcWhenFinish);
         }
     }
 

@@ -522,7 +522,7 @@ namespace com.melnezo.garvibex.unity.login
                     MyShowBox box = Extensions.CreateGameObjectFromPrefab<MyShowBox>("Prefabs\\MyShowBox", false);
                     box.SetData(true, CMyLanguage.Cm_Sys_Inform, CMyLanguage.GetMsg(CMyLanguage.SL29_LOGIN_ERROR_SIGNUP_EMAIL_INVALID), true);
 
-                    MyPanel1.Show(box, DialogBase.AnimationType.SCALE,
+                    MyPanel.Show(box, DialogBase.AnimationType.SCALE,
                      (result, input) =>
                      {
                          try

@@ -30,7 +30,7 @@ namespace com.melnezo.garvibex.unity.play
         public MyLabel ScoreLabel;
         public int ActiveSeatNo;
         [SerializeField]
-        private PolyItemView _templatePolyItem;
+        private PolyItem _templatePolyItem;
         [SerializeField]
         private UIWidget _templateBackgroundItem;
         [SerializeField]
@@ -50,7 +50,7 @@ namespace com.melnezo.garvibex.unity.play
         private const float ITEM_WIDTH_HEIGHT_RATIO = 1.0f; //Ty le width/height
 
         private readonly List<string> _spriteNames = new List<string>();
-        private PolyItemView _selectedItem; 
+        private PolyItem _selectedItem; 
         /// <summary>
         /// Every per-cell array is indexed [row, col] and sized MAX_ITEM_VERTICAL + 2 by
         /// MAX_ITEM_HORIZONTAL + 2, so the border ring fits on each side.
@@ -58,7 +58,7 @@ namespace com.melnezo.garvibex.unity.play
         private Vector3[,] _mapCellPositions = new Vector3[10, 18];
         private Vector2Int[,] _mapCellSizes = new Vector2Int[10, 18];
         private UIWidget[,] _backgroundItems = new UIWidget[10, 18]; 
-        private PolyItemView[,] _items = new PolyItemView[10, 18];
+        private PolyItem[,] _items = new PolyItem[10, 18];
         private readonly ConnectLineUtil _connectLineUtil = new ConnectLineUtil();
         private readonly ScoreLabelUtil _scoreLabelUtil = new ScoreLabelUtil();
         /// <summary>
@@ -104,7 +104,7 @@ namespace com.melnezo.garvibex.unity.play
             if (Ishow)
             {
                 if (_items == null || _items.Length <= 0) return;
-                foreach (PolyItemView item in _items)
+                foreach (PolyItem item in _items)
                 {
                     item.ShowSearch(false);
                 }
@@ -141,7 +141,7 @@ namespace com.melnezo.garvibex.unity.play
             try
             {
                 _templatePolyItem.SetAttractor(attractor);
-                foreach (PolyItemView polyItem in _items)
+                foreach (PolyItem polyItem in _items)
                 {
                     if (polyItem != null)
                     {
@@ -223,10 +223,10 @@ namespace com.melnezo.garvibex.unity.play
                 if (_attackId == action.ID) return task;
                 _attackId = action.ID;
                 ResetItemShow();
-                PolyItemView firstItem = _items[action.Row1, action.Col1];
-                PolyItemView secondItem = _items[action.Row2, action.Col2];
-                firstItem.State = PolyItemView.EPolyItemState.DO_CONNECTING;
-                secondItem.State = PolyItemView.EPolyItemState.DO_CONNECTING;
+                PolyItem firstItem = _items[action.Row1, action.Col1];
+                PolyItem secondItem = _items[action.Row2, action.Col2];
+                firstItem.State = PolyItem.EPolyItemState.DO_CONNECTING;
+                secondItem.State = PolyItem.EPolyItemState.DO_CONNECTING;
                 _connectLineUtil.Draw(action.ConnectedPath, _mapCellPositions, this.ConnectLines);
                 
                 // MovedCells is read in groups of four (fromRow, fromCol, toRow, toCol). The list
@@ -240,8 +240,8 @@ namespace com.melnezo.garvibex.unity.play
                         int row = action.MovedCells[i++];
                         int col = action.MovedCells[i++];
                         
-                        PolyItemView oldPolyItem = _items[irow, icol];
-                        PolyItemView newPolyItem = _items[row, col];
+                        PolyItem oldPolyItem = _items[irow, icol];
+                        PolyItem newPolyItem = _items[row, col];
                         GameObject oldPolyItemGameObject = oldPolyItem.gameObject;
                         // Only the old view is tweened to its new cell. The two views then swap
                         // array slots, and each view's Index is reset so that Index.x is the
@@ -298,13 +298,13 @@ namespace com.melnezo.garvibex.unity.play
                             polyItem.SetSprite(this._spriteNames[(mapItem.TagVal + sd.MapOffset) % MAX_ITEM_SPRITE]);
                             polyItem.TagValue = mapItem.TagVal;
                             polyItem.ShowSearch(false);
-                            polyItem.State = PolyItemView.EPolyItemState.PLAYING;
+                            polyItem.State = PolyItem.EPolyItemState.PLAYING;
                             polyItem.SetSelected(false);
                         }
                         else
                         {
                             LogManager.LogError("MY ERROR: cannot find item[{0},{1}]", irow, icol);
-                            polyItem.State = PolyItemView.EPolyItemState.NONE;
+                            polyItem.State = PolyItem.EPolyItemState.NONE;
                             polyItem.SetSelected(false);
                         }
                     }
@@ -339,7 +339,7 @@ namespace com.melnezo.garvibex.unity.play
                             polyItem.SetSprite(this._spriteNames[(mapItem.TagVal + sd.MapOffset) % MAX_ITEM_SPRITE]);
                             polyItem.TagValue = mapItem.TagVal;
                             polyItem.ShowSearch(false);
-                            polyItem.State = PolyItemView.EPolyItemState.PLAYING;
+                            polyItem.State = PolyItem.EPolyItemState.PLAYING;
                             polyItem.SetSelected(false);
                         }
                     }
@@ -362,8 +362,8 @@ namespace com.melnezo.garvibex.unity.play
 
             if (sd.MapManager.MapCache_listPConnects.Count > 0)
             {
-                PolyItemView first_item = _items[sd.MapManager.MapCache_listPConnects[0].Cell0.Row, sd.MapManager.MapCache_listPConnects[0].Cell0.Col];
-                PolyItemView second_item = _items[sd.MapManager.MapCache_listPConnects[0].Cell1.Row, sd.MapManager.MapCache_listPConnects[0].Cell1.Col];
+                PolyItem first_item = _items[sd.MapManager.MapCache_listPConnects[0].Cell0.Row, sd.MapManager.MapCache_listPConnects[0].Cell0.Col];
+                PolyItem second_item = _items[sd.MapManager.MapCache_listPConnects[0].Cell1.Row, sd.MapManager.MapCache_listPConnects[0].Cell1.Col];
                 first_item.ShowSearch(true);
                 second_item.ShowSearch(true);
                 Ishow = true;
@@ -375,7 +375,7 @@ namespace com.melnezo.garvibex.unity.play
         /// different tile triggers a connect check, and clicks are blocked until that check
         /// returns.
         /// </summary>
-        private void OnItemClicked(PolyItemView item)
+        private void OnItemClicked(PolyItem item)
         {
             try
             {
@@ -397,8 +397,8 @@ namespace com.melnezo.garvibex.unity.play
                 {
                     item.SetSelected(true);
 
-                    _selectedItem.State = PolyItemView.EPolyItemState.CHECK_CONNECTING;
-                    item.State = PolyItemView.EPolyItemState.CHECK_CONNECTING;
+                    _selectedItem.State = PolyItem.EPolyItemState.CHECK_CONNECTING;
+                    item.State = PolyItem.EPolyItemState.CHECK_CONNECTING;
                     _canAcceptItemClicked = false;
                     // ProcessUserConnect takes the row before the column, so Index.y is passed
                     // ahead of Index.x.
@@ -420,8 +420,8 @@ namespace com.melnezo.garvibex.unity.play
                     }
                     else
                     {
-                        _selectedItem.State = PolyItemView.EPolyItemState.PLAYING;
-                        item.State = PolyItemView.EPolyItemState.PLAYING;
+                        _selectedItem.State = PolyItem.EPolyItemState.PLAYING;
+                        item.State = PolyItem.EPolyItemState.PLAYING;
 
                         _selectedItem.SetSelected(false);
                         _selectedItem = item;
@@ -481,7 +481,7 @@ namespace com.melnezo.garvibex.unity.play
                     {
                         GameObject item = NGUITools.AddChild(parent, template);
                         NGUITools.SetActive(item, true);
-                        _items[irow, icol] = item.GetComponent<PolyItemView>();
+                        _items[irow, icol] = item.GetComponent<PolyItem>();
                         _items[irow, icol].Index = new Vector2Int(icol, irow);
                         _items[irow, icol].ShowSearch(false);
                         _items[irow, icol].OnClicked = this.OnItemClicked;
@@ -601,7 +601,7 @@ namespace com.melnezo.garvibex.unity.play
                     for (int icol = MAX_ITEM_HORIZONTAL + MAP_RESERVED_PADDING_RIGHT; icol >= 0; icol--)
                     {
                         //Map item view
-                        PolyItemView polycoord = _items[irow, icol];
+                        PolyItem polycoord = _items[irow, icol];
                         polycoord.name = "Item.{0}.{1}".FormatWith(irow, icol);
                         polycoord.SetSize(_mapCellSizes[irow, icol].x, _mapCellSizes[irow, icol].y);
                         polycoord.SetPosition(_mapCellPositions[irow, icol].x, _mapCellPositions[irow, icol].y);
@@ -630,9 +630,9 @@ namespace com.melnezo.garvibex.unity.play
                 {
                     for (int i = 0; i < MAX_ITEM_HORIZONTAL + 2; i++)
                     {
-                        PolyItemView polyCoordComponent = _items[cycle, i];
+                        PolyItem polyCoordComponent = _items[cycle, i];
                         if (polyCoordComponent == null) continue;
-                        polyCoordComponent.State = PolyItemView.EPolyItemState.NONE;
+                        polyCoordComponent.State = PolyItem.EPolyItemState.NONE;
                         polyCoordComponent.SetSelected(false);
                     }
                 }

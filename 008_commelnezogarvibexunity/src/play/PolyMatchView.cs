@@ -770,7 +770,7 @@ namespace com.melnezo.garvibex.unity.play
 
                         MatchOfflineWinDialogBody arg = Extensions.CreateGameObjectFromPrefab<MatchOfflineWinDialogBody>("Prefabs\\MatchOfflineWinDialogBody");
                         arg.SetData(koeChangeFlagStr, offlineTopTimeStr, _polyMatchData.MapType);
-                        MyPanel1.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
+                        MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
                         {
                             try
                             {
@@ -845,7 +845,7 @@ namespace com.melnezo.garvibex.unity.play
                     {
                         MatchOfflineLoseDialogBody arg = Extensions.CreateGameObjectFromPrefab<MatchOfflineLoseDialogBody>("Prefabs\\MatchOfflineLoseDialogBody");
                         arg.SetData(koeChangeFlagStr, offlineTopTimeStr);
-                        MyPanel1.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
+                        MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
                         {
 
                             CMyGlobalData.GgAdmob_Handler.BannerTop_Hide();
@@ -873,7 +873,7 @@ namespace com.melnezo.garvibex.unity.play
 
                     MatchResultDialogBody arg = Extensions.CreateGameObjectFromPrefab<MatchResultDialogBody>("Prefabs\\MatchResultDialogBody");
                     arg.SetData(results, _mySeat, nWaitToShowSec);
-                    MyPanel1.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
+                    MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
                     {
                         try
                         {
@@ -984,7 +984,7 @@ namespace com.melnezo.garvibex.unity.play
 
             MyShowBox arg = Extensions.CreateGameObjectFromPrefab<MyShowBox>("Prefabs\\MyShowBox");
             arg.SetData(true, CMyLanguage.Cm_Sys_Inform, CMyLanguage.GetMsg(CMyLanguage.SP04_PLAY_MESSAGE_EXIT_MATCH), true);
-            MyPanel1.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
+            MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
             {
                 try
                 {

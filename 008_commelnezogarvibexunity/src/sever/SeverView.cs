@@ -127,7 +127,7 @@ namespace com.melnezo.garvibex.unity.sever
                     , CMyLanguage.GetMsgWithFormat(CMyLanguage.SS03_ServerList_INFORM_CHANGE_SEVER, "25K")
                     , true);
 
-                MyPanel1.Show(gui, DialogBase.AnimationType.SCALE, (r, d) =>
+                MyPanel.Show(gui, DialogBase.AnimationType.SCALE, (r, d) =>
                 {
                     try
                     {

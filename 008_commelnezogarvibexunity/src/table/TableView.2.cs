@@ -417,7 +417,7 @@ namespace com.melnezo.garvibex.unity.table
                     return;
                 }
 
-                MyPanel1.Show(creator, DialogBase.AnimationType.SCALE, OnTableCreationDialogClosed);
+                MyPanel.Show(creator, DialogBase.AnimationType.SCALE, OnTableCreationDialogClosed);
                 // Blocks the calling thread for 300 ms after opening the dialog.
                 Thread.Sleep(300);
             }

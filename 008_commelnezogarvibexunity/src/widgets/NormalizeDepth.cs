@@ -47,14 +47,14 @@ namespace com.melnezo.garvibex.unity.widgets
             {
                 foreach (UIPanel panel in panels)
                 {
-                    lowest = lowest == null ? panel.depth : Mathf.Min(lowest.Value, panel.depth);
+                    lowest = lowest == null ? panel.depth : System.Math.Min(lowest.Value, panel.depth);
                 }
             }
             else
             {
                 foreach (UIWidget widget in widgets)
                 {
-                    lowest = lowest == null ? widget.depth : Mathf.Min(lowest.Value, widget.depth);
+                    lowest = lowest == null ? widget.depth : System.Math.Min(lowest.Value, widget.depth);
                 }
             }
 
