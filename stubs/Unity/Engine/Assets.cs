@@ -134,9 +134,8 @@ namespace UnityEngine
         private Particle[] m_Particles = new Particle[0];
 
         public MainModule main { get { return m_Main; } }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
 
         public int GetParticles(Particle[] particles)
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
-        internal string m_Name;
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         /// <summary>Scene handle of a root object; a prefab asset has none and gets no messages.</summary>

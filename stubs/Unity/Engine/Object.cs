@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        private string m_Name;
+        internal string m_Name;
         internal bool m_Destroyed;
 
         public string name

@@ -99,6 +99,18 @@ namespace UnityEngine
         public static void SendApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
         public static void SendApplicationFocus(bool focused) { Broadcast("OnApplicationFocus", focused); }
 
+        /// <summary>Calls the method on every MonoBehaviour of the object that has it, as Unity's
+        /// SendMessage does (e.g. NGUI's "OnClick" for a click, "OnSubmit").</summary>
+        public static void SendMessage(GameObject go, string message)
+        {
+            foreach (var mb in go.GetComponents<MonoBehaviour>()) Send(mb, message);
+        }
+
+        public static void SendMessage(GameObject go, string message, object value)
+        {
+            foreach (var mb in go.GetComponents<MonoBehaviour>()) Send(mb, message, value);
+        }
+
         /// <summary>Makes Input.GetKeyDown/GetKey answer true for the key during the next frame.</summary>
         public static void PressKey(KeyCode key) { Input.Press(key); }
 

@@ -34,12 +34,11 @@ namespace UnityEngine
         public bool isDone { get { return m_Task.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? m_Error : null; } }
-        public byte[] bytes { get { return isDone ? m_Bytes ?? new byte[0] : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+        public string text { get { return Encoding.UTF8.GetString(Bytes); } }
 
         public Texture2D texture
         {
-            get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
+            get { var t = new Texture2D(2, 2); t.LoadImage(Bytes); return t; }
         }
 
         public AssetBundle assetBundle
@@ -48,6 +47,8 @@ namespace UnityEngine
         }
 
         public void Dispose() { }
+
+        private byte[] Bytes { get { return isDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
@@ -98,7 +99,6 @@ namespace UnityEngine
         /// <summary>Sends one echo request (2 s timeout); time stays -1 if it got no reply.</summary>
         public Ping(string address)
         {
-            ip = address;
             m_Task = Task.Run(async () =>
             {
                 try
@@ -113,7 +113,6 @@ namespace UnityEngine
             });
         }
 
-        public string ip { get; }
         public bool isDone { get { return m_Task.IsCompleted; } }
         public int time { get; private set; } = -1;
     }
@@ -136,10 +135,11 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         private readonly byte[] m_Body;
+        private readonly string m_Method;
         private UnityWebRequestAsyncOperation m_Operation;
         private string m_Error;
 
-        private UnityWebRequest(string url, string method, byte[] body) { this.url = url; this.method = method; m_Body = body; }
+        private UnityWebRequest(string url, string method, byte[] body) { this.url = url; m_Method = method; m_Body = body; }
 
         /// <summary>POST of the string as an application/x-www-form-urlencoded body.</summary>
         public static UnityWebRequest Post(string uri, string postData)
@@ -148,7 +148,6 @@ namespace UnityEngine.Networking
         }
 
         public string url { get; }
-        public string method { get; }
         /// <summary>Seconds; 0 waits as long as it takes.</summary>
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -162,7 +161,7 @@ namespace UnityEngine.Networking
             m_Operation = new UnityWebRequestAsyncOperation();
             m_Operation.m_Task = Task.Run(async () =>
             {
-                var r = await WWW.Fetch(url, new HttpMethod(method), m_Body, null, timeoutSeconds);
+                var r = await WWW.Fetch(url, new HttpMethod(m_Method), m_Body, null, timeoutSeconds);
                 downloadHandler.data = r.body; m_Error = r.error;
             });
             return m_Operation;

@@ -92,7 +92,6 @@ public class UIPopupList : UIWidgetContainer
 {
     public static UIPopupList current;
 
-    public List<string> items = new List<string>();
     public int fontSize = 16;
     public Vector2 padding = new Vector2(4f, 4f);
     public List<EventDelegate> onChange = new List<EventDelegate>();

@@ -26,13 +26,6 @@ public class EventDelegate
         return del;
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        var del = new EventDelegate(callback);
-        list?.Add(del);
-        return del;
-    }
-
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
