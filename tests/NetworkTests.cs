@@ -7,11 +7,13 @@ using System.Text;
 using System.Threading;
 using DraviNex.ClientUnity.CmLib;
 using DraviNex.ClientUnity.HSocket;
+using com.melnezo.garvibex.core.client.network.subscription;
+using com.melnezo.garvibex.core.client.unity.network;
 using Xunit;
 
 namespace Tests
 {
-    public class HSocketTests
+    public class NetworkTests
     {
         static byte[] ReadExactly(Socket s, int n)
         {
@@ -40,6 +42,24 @@ namespace Tests
             return (Dictionary<short, object>)dic;
         }
 
+        static Socket Accept(TcpListener listener, int encKey, int id)
+        {
+            Socket s = listener.AcceptSocket();
+            var info = new List<byte> { (byte)CMyEnumTypeMsg.ServerInfo };
+            info.AddRange(BitConverter.GetBytes(encKey + 123456));
+            info.AddRange(BitConverter.GetBytes(id + 123456));
+            info.AddRange(BitConverter.GetBytes(DateTime.Now.Ticks));
+            s.Send(info.ToArray());
+            return s;
+        }
+
+        static void Send(Socket s, Dictionary<short, object> dic)
+        {
+            var buff = CMySerialize.GetNewBufferDefault();
+            CMySerialize.SerializeObject(ref buff, dic);
+            s.Send(buff.ToArray());
+        }
+
         [Fact]
         public void ClientShakesHandsSendsFramedCommandsAndReceivesAResponse()
         {
@@ -55,12 +75,7 @@ namespace Tests
 
             var server = new Thread(() =>
             {
-                using Socket s = listener.AcceptSocket();
-                var info = new List<byte> { (byte)CMyEnumTypeMsg.ServerInfo };
-                info.AddRange(BitConverter.GetBytes(encKey + 123456));
-                info.AddRange(BitConverter.GetBytes(id + 123456));
-                info.AddRange(BitConverter.GetBytes(DateTime.Now.Ticks));
-                s.Send(info.ToArray());
+                using Socket s = Accept(listener, encKey, id);
                 auth = ReadExactly(s, 2);
                 CMyEncryptBase.DecryptData(encKey + id, auth, 0, auth.Length);
 
@@ -70,10 +85,7 @@ namespace Tests
                 ack.AddRange(BitConverter.GetBytes((short)plain[-1]));
                 s.Send(ack.ToArray());
 
-                var reply = new Dictionary<short, object> { { 10, (short)200 }, { 20, plain[20] }, { 19, "0" }, { 300, "pong" } };
-                var buff = CMySerialize.GetNewBufferDefault();
-                CMySerialize.SerializeObject(ref buff, reply);
-                s.Send(buff.ToArray());
+                Send(s, new Dictionary<short, object> { { 10, (short)200 }, { 20, plain[20] }, { 19, "0" }, { 300, "pong" } });
                 gotResponse.Wait(10000);
             });
             server.Start();
@@ -105,6 +117,45 @@ namespace Tests
                 Assert.Equal("pong", received[0][300]);
                 Assert.Equal(777, received[0][20]);
             }
+        }
+
+        [Fact]
+        public void AccountSnapshotThenDeltaReachTheSubscription()
+        {
+            NetworkManager.InitGlobal();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var delivered = new ManualResetEventSlim();
+            var server = new Thread(() =>
+            {
+                using Socket s = Accept(listener, 3, 9);
+                Thread.Sleep(500); // the client subscribes once connected
+                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 1 }, { 42, (byte)1 }, { 500, "U7" }, { 1012, 5000L }, { 1013, 4000L } });
+                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 2 }, { 42, (byte)0 }, { 1012, 4500L } });
+                delivered.Wait(10000);
+            });
+            server.Start();
+
+            var manager = new NetworkManager(77);
+            var subscription = new Subscription(manager, "laccU7 ", SubscriptionMode.LISTENING_AND_POLLING);
+            var changes = new List<string>();
+            subscription.OnDataChanged += (sub, key, oldValue, newValue, initial) =>
+            {
+                lock (changes) changes.Add($"{key}:{oldValue}>{newValue}:{initial}");
+                if (key == 1012 && !initial) delivered.Set();
+            };
+            manager.Connect("NT01", "", "922", "test", "C", $"Type=TCP:IP:P;Address=127.0.0.1:{port};TimeOut=3000;Password=", "", "");
+            subscription.Subscribe(false);
+            Assert.True(delivered.Wait(10000));
+            manager.Destroy();
+            server.Join(10000);
+            listener.Stop();
+
+            Assert.Equal("U7", subscription.GetValueString(500));
+            Assert.Equal(4500L, subscription.GetValueInt64(1012));
+            Assert.Equal(4000L, subscription.GetValueInt64(1013));
+            lock (changes) Assert.Contains("1012:5000>4500:False", changes);
         }
     }
 }
