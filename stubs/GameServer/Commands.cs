@@ -78,10 +78,15 @@ namespace GameServer
                 return;
             }
 
-            // One session per account: the earlier one is told why and cut.
-            if (a.Session != null && a.Session != s) a.Session.Kick(1);
+            // One session per account: the earlier one leaves its table, is told why and cut.
+            if (a.Session != null && a.Session != s)
+            {
+                Games.LeaveTable(_w, a.Session, MatchEngine.LeaveServerKick);
+                a.Session.Kick(1);
+            }
             if (s.Account != null && s.Account != a)
             {
+                Games.LeaveTable(_w, s);
                 s.Items.Remove(s.Account.ItemCode.ToUpperInvariant());
                 if (s.Account.Session == s) s.Account.Session = null;
             }
@@ -277,6 +282,7 @@ namespace GameServer
             if (!"0".Equals(r[19])) return;
             s.Items.Add(code);
             _w.SendSnapshot(s, code);
+            if (cmd == 50) _games.OnSubscribed(s, code);
         }
 
         #region message helpers

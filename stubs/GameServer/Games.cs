@@ -1,6 +1,7 @@
 // Stands in for the game server's "Games" command (200): sub-code in key 11, room in 70, table in
-// 72. R rooms, T tables, Z create table, A join table, J leave it, V top ranks. The match itself
-// (seats, start, moves, table pushes: issue 7) plugs in at the hooks marked "issue 7".
+// 72. R rooms, T tables, Z create table, A join table, J leave it, V top ranks; the match's sub-codes
+// B take seat, C start, PA/PC attack, PR reshuffle, PI item go to MatchEngine (Match.cs). The reply
+// goes first, then the pushes the command caused.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +18,13 @@ namespace GameServer
         public const int TopRows = 50;
 
         private readonly World _w;
+        private readonly MatchEngine _match;
 
-        public Games(World w) { _w = w; }
+        public Games(World w)
+        {
+            _w = w;
+            _match = new MatchEngine(w);
+        }
 
         /// <summary>Runs under World.Sync.</summary>
         internal void Handle(CoreSession s, IDictionary<short, object> m)
@@ -26,22 +32,37 @@ namespace GameServer
             string sub = Commands.Str(m, 11) ?? "";
             var r = Reply(m, "0");
             string game = Commands.Str(m, 60);
-            if (s.Account == null) r[19] = NotLoggedIn;
-            else if (game != null && game != World.GameType) r[19] = WrongGame;
-            else
+            var later = _w.Deferred = new List<Action>();
+            try
             {
-                switch (sub)
+                if (s.Account == null) r[19] = NotLoggedIn;
+                else if (game != null && game != World.GameType) r[19] = WrongGame;
+                else
                 {
-                    case "R": Rooms(r); break;
-                    case "T": Tables(m, r); break;
-                    case "Z": CreateTable(s, m, r); break;
-                    case "A": JoinTable(s, m, r); break;
-                    case "J": Leave(s, r); break;
-                    case "V": Top(r); break;
-                    default: Match(s, m, sub, r); break;
+                    switch (sub)
+                    {
+                        case "R": Rooms(r); break;
+                        case "T": Tables(m, r); break;
+                        case "Z": CreateTable(s, m, r); break;
+                        case "A": JoinTable(s, m, r); break;
+                        case "J": Leave(s, r); break;
+                        case "V": Top(r); break;
+                        default: Match(s, m, sub, r); break;
+                    }
                 }
             }
+            finally
+            {
+                _w.Deferred = null;
+            }
             s.Send(r);
+            foreach (var push in later) push();
+        }
+
+        /// <summary>After a subscription (50) by this session: a table's creator is seated when it reaches the table.</summary>
+        internal void OnSubscribed(CoreSession s, string itemCode)
+        {
+            _match.OnSubscribed(s, itemCode);
         }
 
         private void Rooms(Dictionary<short, object> r)
@@ -65,7 +86,7 @@ namespace GameServer
                 t.Id, t.Name, t.TurnTime, t.Options, t.SmallBlind,
                 t.HasPassword ? "*" : "",          // the client only tests it for emptiness (lock icon, asks for it)
                 t.SeatedCount, t.MaxPlayers,
-                t.Members.Any(x => x.Account != null && !t.Seats.Contains(x.Account)) ? 1 : 0,
+                t.Members.Any(x => x.Account != null && t.SeatOf(x.Account) < 0) ? 1 : 0,
                 t.MatchStart.HasValue ? (long)(now - t.MatchStart.Value).TotalSeconds : 0)).ToList();
         }
 
@@ -117,7 +138,7 @@ namespace GameServer
             r[301] = (long)t.SmallBlind;
             r[302] = t.Options;
             if (s.Table == t) { r[19] = AlreadyAtTable; return; }
-            if (_w.Rooms.Values.SelectMany(x => x.Tables.Values).Any(x => x != t && x.Seats.Contains(a)))
+            if (_w.Rooms.Values.SelectMany(x => x.Tables.Values).Any(x => x != t && x.SeatOf(a) >= 0))
             {
                 r[19] = PlayingElsewhere;
                 return;
@@ -125,9 +146,12 @@ namespace GameServer
             if (s.Table != null) LeaveTable(_w, s);
             t.Members.Add(s);
             s.Table = t;
-            OnJoined(s, t, Commands.Long(m, 301, 0) != 0);
+            // The creator joins its new table with auto take seat: it is seated once it subscribes to the table.
+            if (Commands.Long(m, 301, 0) != 0) t.AutoSeat.Add(s);
+            _w.Deferred.Add(() => _w.AccountChanged(a, 551));
         }
 
+        /// <summary>J: leaves the table (LeaveSeatCommand; the client then goes back to the table list).</summary>
         private void Leave(CoreSession s, Dictionary<short, object> r)
         {
             if (s.Table == null) { r[19] = NotAtTable; return; }
@@ -150,19 +174,28 @@ namespace GameServer
             return room.Tables.TryGetValue((byte)Commands.Long(m, 72, 0), out t) ? t : null;
         }
 
-        internal static void LeaveTable(World w, CoreSession s)
+        /// <summary>The session leaves its table; its seat frees with the reason given (a leave during a match is a loss).</summary>
+        internal static void LeaveTable(World w, CoreSession s, byte reason = MatchEngine.LeaveLeave)
         {
             var t = s.Table;
             if (t == null) return;
-            OnLeaving(w, s, t);
             t.Members.Remove(s);
+            t.AutoSeat.Remove(s);
             s.Table = null;
+            int seat = t.SeatOf(s);
+            if (seat >= 0) new MatchEngine(w).Unseat(t, seat, reason);
+            else if (s.Account != null)
+            {
+                var a = s.Account;
+                if (w.Deferred != null) w.Deferred.Add(() => w.AccountChanged(a, 551));
+                else w.AccountChanged(a, 551);
+            }
             if (!t.IsSystem && t.Members.Count == 0 && t.SeatedCount == 0) t.Room.Tables.Remove(t.Id);
         }
 
         internal static void OnSessionClosed(World w, CoreSession s)
         {
-            LeaveTable(w, s);
+            LeaveTable(w, s, MatchEngine.LeaveDisconnected);
         }
 
         private static Dictionary<short, object> Reply(IDictionary<short, object> m, string result)
@@ -176,21 +209,38 @@ namespace GameServer
             return r;
         }
 
-        #region issue 7: the match
-        /// <summary>After a join (200 A); autoTakeSeat is set when the creator joins its new table.</summary>
-        private void OnJoined(CoreSession s, Table t, bool autoTakeSeat)
-        {
-        }
-
-        /// <summary>Before a session leaves its table (200 J, another join, or a closed link).</summary>
-        private static void OnLeaving(World w, CoreSession s, Table t)
-        {
-        }
-
-        /// <summary>The match sub-codes: B take seat, C start, PA attack, PR reshuffle, PI item, K/X leave requests.</summary>
+        #region the match (MatchEngine)
+        /// <summary>B take seat (301 Int16 seat; the password of 300 was checked at the join), C start, PA/PC attack
+        /// (300 matchNo, 301 action id, 302 cross 0/1, 303 hash, 304 change record), PR reshuffle (300, 301, 302 hash,
+        /// 303 board), PI item (300, 301, 302 "ILM"/"ILP"/"IPW"/"ICL"). Each needs the session to have joined the
+        /// table named by 70/72.</summary>
         private void Match(CoreSession s, IDictionary<short, object> m, string sub, Dictionary<short, object> r)
         {
-            r[19] = NotSupported;
+            var t = FindTable(m);
+            if (t == null) { r[19] = NoTable; return; }
+            if (s.Table != t) { r[19] = NotAtTable; return; }
+            string matchNo = Commands.Str(m, 300);
+            int id = (int)Commands.Long(m, 301, 0);
+            string err;
+            switch (sub)
+            {
+                case "B": err = _match.TakeSeat(s, t, (int)Commands.Long(m, 301, -1)); break;
+                case "C": err = _match.Start(s, t); break;
+                case "PA":
+                case "PC":
+                    err = _match.Attack(s, t, matchNo, id, sub == "PC" || Commands.Long(m, 302, 0) != 0, (int)Commands.Long(m, 303, 0), Bytes(m, 304));
+                    break;
+                case "PR": err = _match.Reshuffle(s, t, matchNo, id, (int)Commands.Long(m, 302, 0), Bytes(m, 303)); break;
+                case "PI": err = _match.Item(s, t, matchNo, id, Commands.Str(m, 302)); break;
+                default: err = NotSupported; break;
+            }
+            r[19] = err;
+        }
+
+        private static byte[] Bytes(IDictionary<short, object> m, short key)
+        {
+            object v;
+            return m.TryGetValue(key, out v) ? v as byte[] : null;
         }
 
         /// <summary>Data of a table's item (its TableNo, "LTGY.room.table") for subscriptions; null = no such table.</summary>
@@ -205,7 +255,7 @@ namespace GameServer
                 || !w.Rooms.TryGetValue(roomId, out room) || !room.Tables.TryGetValue(tableId, out t))
                 return null;
             seq = t.Seq;
-            return new Dictionary<short, object> { [500] = t.Actions.ToList() };
+            return new Dictionary<short, object> { [500] = new MatchEngine(w).ItemActions(t) };
         }
         #endregion
     }

@@ -16,7 +16,7 @@ namespace GameServer
         /// <summary>The password as the client sends it: Extensions.GetSimpleHash(password), 6 chars.</summary>
         public string PwHash;
         public long Chips;                  // 1012 total chips
-        public long LockedChips;            // chips held at a seat (issue 7); 1013 = Chips - LockedChips
+        public long LockedChips;            // chips held at a seat (MatchEngine.SeatBlinds x small blind); 1013 = Chips - LockedChips
         public int Level = 1;               // 1017 LP level (shown as the level)
         public long MaxBlood = 1500;        // 1018 LP max: the player's blood, as in the offline match
         public long Exp;                    // 1045
@@ -28,7 +28,7 @@ namespace GameServer
         public DateTime LastServerChange = DateTime.MinValue;
         public DateTime Created;
         public int LoginCount;
-        /// <summary>555 "tableNo|seatNo|smallBlind|option|pass" while seated (issue 7 sets it).</summary>
+        /// <summary>555 "tableNo|seatNo|smallBlind|option|pass" while seated (MatchEngine sets it).</summary>
         public string TableMe;
         public readonly HashSet<string> CreditTransactions = new HashSet<string>();
         /// <summary>Update sequence of the item LACC&lt;Code&gt;.</summary>
@@ -54,6 +54,13 @@ namespace GameServer
         public readonly SortedDictionary<byte, Table> Tables = new SortedDictionary<byte, Table>();
     }
 
+    /// <summary>A taken seat: the account and the session that took it (the seat goes with the session).</summary>
+    public sealed class Seat
+    {
+        public Account Account;
+        internal CoreSession Session;
+    }
+
     public sealed class Table
     {
         public Room Room;
@@ -66,18 +73,24 @@ namespace GameServer
         public Account Owner;
         /// <summary>Sessions that joined the table (200 A) and have not left.</summary>
         public readonly List<CoreSession> Members = new List<CoreSession>();
-        /// <summary>Seat owners by seat number; issue 7 seats players (200 B).</summary>
-        public Account[] Seats = new Account[4];
-        /// <summary>Start of the running match (issue 7); null when none.</summary>
+        /// <summary>Taken seats by seat number (200 B), null = free.</summary>
+        public readonly Seat[] Seats = new Seat[4];
+        /// <summary>Sessions that joined with auto take seat (the creator of the table): seated when they subscribe to it.</summary>
+        internal readonly HashSet<CoreSession> AutoSeat = new HashSet<CoreSession>();
+        /// <summary>The running match, or null; MatchStart is its start.</summary>
+        public Match Match;
         public DateTime? MatchStart;
         /// <summary>The table's item (its TableNo) holds in key 500 the actions of the running match so far,
         /// each a list: code, id, match number, caused seat, time, then that code's fields
-        /// (008 play/PolySubscriptionDataProcessor). Issue 7 fills it; Seq is the item's update sequence.</summary>
+        /// (008 play/PolySubscriptionDataProcessor). With no match running the item holds the seats instead
+        /// (MatchEngine.ItemActions). Seq is the item's update sequence.</summary>
         public readonly List<object> Actions = new List<object>();
         public int Seq = 1;
 
         public string TableNo { get { return "LTGY." + Room.Id + "." + Id; } }
         public int SeatedCount { get { return Seats.Count(a => a != null); } }
+        public int SeatOf(Account a) { return a == null ? -1 : Array.FindIndex(Seats, x => x != null && x.Account == a); }
+        internal int SeatOf(CoreSession s) { return Array.FindIndex(Seats, x => x != null && x.Session == s); }
         public bool HasPassword { get { return !string.IsNullOrEmpty(Password); } }
     }
 
@@ -99,6 +112,8 @@ namespace GameServer
         public readonly List<Location> Locations = new List<Location>();
         public readonly SortedDictionary<byte, Room> Rooms = new SortedDictionary<byte, Room>();
         internal readonly List<CoreSession> Sessions = new List<CoreSession>();
+        /// <summary>While a command of 200 runs: pushes to send after its reply (Games.Handle), else null.</summary>
+        internal List<Action> Deferred;
 
         /// <summary>The auth bytes the client sends after the handshake (the conn string's Password=).</summary>
         public string CorePassword = "LocalCore1";
@@ -211,6 +226,12 @@ namespace GameServer
                 [1047] = a.MatchWin,
             };
             if (!string.IsNullOrEmpty(a.TableMe)) d[555] = a.TableMe;
+            // 550/551: the tables where the account holds a seat / has joined without one, "LTGY.r.t|…".
+            var tables = Rooms.Values.SelectMany(r => r.Tables.Values).ToList();
+            string playing = string.Join("|", tables.Where(t => t.SeatOf(a) >= 0).Select(t => t.TableNo));
+            string viewing = string.Join("|", tables.Where(t => t.SeatOf(a) < 0 && t.Members.Any(x => x.Account == a)).Select(t => t.TableNo));
+            if (playing.Length > 0) d[550] = playing;
+            if (viewing.Length > 0) d[551] = viewing;
             return d;
         }
 
