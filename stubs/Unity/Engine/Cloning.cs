@@ -57,6 +57,7 @@ namespace UnityEngine
             go.tag = src.tag;
             go.layer = src.layer;
             go.m_ActiveSelf = src.m_ActiveSelf;
+            go.m_Placeholder = src.m_Placeholder;
             var st = src.transform; var dt = go.transform;
             map[st] = dt;
             dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;

@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
+        /// <summary>A blank stand-in for what a scene or prefab would hold (see Placeholders.cs).</summary>
+        internal bool m_Placeholder;
         /// <summary>Scene handle of a root object; a prefab asset has none and gets no messages.</summary>
         internal int m_Scene;
         private Transform m_Transform;
@@ -59,17 +61,21 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type != null && GetComponent(req.m_Type) == null) AddComponent(req.m_Type);
+                if (req.m_Type != null && !req.m_Type.IsAbstract && Lookup(req.m_Type) == null) AddComponent(req.m_Type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
+            if (m_Placeholder) StubEngine.FillSerializedFields(c);
             if (c is MonoBehaviour mb) StubEngine.Track(mb);
             return c;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(Type type)
+        public Component GetComponent(Type type) { return Lookup(type) ?? Placeholders.Supply(this, type); }
+
+        /// <summary>The component if the object has one; never a placeholder's blank one.</summary>
+        internal Component Lookup(Type type)
         {
             foreach (var c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
@@ -87,7 +93,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
+            return all.Length > 0 ? all[0] : (T)(object)Placeholders.Supply(this, typeof(T));
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -111,8 +117,8 @@ namespace UnityEngine
             for (var t = m_Transform; t != null; t = t.m_Parent)
             {
                 if (!t.m_GameObject.activeInHierarchy) continue;
-                var c = t.m_GameObject.GetComponent<T>();
-                if (c != null) return c;
+                var c = t.m_GameObject.Lookup(typeof(T));
+                if (c != null) return (T)(object)c;
             }
             return default(T);
         }
@@ -126,7 +132,7 @@ namespace UnityEngine
                 if (name.Contains("/") ? PathOf(go).EndsWith(name.StartsWith("/") ? name : "/" + name) : go.m_Name == name)
                     return go;
             }
-            return null;
+            return Placeholders.Found(name.Substring(name.LastIndexOf('/') + 1), null);
         }
 
         private static string PathOf(GameObject go)
@@ -139,7 +145,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
+            return all.Length > 0 ? all[0] : Placeholders.Found(tag, tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

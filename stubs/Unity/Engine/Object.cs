@@ -50,7 +50,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 if (go is T t) return t;
-                var c = go.GetComponent(typeof(T)) as T;
+                var c = go.Lookup(typeof(T)) as T;
                 if (c != null) return c;
             }
             return null;

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class StubEngine
+    public static partial class StubEngine
     {
         /// <summary>Called with the scene's name when a scene loads; the host builds its objects
         /// here. Awake/OnEnable of what it builds run after it returns, so fields set here are
@@ -41,6 +41,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static int s_Suspended;
         private static bool s_CreatingAssets;
+        private static bool s_Quitting;
 
         /// <summary>Runs one frame: time advances by deltaTime (DefaultDeltaTime if negative).</summary>
         public static void RunFrame(float deltaTime = -1)
@@ -122,6 +123,8 @@ namespace UnityEngine
             s_DestroyQueue.Clear(); s_Resources.Clear();
             SceneManager.ResetState();
             QuitRequested = false;
+            s_Quitting = false;
+            Placeholders = false;
         }
 
         // ---- internals used by the other stand-in types ----
@@ -278,6 +281,9 @@ namespace UnityEngine
 
         internal static void RequestQuit()
         {
+            // Quit called again from OnApplicationQuit does nothing, as in Unity.
+            if (s_Quitting) return;
+            s_Quitting = true;
             Broadcast("OnApplicationQuit", null, false);
             PlayerPrefs.Save();
             QuitRequested = true;
@@ -333,6 +339,7 @@ namespace UnityEngine
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = CreatePrefab(name);
+                prefab.m_Placeholder = Placeholders;
                 result = prefab;
                 if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
                     result = type.IsAbstract ? null : prefab.AddComponent(type);

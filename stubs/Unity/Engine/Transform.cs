@@ -16,7 +16,7 @@ namespace UnityEngine
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
         public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
-        public Transform GetChild(int index) { return m_Children[index]; }
+        public Transform GetChild(int index) { Placeholders.EnsureChild(this, index); return m_Children[index]; }
 
         public Vector3 position
         {

@@ -83,7 +83,7 @@ public static class NGUITools
         if (go == null) return null;
         for (var t = go.transform; t != null; t = t.parent)
         {
-            var c = t.gameObject.GetComponent<T>();
+            var c = t.gameObject.Lookup(typeof(T)) as T;
             if (c != null) return c;
         }
         return null;

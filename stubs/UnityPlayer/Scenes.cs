@@ -1,0 +1,109 @@
+// Stand-in for the game's saved scenes and Resources prefabs: each scene the game loads gets a
+// UI Root (UIRoot, UIPanel) holding the scene's root view, whose serialized fields are blank
+// placeholders; "App" also holds what the code needs there and never creates (UnityThread, AppView
+// with its AudioSource, Purchaser, an object named MyTextureManager); Home and Play hold the
+// settings controller. A Resources prefab is a blank placeholder panel.
+using System;
+using System.Collections.Generic;
+using com.melnezo.garvibex.core.client.unity.threading;
+using com.melnezo.garvibex.unity.app;
+using com.melnezo.garvibex.unity.home;
+using com.melnezo.garvibex.unity.login;
+using com.melnezo.garvibex.unity.play;
+using com.melnezo.garvibex.unity.room;
+using com.melnezo.garvibex.unity.sever;
+using com.melnezo.garvibex.unity.shop;
+using com.melnezo.garvibex.unity.table;
+using com.melnezo.garvibex.unity.top;
+using com.melnezo.garvibex.unity.widgets;
+using com.melnezo.garvibex.unity.widgets.list;
+using UnityEngine;
+
+namespace UnityPlayer
+{
+    public static class Scenes
+    {
+        /// <summary>The root view of each scene the game loads (jobs.md §1.4).</summary>
+        public static readonly IReadOnlyDictionary<string, Type> RootViews = new Dictionary<string, Type>
+        {
+            ["App"] = typeof(AppView), ["Home"] = typeof(HomeView), ["Login"] = typeof(LoginView),
+            ["Room"] = typeof(RoomView), ["Table"] = typeof(TableView), ["Play"] = typeof(PolyMatchView),
+            ["Shop"] = typeof(ShopView), ["Top"] = typeof(TopView), ["Sever"] = typeof(SeverView),
+        };
+
+        /// <summary>StubEngine.BuildScene: Awake of what is built here runs after it returns.</summary>
+        public static void Build(string sceneName)
+        {
+            Type viewType;
+            if (!RootViews.TryGetValue(sceneName, out viewType))
+            {
+                Console.Error.WriteLine("[Player] no scene named " + sceneName);
+                return;
+            }
+            var root = new GameObject("UI Root");
+            var uiRoot = root.AddComponent<UIRoot>();
+            root.AddComponent<UIPanel>();
+
+            if (sceneName == "App")
+                new GameObject("UnityThread").AddComponent<UnityThread>();
+
+            var viewGo = new GameObject(viewType.Name);
+            viewGo.transform.SetParent(root.transform, false);
+            if (viewType == typeof(AppView)) viewGo.AddComponent<AudioSource>();
+            var view = (MonoBehaviour)viewGo.AddComponent(viewType);
+            viewType.GetField("Root").SetValue(view, uiRoot);
+            StubEngine.FillSerializedFields(view);
+
+            if (sceneName == "App")
+            {
+                // Children of AppView, which keeps itself across scene loads.
+                Child(viewGo, "Purchaser").AddComponent<Purchaser>();
+                Child(viewGo, "MyTextureManager").AddComponent<MyTextureManager>();
+            }
+            if (sceneName == "Home" || sceneName == "Play")
+                Settings(root);
+            foreach (var list in viewGo.GetComponentsInChildren<ScrollList>(true))
+            {
+                // A list's rows (the template first) sit in its wrap content, inside its scroll view's panel.
+                list.ScrollView.gameObject.AddComponent<UIPanel>();
+                list.WrapContent.transform.SetParent(list.ScrollView.transform, false);
+                list.TemplateWidget.transform.SetParent(list.WrapContent.transform, false);
+            }
+            if (view is PolyMatchView match)
+            {
+                // The magic item list's rows are MagicItemRowTemplate, each with two items.
+                match.MagicItemScrollList.TemplateWidget.gameObject.AddComponent<MagicItemRowTemplate>();
+            }
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>The settings button's panel starts hidden and holds the two toggles, each wired
+        /// to its SettingController handler as the scene wires them.</summary>
+        private static void Settings(GameObject root)
+        {
+            var settings = Child(root, "SettingController").AddComponent<SettingController>();
+            StubEngine.FillSerializedFields(settings);
+            settings.PanelShow.SetActive(false);
+            settings.TogleMusic.transform.SetParent(settings.PanelShow.transform, false);
+            settings.TogleSound.transform.SetParent(settings.PanelShow.transform, false);
+            EventDelegate.Set(settings.TogleMusic.onChange, settings.OnButtonMusicClick);
+            EventDelegate.Set(settings.TogleSound.onChange, settings.OnButtonMusicSounds);
+        }
+
+        /// <summary>StubEngine.ResourceLoader: a prefab is a blank placeholder panel (every prefab the
+        /// game loads is a dialog, a dialog body or a panel); other assets are blank.</summary>
+        public static UnityEngine.Object LoadResource(string path, Type type)
+        {
+            var asset = StubEngine.DefaultResourceLoad(path, type);
+            var prefab = asset as GameObject ?? (asset as Component)?.gameObject;
+            if (prefab != null && prefab.GetComponents<UIPanel>().Length == 0) prefab.AddComponent<UIPanel>();
+            return asset;
+        }
+    }
+}
