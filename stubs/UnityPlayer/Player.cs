@@ -264,7 +264,7 @@ namespace UnityPlayer
             Clickable found;
             int n;
             if (int.TryParse(which, out n)) found = list.FirstOrDefault(c => c.Number == n);
-            else found = list.FirstOrDefault(c => string.Equals(c.Name, which, StringComparison.OrdinalIgnoreCase))
+            else found = list.FirstOrDefault(c => c.Name == which) ?? list.FirstOrDefault(c => c.Name.EndsWith(which, StringComparison.Ordinal))
                 ?? list.FirstOrDefault(c => c.Name.EndsWith(which, StringComparison.OrdinalIgnoreCase));
             if (found == null) return "no clickable " + which;
             if (found.Target is UIToggle toggle) toggle.value = !toggle.value;

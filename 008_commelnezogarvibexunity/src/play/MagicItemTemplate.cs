@@ -119,11 +119,8 @@ namespace com.melnezo.garvibex.unity.play
 
 		private bool CheckAndSetEnable()
 		{
-			// This overwrites the value set by OnMatchStatusSignaled, so the signal has no effect
-			// on the result and only the count and _info decide it.
-			_enabled = true;
-			// Disabled when there is no info or the count is zero or negative; negative counts
-			// still display as "0".
+			// Disabled when the last signal disabled the items, when there is no info or when the
+			// count is zero or negative; negative counts still display as "0".
 			bool disable = !_enabled || null == _info || (_info.RemainingCount <= 0);
 
 			CountLabel.text = disable ? "0" : _info.RemainingCount.ToString();
@@ -157,7 +154,7 @@ namespace com.melnezo.garvibex.unity.play
 
 		public Action<MagicItemInfo> OnClicked;
 		private MagicItemInfo _info;
-		private bool _enabled;
+		private bool _enabled = true;
 
 		public class MagicItemInfo
 		{

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.melnezo.garvibex.core.client.unity;
+using com.melnezo.garvibex.core.share.signal;
+using com.melnezo.garvibex.unity.common;
+using com.melnezo.garvibex.unity.home;
+using com.melnezo.garvibex.unity.play;
+using com.melnezo.garvibex.unity.play.signal;
+using com.melnezo.garvibex.unity.widgets.dialog;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The offline jobs through the player's own start: boot to Home, a stage to the Play
+    /// scene, and the answers of the win and lose dialogs. The deal, held by the expiry check in the
+    /// path search, is never waited for.</summary>
+    [Collection("UnityEngine stand-in")]
+    public class PlayerTests : IDisposable
+    {
+        private readonly string _savedDataPath = Environment.GetEnvironmentVariable(Application.PersistentDataPathVariable);
+        private readonly string _store = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        private readonly Player _player;
+
+        public PlayerTests()
+        {
+            Directory.CreateDirectory(_store);
+            _player = Player.Start(new PlayerOptions { DataPath = _store, MasterUrl = "http://127.0.0.1:1/MyWF.aspx" });
+        }
+
+        public void Dispose()
+        {
+            StubEngine.Reset();
+            StubEngine.BuildScene = null;
+            StubEngine.ResourceLoader = StubEngine.DefaultResourceLoad;
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, _savedDataPath);
+            Directory.Delete(_store, true);
+        }
+
+        private T Dialog<T>() where T : DialogBody
+        {
+            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<T>(true)).FirstOrDefault();
+        }
+
+        private void ToHome()
+        {
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Home" && Dialog<com.melnezo.garvibex.unity.app.MyShowBox>() != null, 5));
+            // The welcome box first; then clicks wait out the game's 500 ms click guard.
+            Assert.StartsWith("clicked", _player.Click("MyShowBox.OnOkButtonClicked"));
+            _player.Wait(0.6);
+        }
+
+        /// <summary>Into Play on the Start button, and on until the offline controller has started
+        /// the match (its thread waits 1.2 s, then stays in the deal's path search).</summary>
+        private PolyMatchData ToPlay(string button = "StageButtonStart OfflineButton.OnClicked")
+        {
+            Assert.StartsWith("clicked", _player.Click(button));
+            return InPlay();
+        }
+
+        private PolyMatchData InPlay()
+        {
+            var before = UnityEngine.Object.FindObjectOfType<PolyMatchView>();
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Play" && UnityEngine.Object.FindObjectOfType<PolyMatchView>() != before
+                && _player.Labels().Contains("MatchTypeLabel: Offline"), 10), _player.Screen() + string.Join("\n", _player.List()));
+            // The beginners' guide box, if the match opened one, is closed.
+            _player.Wait(0.2);
+            while (Dialog<com.melnezo.garvibex.unity.app.MyShowBox>() != null)
+            {
+                _player.Click("MyShowBox.OnOkButtonClicked");
+                _player.Wait(0.4);
+            }
+            return (PolyMatchData)SceneManagerUtils.GetSceneData("Play");
+        }
+
+        private void EndMatch(bool win)
+        {
+            // As the code ends it: the dragon's blood empty, or the match clock's timeout.
+            if (win) SignalManager.GetSignal<SeatBloodEmptySignalArgs>().Dispatch(new SeatBloodEmptySignalArgs { TableNo = "__Offline", SeatNo = 1 });
+            else SignalManager.GetSignal<MatchTimeoutSignalArgs>().Dispatch(new MatchTimeoutSignalArgs { TableNo = "__Offline" });
+        }
+
+        [Fact]
+        public void BootGoesFromAppToHomeWithTheStageButtons()
+        {
+            Assert.Equal("App", _player.CurrentScene);
+            Assert.Contains(_player.Dialogs(), d => d.GetComponentsInChildren<com.melnezo.garvibex.unity.widgets.panel.WaitingPanelDialogBody>(true).Length > 0);
+
+            ToHome();
+
+            Assert.Equal("Home", _player.CurrentScene);
+            Assert.Contains("AccountNameLabel: Guest", _player.Labels());
+            var stages = Resources.FindObjectsOfTypeAll<OfflineButton>().Where(b => b.gameObject.activeInHierarchy).ToList();
+            Assert.Equal(16, stages.Count);
+            Assert.Equal(Enumerable.Range(0, 15), stages.Where(b => !b.IsStart).Select(b => b.StageID).OrderBy(i => i));
+            // Nothing won yet: only the Start button (stage 0) can be clicked.
+            Assert.Equal(new[] { "StageButtonStart OfflineButton.OnClicked" }, _player.List().Where(c => c.Name.Contains("OfflineButton")).Select(c => c.Name));
+        }
+
+        [Fact]
+        public void AStageClickOpensPlayWithTheOfflineMatchDataHomeBuilds()
+        {
+            ToHome();
+            var data = ToPlay();
+
+            Assert.Equal(EMatchType.OFFLINE, data.MatchType);
+            Assert.Equal(0, data.MapType);
+            Assert.Equal("__Offline", data.TableNo);
+            Assert.Equal(10L, data.SmallBlind);
+            Assert.Contains("MyGold: 700 Free", _player.Labels());
+        }
+
+        [Fact]
+        public void ALaterStageAsksFirstThenPlaysIt()
+        {
+            LocalStorage.SetInt32("LS_HOME_OS", 3, true);
+            ToHome();
+            Assert.StartsWith("clicked", _player.Click("StageButtonTemplate(Clone)2 OfflineButton.OnClicked"));
+            Assert.True(_player.WaitUntil(() => Dialog<OfflinePlayDialogBody>() != null, 2));
+
+            Assert.StartsWith("clicked", _player.Click("OfflinePlayDialogBody.OnPlayButtonClicked"));
+            var data = InPlay();
+
+            Assert.Equal(2, data.MapType);
+            Assert.Equal("__Offline", data.TableNo);
+            Assert.Contains("MyGold: 1500 Free", _player.Labels());
+        }
+
+        [Fact]
+        public void TheLoseDialogReplaysTheStageOrGoesHome()
+        {
+            ToHome();
+            ToPlay();
+            EndMatch(false);
+            Assert.True(_player.WaitUntil(() => Dialog<MatchOfflineLoseDialogBody>() != null, 5));
+            // Magic items are shut once the match is over.
+            Assert.DoesNotContain(_player.List(), c => c.Name.EndsWith("MagicItemTemplate.myClick"));
+
+            _player.Click("MatchOfflineLoseDialogBody.OnReplayButtonClicked");
+            var again = InPlay();
+            Assert.Equal(0, again.MapType);
+
+            EndMatch(false);
+            Assert.True(_player.WaitUntil(() => Dialog<MatchOfflineLoseDialogBody>() != null, 5));
+            _player.Click("MatchOfflineLoseDialogBody.OnBackButtonClicked");
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Home", 5));
+            Assert.Equal(-1, LocalStorage.GetInt32("LS_HOME_OS", -1));
+        }
+
+        [Fact]
+        public void TheWinDialogReplaysOrGoesOnEverySecondWinWithoutAds()
+        {
+            ToHome();
+            ToPlay();
+            EndMatch(true);
+            Assert.True(_player.WaitUntil(() => Dialog<MatchOfflineWinDialogBody>() != null, 5));
+            Assert.Equal(0, LocalStorage.GetInt32("LS_HOME_OS", -1));
+
+            _player.Click("MatchOfflineWinDialogBody.OnPlayAgainButtonClicked");
+            Assert.Equal(0, InPlay().MapType);
+
+            // Next: no ad can load here, so a win whose count of closed ads is above 0 shows M123
+            // and replays the stage; the win after it goes on to the next stage.
+            for (int round = 0; round < 2; round++)
+            {
+                EndMatch(true);
+                Assert.True(_player.WaitUntil(() => Dialog<MatchOfflineWinDialogBody>() != null, 5));
+                bool advances = CMyGlobalData.GgAdmob_Handler.RewardVideo_nHeuristicClosedCount <= 0;
+                _player.Click("MatchOfflineWinDialogBody.OnNextButtonClicked");
+                if (advances)
+                {
+                    Assert.Equal(1, InPlay().MapType);
+                    return;
+                }
+                Assert.True(_player.WaitUntil(() => Dialog<com.melnezo.garvibex.unity.app.MyShowBox>() != null, 5));
+                Assert.Contains(_player.Labels(_player.Dialogs().Last()), l => l.Contains("M123"));
+                Assert.StartsWith("clicked", _player.Click("MyShowBox.OnOkButtonClicked"));
+                Assert.Equal(0, InPlay().MapType);
+            }
+            Assert.Fail("no win led to the next stage");
+        }
+    }
+}
