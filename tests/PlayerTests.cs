@@ -183,3 +183,89 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    using System.Collections.Generic;
+    using DraviNex.ClientUnity.GamePolyline;
+
+    /// <summary>Slips on the offline path (game.md §4), each shown on the piece that gave the wrong
+    /// result, built as a scene would hold it (blank placeholders); none reaches the path search.</summary>
+    [Collection("UnityEngine stand-in")]
+    public class PlaySlipTests : IDisposable
+    {
+        public PlaySlipTests()
+        {
+            StubEngine.Reset();
+            StubEngine.BuildScene = null;
+            StubEngine.Placeholders = true;
+        }
+
+        public void Dispose() { StubEngine.Reset(); }
+
+        private class RecordingAnimator : BaseAnimator
+        {
+            public readonly List<string> Calls = new List<string>();
+            public override AnimationTask ChangeCharacterID(ChangeCharacterID action) { Calls.Add("ChangeCharacterID"); return null; }
+            public override AnimationTask RoiGheChoi(LeaveSeatGameAction action) { Calls.Add("RoiGheChoi"); return null; }
+        }
+
+        [Fact]
+        public void AChangeOfCharacterReachesTheAnimatorsChangeCharacterID()
+        {
+            var animator = new GameObject("Seat").AddComponent<RecordingAnimator>();
+            PolyGameActionParser.Parse(new ChangeCharacterID(1, false, "T1", "M1", 0, DateTime.Now, 0, "acc", 7), "T1", animator);
+            Assert.Equal(new[] { "ChangeCharacterID" }, animator.Calls);
+        }
+
+        [Fact]
+        public void TheDamageRatioPopupShowsOnlyWhenTheRatioChanges()
+        {
+            var seat = StubEngine.MakePlaceholder(new GameObject("Seat")).AddComponent<SeatView>();
+            seat.ActiveSeatNo = 0;
+            seat.ChangeSpecialRatio(new ChangeSpecialRatioAction(1, false, "T1", "M1", 0, DateTime.Now, 0, 2f));
+            Assert.True(seat.ScoreLabel.gameObject.activeSelf);
+            Assert.Equal("x 2", seat.ScoreLabel.text);
+            seat.ScoreLabel.gameObject.SetActive(false);
+
+            // Every attack sends the attacker's damage ratio again, unchanged at 1.
+            seat.ChangeDamageRatio(new ChangeDamageRatioAction(2, false, "T1", "M1", 0, DateTime.Now, 0, 1f));
+            Assert.False(seat.ScoreLabel.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void LinkingTheLastPairIsNoDeadlock()
+        {
+            const string table = "T-cleared";
+            var manager = new PolyGamePlayManager(table);
+            try
+            {
+                // Seat 0's board with no tile left, as after its last link.
+                var empty = new byte[128];
+                int hash = 1234567890;
+                for (int i = 0; i < empty.Length; i++) hash += 0xff << (i % 26);
+                var map = new CMyMapManager(0);
+                map.Map_ImportForInit(empty, hash);
+                Assert.Equal(0, map.GetTagsCount());
+                GameActionProcessor.INSTANCE.GetCurrentDataManager<PolyDataManager>(table)._dicSeatDatas[0] =
+                    new SeatData().Set(0, ESeatStatus.PLAYING, "a", "a", 0, 0, 0, 1500, 1500, 0, 0, 15).SetMap(map, 0, 0);
+
+                var root = new GameObject("Root");
+                root.AddComponent<TableNoProviderMonoBehaviour>().TableNo = table;
+                var board = StubEngine.MakePlaceholder(new GameObject("Board"));
+                board.transform.SetParent(root.transform);
+                var container = board.AddComponent<PolyItemContainer>();
+                container.ActiveSeatNo = 0;
+                StubEngine.RunFrame();
+                container.DeadLock.gameObject.SetActive(false);   // as the match start leaves it
+
+                container.TanCong(new AttackGameAction(5, false, table, "M1", 0, DateTime.Now, false, 0, 1, 1, 1, 2, 31, 1f, 1f, hash, empty,
+                    new List<int> { 19, 20 }, new List<int>()));
+
+                Assert.False(container.DeadLock.gameObject.activeSelf);
+                Assert.NotEqual("Deadlock ....", container.DeadLock.text);
+            }
+            finally { GameActionProcessor.INSTANCE.Unregister(table); }
+        }
+    }
+}

@@ -3,15 +3,14 @@ using System;
 namespace com.melnezo.garvibex.unity.play
 {
     /// <summary>
-    /// Shares code "J" with LeaveSeatGameAction, so instances with equal ID, table and match
-    /// compare equal across the two types.
+    /// Code "CI", which the parser hands to the animators' ChangeCharacterID.
     /// </summary>
     public class ChangeCharacterID : AbstractGameAction
     {
 
         public ChangeCharacterID(int id, bool isFakeAction, string tableNo, string matchNo, int causedSeatNo, DateTime actionTime,
             int seatNo,string accountCode, long characterID)
-            : base(id, isFakeAction, tableNo, matchNo, causedSeatNo, actionTime, "J")
+            : base(id, isFakeAction, tableNo, matchNo, causedSeatNo, actionTime, "CI")
         {
             SeatNo = seatNo;
             AccountCode = accountCode;

@@ -317,10 +317,11 @@ namespace com.melnezo.garvibex.unity.play
                 var seatData = GameActionProcessor.INSTANCE.GetCurrentDataManager<PolyDataManager>(action.TableNo).GetSeatData(action.SeatNo);
                 var mapManager = seatData.MapManager;
                 // The cached tag groups and connectable pairs are rebuilt after each match; an
-                // empty pair list means no move is left and the board has to be reshuffled.
+                // empty pair list on a board that still has tiles means no move is left and the
+                // board has to be reshuffled.
                 mapManager.MapCache_ReBuildTagGroup();
                 mapManager.MapCache_ReBuildPConnects();
-                if (mapManager.MapCache_listPConnects.Count <= 0)
+                if (mapManager.MapCache_listPConnects.Count <= 0 && mapManager.GetTagsCount() > 0)
                 {
                     DeadLock.text = "Deadlock ....";
                     var go = DeadLock.gameObject;

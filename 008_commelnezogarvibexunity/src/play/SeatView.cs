@@ -518,15 +518,9 @@ namespace com.melnezo.garvibex.unity.play
                 // A zero-second move snaps the label beside the character. The label then rises
                 // half the character's height over 0.5 s and fades out over 2 s.
                 LTDescr descr = LeanTween.moveLocal(scoreObj, new Vector3(scorePos.x + Character.width * 0.3f, ScoreLabelPos.y, ScoreLabelPos.z), 0);
-                // Any damage ratio other than 2 is stored back as 0, so the popup shows only the
-                // special ratio unless the damage ratio is doubled. The stored value also changes
-                // what ChangeDamageRatio compares against next time.
-                if (_damageRatio != 2)
-                {
-                    _damageRatio = 0;
-                }
-
-                float ratio = _damageRatio + _specialRatio;
+                // Any damage ratio other than 2 counts as 0 here, so the popup shows only the
+                // special ratio unless the damage ratio is doubled.
+                float ratio = (_damageRatio != 2 ? 0 : _damageRatio) + _specialRatio;
 
                 // Totals above 10 show as "Max" plus the excess. For example, 2 + 11 = 13 shows "x
                 // Max3".
