@@ -34,8 +34,12 @@ namespace UnityPlayer
             }) { IsBackground = true, Name = "stdin" };
 
             var player = Player.Start(options);
+            var shown = DateTime.MinValue;
             Action show = () =>
             {
+                // At most four times a second: the screen is read from every object in the scene.
+                if ((DateTime.Now - shown).TotalSeconds < 0.25) return;
+                shown = DateTime.Now;
                 var changes = player.ScreenChanges();
                 if (changes != null) Console.Write(changes);
             };
@@ -51,10 +55,12 @@ namespace UnityPlayer
                     if (output != null) Console.WriteLine(output.TrimEnd());
                     if (player.QuitRequested) break;
                     player.Wait(0);
+                    shown = DateTime.MinValue;
                     show();
                     continue;
                 }
                 player.Wait(0.25, null);
+                shown = DateTime.MinValue;
                 show();
             }
             return 0;

@@ -61,7 +61,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type != null && !req.m_Type.IsAbstract && Lookup(req.m_Type) == null) AddComponent(req.m_Type);
+                if (req.m_Type != null && Lookup(req.m_Type) == null && (!req.m_Type.IsAbstract || Placeholders.Concrete(req.m_Type) != null))
+                    AddComponent(req.m_Type.IsAbstract ? Placeholders.Concrete(req.m_Type) : req.m_Type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);

@@ -33,13 +33,13 @@ namespace UnityEngine
 
         internal static Component Supply(GameObject go, Type type)
         {
-            if (!go.m_Placeholder || go.m_Destroyed || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
-            if (type.IsAbstract) type = Concrete(type);
-            return type == null ? null : go.AddComponent(type);
+            if (!go.m_Placeholder || go.m_Destroyed || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
+            return go.AddComponent(type);
         }
 
-        /// <summary>For an abstract engine or plug-in type (UIRect, TMP_Text), its first concrete kind.</summary>
-        private static Type Concrete(Type type)
+        /// <summary>For an abstract engine or plug-in type a component requires (UIRect), its first
+        /// concrete kind (UIWidget), as the editor would have had the author add.</summary>
+        internal static Type Concrete(Type type)
         {
             if (type.Assembly != typeof(Placeholders).Assembly) return null;
             foreach (var t in type.Assembly.GetTypes())
