@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("UnityEngine stand-in")]
     public class NetworkTests
     {
         static byte[] ReadExactly(Socket s, int n)
@@ -143,19 +144,18 @@ namespace Tests
             subscription.OnDataChanged += (sub, key, oldValue, newValue, initial) =>
             {
                 lock (changes) changes.Add($"{key}:{oldValue}>{newValue}:{initial}");
-                if (key == 1012 && !initial) delivered.Set();
+                if (key == 1012 && Equals(newValue, 4500L)) delivered.Set();
             };
             manager.Connect("NT01", "", "922", "test", "C", $"Type=TCP:IP:P;Address=127.0.0.1:{port};TimeOut=3000;Password=", "", "");
             subscription.Subscribe(false);
             Assert.True(delivered.Wait(10000));
-            manager.Destroy();
-            server.Join(10000);
-            listener.Stop();
-
             Assert.Equal("U7", subscription.GetValueString(500));
             Assert.Equal(4500L, subscription.GetValueInt64(1012));
             Assert.Equal(4000L, subscription.GetValueInt64(1013));
             lock (changes) Assert.Contains("1012:5000>4500:False", changes);
+            manager.Destroy();
+            server.Join(10000);
+            listener.Stop();
         }
     }
 }

@@ -15,6 +15,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("UnityEngine stand-in")]
     public class OnlineMatchTests
     {
         static List<object> Act(string code, int id, params object[] fields)
@@ -96,7 +97,7 @@ namespace Tests
 
             public bool Saw(string entry)
             {
-                for (int i = 0; i < 100; i++, Thread.Sleep(100)) lock (Feed) if (Feed.Contains(entry)) return true;
+                for (int i = 0; i < 100; i++, Thread.Sleep(100)) lock (Feed) if (Feed.Any(e => e.StartsWith(entry))) return true;
                 return false;
             }
         }
@@ -127,7 +128,7 @@ namespace Tests
 
             Assert.Null(b.Call(new LeaveSeatCommand(EGameType.POLYLINE, 1, 1)));
             Assert.True(a.Saw("J:1:1"));
-            lock (a.Feed) Assert.Contains(a.Feed, e => e.StartsWith("PX:"));
+            Assert.True(a.Saw("PX:"));
             a.Net.Destroy();
             b.Net.Destroy();
         }
