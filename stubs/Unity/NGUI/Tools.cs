@@ -40,6 +40,9 @@ public static class NGUITools
     {
         var go = prefab != null ? Cloning.InstantiateUnder(prefab, parent?.transform) : new GameObject();
         if (prefab == null && parent != null) go.transform.SetParent(parent.transform, false);
+        // The callers hide a template, then use what AddChild gives them (PolyMatchView's seats):
+        // the child comes out active.
+        go.SetActive(true);
         if (parent != null) go.layer = parent.layer;
         var t = go.transform;
         t.localPosition = Vector3.zero;
