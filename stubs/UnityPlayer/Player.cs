@@ -267,6 +267,8 @@ namespace UnityPlayer
             else found = list.FirstOrDefault(c => c.Name == which) ?? list.FirstOrDefault(c => c.Name.EndsWith(which, StringComparison.Ordinal))
                 ?? list.FirstOrDefault(c => c.Name.EndsWith(which, StringComparison.OrdinalIgnoreCase));
             if (found == null) return "no clickable " + which;
+            // The press is held for the next frame, as Input.GetKey(KeyCode.Mouse0) sees a click or touch.
+            StubEngine.PressKey(KeyCode.Mouse0);
             if (found.Target is UIToggle toggle) toggle.value = !toggle.value;
             else
             {

@@ -73,6 +73,8 @@ namespace UnityPlayer
             {
                 // The magic item list's rows are MagicItemRowTemplate, each with two items.
                 match.MagicItemScrollList.TemplateWidget.gameObject.AddComponent<MagicItemRowTemplate>();
+                // Each seat's panel is set in the scene to its own seat.
+                for (int i = 0; i < match.ItemPlayerViews.Length; i++) match.ItemPlayerViews[i].SeatActive = i;
             }
         }
 
