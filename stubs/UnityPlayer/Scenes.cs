@@ -75,6 +75,8 @@ namespace UnityPlayer
                 match.MagicItemScrollList.TemplateWidget.gameObject.AddComponent<MagicItemRowTemplate>();
                 // Each seat's panel is set in the scene to its own seat.
                 for (int i = 0; i < match.ItemPlayerViews.Length; i++) match.ItemPlayerViews[i].SeatActive = i;
+                // A seat's name label sits in its name container, which the seat hides when it is left.
+                match.SeatTemplate.NameLabel.transform.SetParent(match.SeatTemplate.NameLabelContainer.transform, false);
             }
         }
 
