@@ -1,5 +1,6 @@
 // Stands in for the two game servers' processes: the command line of the stand-in.
 //   dotnet run --project stubs/GameServer -- [--http-port N] [--tcp-port N] [--port-file F] [--quiet]
+//   stdin: drop <account name> (cuts that account's link)
 using System;
 using System.IO;
 using System.Threading;
@@ -46,6 +47,20 @@ namespace GameServer
             Console.WriteLine("Game server: 127.0.0.1:" + host.TcpPort);
             Console.Out.Flush();
 
+            // Console: "drop <account name>" cuts that account's link (a lost connection).
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    var parts = line.Trim().Split(' ', 2);
+                    if (parts.Length < 2 || parts[0] != "drop") { if (line.Trim().Length > 0) Console.WriteLine("commands: drop <account name>"); continue; }
+                    bool dropped;
+                    lock (host.World.Sync) dropped = host.World.DropLink(host.World.FindByName(parts[1]));
+                    if (!dropped) Console.WriteLine("no link of " + parts[1]);
+                }
+            }) { IsBackground = true, Name = "stdin" }.Start();
+
             var done = new ManualResetEventSlim();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (s, e) => done.Set();
@@ -59,6 +74,7 @@ namespace GameServer
             w.WriteLine("GameServer [--http-port N (8082)] [--tcp-port N (4430)] [--port-file F] [--quiet]");
             w.WriteLine("  One program on 127.0.0.1 for the master web server (…/MyWF.aspx) and the TCP game server.");
             w.WriteLine("  Port 0 lets the OS pick; --port-file writes the ports bound (http=, tcp=, url=).");
+            w.WriteLine("  stdin: drop <account name> cuts that account's link to the game server.");
         }
     }
 }

@@ -200,6 +200,17 @@ namespace GameServer
             return a;
         }
 
+        /// <summary>Cuts the account's game-server link without a word, as a lost connection or a
+        /// restarted server would; false when it has none.</summary>
+        public bool DropLink(Account a)
+        {
+            var s = a == null ? null : a.Session;
+            if (s == null) return false;
+            Write("core#" + s.Id + ": link of " + a.Name + " dropped");
+            s.Abort();
+            return true;
+        }
+
         /// <summary>Accounts by experience, then chips (the top-rank order; rank = index + 1).</summary>
         public List<Account> Ranking()
         {

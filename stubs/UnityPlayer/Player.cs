@@ -69,6 +69,7 @@ namespace UnityPlayer
             StubEngine.Placeholders = true;
             StubEngine.BuildScene = Scenes.Build;
             StubEngine.ResourceLoader = Scenes.LoadResource;
+            StubEngine.PlaceholderComponentAdded = Scenes.WireInput;
             if (options.Log && !s_Logging)
             {
                 s_Logging = true;
@@ -194,7 +195,9 @@ namespace UnityPlayer
             foreach (var line in screen.Split('\n'))
             {
                 var key = line.Split(':')[0];
-                if (!labels.ContainsKey(key)) labels[key] = line.TrimEnd('\r');
+                // Labels of one name (rows, tooltips) are told apart by their order.
+                for (int n = 2; labels.ContainsKey(key); n++) key = line.Split(':')[0] + "#" + n;
+                labels[key] = line.TrimEnd('\r');
             }
             string result = null;
             if (head != _lastHead) result = screen;

@@ -2,7 +2,8 @@
 // UI Root (UIRoot, UIPanel) holding the scene's root view, whose serialized fields are blank
 // placeholders; "App" also holds what the code needs there and never creates (UnityThread, AppView
 // with its AudioSource, Purchaser, an object named MyTextureManager); Home and Play hold the
-// settings controller. A Resources prefab is a blank placeholder panel.
+// settings controller, Login its remember check box; inputs and check boxes are wired to an
+// InputValueManager. A Resources prefab is a blank placeholder panel.
 using System;
 using System.Collections.Generic;
 using com.melnezo.garvibex.core.client.unity.threading;
@@ -16,6 +17,7 @@ using com.melnezo.garvibex.unity.shop;
 using com.melnezo.garvibex.unity.table;
 using com.melnezo.garvibex.unity.top;
 using com.melnezo.garvibex.unity.widgets;
+using com.melnezo.garvibex.unity.widgets.input;
 using com.melnezo.garvibex.unity.widgets.list;
 using UnityEngine;
 
@@ -69,6 +71,11 @@ namespace UnityPlayer
                 list.WrapContent.transform.SetParent(list.ScrollView.transform, false);
                 list.TemplateWidget.transform.SetParent(list.WrapContent.transform, false);
             }
+            if (view is LoginView login)
+            {
+                // The remember-password check box: the code reads only its value (InputValueManager).
+                login._chbLoginRemember.AddComponent<UIToggle>();
+            }
             if (view is PolyMatchView match)
             {
                 // The magic item list's rows are MagicItemRowTemplate, each with two items.
@@ -78,6 +85,14 @@ namespace UnityPlayer
                 // A seat's name label sits in its name container, which the seat hides when it is left.
                 match.SeatTemplate.NameLabel.transform.SetParent(match.SeatTemplate.NameLabelContainer.transform, false);
             }
+        }
+
+        /// <summary>StubEngine.PlaceholderComponentAdded: as in the game's scenes and prefabs, every
+        /// input's and check box's change goes to an InputValueManager, code-set values too.</summary>
+        public static void WireInput(Component c)
+        {
+            if (c is UIInput input) input.onChange.Add(new EventDelegate(c.gameObject.AddComponent<InputValueManager>().OnInputValueChanged));
+            else if (c is UIToggle toggle) toggle.onChange.Add(new EventDelegate(c.gameObject.AddComponent<InputValueManager>().OnCheckBoxValueChanged));
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -68,6 +68,7 @@ namespace UnityEngine
             m_Components.Add(c);
             if (m_Placeholder) StubEngine.FillSerializedFields(c);
             if (c is MonoBehaviour mb) StubEngine.Track(mb);
+            if (m_Placeholder) StubEngine.PlaceholderComponentAdded?.Invoke(c);
             return c;
         }
 

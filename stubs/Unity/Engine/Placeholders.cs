@@ -19,6 +19,10 @@ namespace UnityEngine
 
         public static bool IsPlaceholder(GameObject go) { return go != null && go.m_Placeholder; }
 
+        /// <summary>Called with each component a placeholder gets, so the host can wire it as the
+        /// scene's author would have (an input's onChange, say); Reset clears it.</summary>
+        public static Action<Component> PlaceholderComponentAdded;
+
         /// <summary>Gives every null serialized field (public, or [SerializeField]) of a GameObject or
         /// Component type a blank placeholder child named after the field (a null array of them gets
         /// four, one per seat of a table); a field of one of the game's own component types that a

@@ -125,6 +125,7 @@ namespace UnityEngine
             QuitRequested = false;
             s_Quitting = false;
             Placeholders = false;
+            PlaceholderComponentAdded = null;
         }
 
         // ---- internals used by the other stand-in types ----

@@ -640,7 +640,6 @@ namespace com.melnezo.garvibex.unity.common.model
                     var nExpVal = responseData.GetInt64(indexName++, long.MinValue);
                     var nAvatarId = responseData.GetInt64(indexName++, long.MinValue);
                     var favoriteGame2 = responseData.GetString<short, object>(indexName++);
-                    BuildProfile();
 
                     // Login local cls:
                     try
@@ -661,6 +660,9 @@ namespace com.melnezo.garvibex.unity.common.model
                     {
                         ExceptionManager.ProcessException(ex);
                     }
+                    // Queued before the view's success, which leaves the scene and drops this
+                    // presenter's tasks still waiting.
+                    BuildProfile();
 
                     // Done Core: Connnect to Ext Network if needed
                     if (IsUseExtNetwork)
