@@ -136,17 +136,21 @@ namespace com.melnezo.garvibex.core.client.network
                 if (IsDestroyed) throw new MyException("MY ERROR: cannot ExecuteCommand this network manager={0} since it has been destroyed already.", GetServiceIDDebug());
                 if (NetworkService == null) throw new MyException("MY ERROR: cannot Execute command in this network manager={0} since NetworkService=null.", GetServiceIDDebug());
              
-                int seq = NetworkService.SendCommand(command);
+                // Sent and recorded under the lock the reply's handler takes, so a reply that comes
+                // back before the command is recorded still finds it.
+                lock (_mapClientSequenceToCommand) {
+                    int seq = NetworkService.SendCommand(command);
 
-                // A sequence of zero or less means the send failed; the callback gets
-                // RESULT_CODE_NETWORK_ERROR (int.MinValue) at once and nothing is tracked.
-                if (seq > 0) {
-                    // A duplicate sequence fails TryAdd; the new command is then never tracked and
-                    // its callback never runs.
-                    bool isSuccess = _mapClientSequenceToCommand.TryAdd(seq, new InternalCommandData(command, callback));
-                    DebugManager.Assert(isSuccess, "MY ERROR: failed to add command to _mapClientSequenceToCommand in AbstractNetworkManager");
-                } else {
-                    OnServerResponse(RESULT_CODE_NETWORK_ERROR, null, command, null, callback);
+                    // A sequence of zero or less means the send failed; the callback gets
+                    // RESULT_CODE_NETWORK_ERROR (int.MinValue) at once and nothing is tracked.
+                    if (seq > 0) {
+                        // A duplicate sequence fails TryAdd; the new command is then never tracked and
+                        // its callback never runs.
+                        bool isSuccess = _mapClientSequenceToCommand.TryAdd(seq, new InternalCommandData(command, callback));
+                        DebugManager.Assert(isSuccess, "MY ERROR: failed to add command to _mapClientSequenceToCommand in AbstractNetworkManager");
+                    } else {
+                        OnServerResponse(RESULT_CODE_NETWORK_ERROR, null, command, null, callback);
+                    }
                 }
             } catch (Exception e) {
                 ExceptionManager.ProcessException(e);
@@ -243,11 +247,13 @@ namespace com.melnezo.garvibex.core.client.network
 
 
                         InternalCommandData data = null;
-                        if (!_mapClientSequenceToCommand.ContainsKey(clientSequence)) {
-                            continue;
-                        }
+                        lock (_mapClientSequenceToCommand) {
+                            if (!_mapClientSequenceToCommand.ContainsKey(clientSequence)) {
+                                continue;
+                            }
 
-                        _mapClientSequenceToCommand.TryRemove(clientSequence, out data);
+                            _mapClientSequenceToCommand.TryRemove(clientSequence, out data);
+                        }
                         if (data == null) { 
                             continue;
                         }
