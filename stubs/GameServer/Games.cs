@@ -158,12 +158,13 @@ namespace GameServer
             LeaveTable(_w, s);
         }
 
-        /// <summary>V: "accCode|rank|accName|avatarIdx|level|exp|matchCount|matchWin", best first. The client
-        /// draws the list only when it has 20 rows or more (TopView.OnGetTopSuccess).</summary>
+        /// <summary>V: "accCode|rank|accName|avatarIdx|level|exp|matchCount|matchWin", best first, the rank
+        /// counted from 0 (TopItemTemplate shows it plus 1). The client draws the list only when it has 20
+        /// rows or more (TopView.OnGetTopSuccess).</summary>
         private void Top(Dictionary<short, object> r)
         {
             r[300] = _w.Ranking().Take(TopRows).Select((a, i) => string.Join("|",
-                a.Code, i + 1, a.Name, a.Avatar, a.Level, a.Exp, a.MatchCount, a.MatchWin)).ToList();
+                a.Code, i, a.Name, a.Avatar, a.Level, a.Exp, a.MatchCount, a.MatchWin)).ToList();
         }
 
         private Table FindTable(IDictionary<short, object> m)

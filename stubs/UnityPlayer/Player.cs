@@ -40,12 +40,15 @@ namespace UnityPlayer
 
     public sealed class Player
     {
-        /// <summary>Handler names a scene wires to buttons (On…Click/On…Clicked, myClick, OnItemClick);
-        /// not those the code itself calls, nor the settings handlers wired to the toggles.</summary>
+        /// <summary>Handler names a scene wires to buttons (On…Click/On…Clicked, myClick, OnItemClick,
+        /// the Shop's tabs); not those the code itself calls, nor the settings handlers wired to the
+        /// toggles, nor the server row's, wired to its change button (a UIEventTrigger).</summary>
         private static readonly Regex HandlerName = new Regex("^[A-Za-z0-9]*Click(ed)?$");
+        private static readonly HashSet<string> Wired = new HashSet<string> { "ShopView.OnShowBuyCharacter", "ShopView.OnShowBuyGold" };
         private static readonly HashSet<string> NotWired = new HashSet<string>
         {
             "MagicItemTemplate.OnItemClicked", "SettingController.OnButtonMusicClick", "SettingController.OnButtonMusicSounds",
+            "SeverItemTemplate.OnClicked",
         };
 
         private static bool s_Logging;
@@ -228,11 +231,18 @@ namespace UnityPlayer
                     target.Add(new Clickable { Name = c.name + " (toggle)", Target = c });
                     continue;
                 }
+                if (c is UIEventTrigger trigger)
+                {
+                    // A button the scene wires to its handlers through the trigger (with an argument, say).
+                    if (trigger.onClick.Count > 0)
+                        target.Add(new Clickable { Name = ObjectName(c) + "UIEventTrigger.OnClick", Target = c, Method = typeof(UIEventTrigger).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic) });
+                    continue;
+                }
                 var type = c.GetType();
                 if (type.Assembly == typeof(GameObject).Assembly || !Clickable(c)) continue;
                 foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (m.ReturnType != typeof(void) || m.GetParameters().Length != 0 || !HandlerName.IsMatch(m.Name)) continue;
+                    if (m.ReturnType != typeof(void) || m.GetParameters().Length != 0 || !(HandlerName.IsMatch(m.Name) || Wired.Contains(type.Name + "." + m.Name))) continue;
                     if (m.DeclaringType.Assembly == typeof(GameObject).Assembly || NotWired.Contains(m.DeclaringType.Name + "." + m.Name)) continue;
                     target.Add(new Clickable { Name = ObjectName(c) + type.Name + "." + m.Name, Target = c, Method = m });
                 }

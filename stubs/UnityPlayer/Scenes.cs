@@ -2,8 +2,9 @@
 // UI Root (UIRoot, UIPanel) holding the scene's root view, whose serialized fields are blank
 // placeholders; "App" also holds what the code needs there and never creates (UnityThread, AppView
 // with its AudioSource, Purchaser, an object named MyTextureManager); Home and Play hold the
-// settings controller, Login its remember check box; inputs and check boxes are wired to an
-// InputValueManager. A Resources prefab is a blank placeholder panel.
+// settings controller, Login its remember check box, Sever its region button, Shop its item cells;
+// inputs and check boxes are wired to an InputValueManager. A Resources prefab is a blank
+// placeholder panel (the table creator's holds its TablesCreator, its slider wired).
 using System;
 using System.Collections.Generic;
 using com.melnezo.garvibex.core.client.unity.threading;
@@ -71,6 +72,7 @@ namespace UnityPlayer
                 list.WrapContent.transform.SetParent(list.ScrollView.transform, false);
                 list.TemplateWidget.transform.SetParent(list.WrapContent.transform, false);
             }
+            Lobby(view);
             if (view is LoginView login)
             {
                 // The remember-password check box: the code reads only its value (InputValueManager).
@@ -84,6 +86,47 @@ namespace UnityPlayer
                 for (int i = 0; i < match.ItemPlayerViews.Length; i++) match.ItemPlayerViews[i].SeatActive = i;
                 // A seat's name label sits in its name container, which the seat hides when it is left.
                 match.SeatTemplate.NameLabel.transform.SetParent(match.SeatTemplate.NameLabelContainer.transform, false);
+            }
+        }
+
+        /// <summary>What the lobby scenes hold besides their views' fields: a row template a view
+        /// copies into its grid is a prefab, not a part of the scene. The Sever scene's list grid sits
+        /// in the list body; its region button carries its group id (the one the code names, in
+        /// LoginView's sample location) and calls ItemGroupClicked with it; a server row's change
+        /// button calls the row's OnClicked. The Shop's cells carry the item ids and prices
+        /// ShopView.BuildItem knows.</summary>
+        private static void Lobby(MonoBehaviour view)
+        {
+            foreach (var name in new[] { "RoomTemplate", "TableTemplate", "SeverItemTemplate", "TopItemTemplate" })
+                (view.GetType().GetField(name)?.GetValue(view) as GameObject)?.SetActive(false);
+            if (view is SeverView sever)
+            {
+                sever.GridContain.transform.SetParent(sever.BodyListSever.transform, false);
+                var region = sever.GroubItems[0];
+                for (int i = 1; i < sever.GroubItems.Length; i++) UnityEngine.Object.Destroy(sever.GroubItems[i].gameObject);
+                sever.GroubItems = new[] { region };
+                region.GroupID = region.name = "ASIAPACIFIC";
+                region.transform.SetParent(sever.BodyMap.transform, false);
+                EventDelegate.Set(region.gameObject.AddComponent<UIEventTrigger>().onClick, () => sever.ItemGroupClicked(region.GroupID));
+                var row = sever.SeverItemTemplate.GetComponent<SeverItemTemplate>();
+                EventDelegate.Set(row.buttonChaneSever.GetComponent<UIEventTrigger>().onClick, row.OnClicked);
+            }
+            if (view is ShopView shop)
+            {
+                foreach (var (id, gold) in new[] { ("iap.usd.1", 40000L), ("iap.usd.2", 85000L), ("iap.usd.5", 240000L), ("iap.usd.10", 500000L) })
+                {
+                    var cell = Child(shop.GoldWidget, id).AddComponent<GoldItemTemplate>();
+                    cell.ItemID = id;
+                    cell.Gold = gold;
+                    Child(cell.gameObject, "Gold").AddComponent<UILabel>().text = gold.ToString();
+                }
+                foreach (var (id, price) in new[] { ("10000", 10000L), ("10001", 50000L), ("10002", 50000L) })
+                {
+                    var cell = Child(shop.CharacterWidget, id).AddComponent<AvatarItemTemplate>();
+                    cell.ItemID = id;
+                    cell.PriceGold = price;
+                    Child(cell.gameObject, "Price").AddComponent<UILabel>().text = price.ToString();
+                }
             }
         }
 
@@ -116,12 +159,19 @@ namespace UnityPlayer
         }
 
         /// <summary>StubEngine.ResourceLoader: a prefab is a blank placeholder panel (every prefab the
-        /// game loads is a dialog, a dialog body or a panel); other assets are blank.</summary>
+        /// game loads is a dialog, a dialog body or a panel); other assets are blank. The table
+        /// creator's slider is wired in its prefab to TablesCreator.OnMoneySliderValueChanged.</summary>
         public static UnityEngine.Object LoadResource(string path, Type type)
         {
             var asset = StubEngine.DefaultResourceLoad(path, type);
             var prefab = asset as GameObject ?? (asset as Component)?.gameObject;
             if (prefab != null && prefab.GetComponents<UIPanel>().Length == 0) prefab.AddComponent<UIPanel>();
+            if (prefab != null && path.Replace('\\', '/').EndsWith("/TableCreationWidget") && prefab.GetComponents<TablesCreator>().Length == 0)
+            {
+                // The table creator's slider reports each move to it.
+                var creator = prefab.AddComponent<TablesCreator>();
+                EventDelegate.Set(creator._sliderMoney.onChange, creator.OnMoneySliderValueChanged);
+            }
             return asset;
         }
     }
