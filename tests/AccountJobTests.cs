@@ -18,30 +18,13 @@ namespace Tests
     /// against the stand-in server on free local ports: typed into the inputs by name and clicked on
     /// the handlers a scene wires, with what the screen shows and what the server saw.</summary>
     [Collection("UnityEngine stand-in")]
-    public class AccountJobTests : IDisposable
+    public class AccountJobTests : PlayerTestBase
     {
-        private readonly string _savedDataPath = Environment.GetEnvironmentVariable(Application.PersistentDataPathVariable);
-        private readonly string _store = Path.Combine(Path.GetTempPath(), "account-" + Guid.NewGuid().ToString("N"));
-        private readonly GameServer.ServerHost _host = new GameServer.ServerHost();
-        private readonly List<string> _serverLog = new List<string>();
         private Player _player;
 
-        public AccountJobTests()
+        public AccountJobTests() : base(true)
         {
-            Directory.CreateDirectory(_store);
-            _host.Log = line => { lock (_serverLog) _serverLog.Add(line); };
-            _host.Start(0, 0);
             _player = StartGame();
-        }
-
-        public void Dispose()
-        {
-            StubEngine.Reset();
-            StubEngine.BuildScene = null;
-            StubEngine.ResourceLoader = StubEngine.DefaultResourceLoad;
-            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, _savedDataPath);
-            _host.Stop();
-            Directory.Delete(_store, true);
         }
 
         /// <summary>The game started afresh: what a new process holds in RAM (no minimum version
@@ -50,7 +33,7 @@ namespace Tests
         {
             CMyGlobalData.Server_strMinClientVersionCode = null;
             CMyGlobalData.Client_bIsDaXemHelp = false;
-            return Player.Start(new PlayerOptions { MasterUrl = _host.MasterUrl, DataPath = _store });
+            return StartPlayer(_host.MasterUrl);
         }
 
         private GameServer.Account Account(string name, string password, string email = null)
@@ -61,11 +44,6 @@ namespace Tests
         private bool ServerSaw(string text)
         {
             return ServerCount(text) > 0;
-        }
-
-        private int ServerCount(string text)
-        {
-            lock (_serverLog) return _serverLog.Count(l => l.Contains(text));
         }
 
         private int ServerLines()

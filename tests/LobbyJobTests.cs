@@ -24,35 +24,17 @@ namespace Tests
     /// logged in through the Login scene; then the handlers a scene wires are clicked and the inputs
     /// typed into, and what the screen shows and what the server holds are checked.</summary>
     [Collection("UnityEngine stand-in")]
-    public class LobbyJobTests : IDisposable
+    public class LobbyJobTests : PlayerTestBase
     {
-        private readonly string _savedDataPath = Environment.GetEnvironmentVariable(Application.PersistentDataPathVariable);
-        private readonly string _store = Path.Combine(Path.GetTempPath(), "lobby-" + Guid.NewGuid().ToString("N"));
-        private readonly GameServer.ServerHost _host = new GameServer.ServerHost();
-        private readonly List<string> _serverLog = new List<string>();
         private readonly Stopwatch _sinceClick = Stopwatch.StartNew();
         private readonly Player _player;
 
-        public LobbyJobTests()
+        public LobbyJobTests() : base(true)
         {
-            Directory.CreateDirectory(_store);
-            _host.Log = line => { lock (_serverLog) _serverLog.Add(line); };
-            _host.Start(0, 0);
             CMyGlobalData.Server_strMinClientVersionCode = null;
-            _player = Player.Start(new PlayerOptions { MasterUrl = _host.MasterUrl, DataPath = _store });
+            _player = StartPlayer(_host.MasterUrl);
             // A player who has won the first offline stage may go online (HomeView's help check).
             LocalStorage.SetInt32("LS_HOME_OS", 0, true);
-        }
-
-        public void Dispose()
-        {
-            UnityEngine.Purchasing.StubStore.PurchasesPaid = false;
-            StubEngine.Reset();
-            StubEngine.BuildScene = null;
-            StubEngine.ResourceLoader = StubEngine.DefaultResourceLoad;
-            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, _savedDataPath);
-            _host.Stop();
-            Directory.Delete(_store, true);
         }
 
         // ---- the player's hands and eyes ----
@@ -115,11 +97,6 @@ namespace Tests
         private string ServerLog()
         {
             lock (_serverLog) return string.Join(Environment.NewLine, _serverLog.Skip(Math.Max(0, _serverLog.Count - 8)));
-        }
-
-        private int ServerCount(string text)
-        {
-            lock (_serverLog) return _serverLog.Count(l => l.Contains(text));
         }
 
         private GameServer.Account Account(string name)

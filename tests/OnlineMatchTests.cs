@@ -132,38 +132,5 @@ namespace Tests
             a.Net.Destroy();
             b.Net.Destroy();
         }
-
-        [Fact]
-        public void OnThePlaySceneEachSeatPanelAsksForItsOwnSeatAndAClickHoldsThePointer()
-        {
-            var saved = Environment.GetEnvironmentVariable(UnityEngine.Application.PersistentDataPathVariable);
-            var store = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "seats-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(store);
-            var asked = new List<int>();
-            try
-            {
-                var player = UnityPlayer.Player.Start(new UnityPlayer.PlayerOptions { DataPath = store, MasterUrl = "http://127.0.0.1:1/MyWF.aspx" });
-                Assert.True(player.WaitUntil(() => player.CurrentScene == "Home", 5));
-                com.melnezo.garvibex.core.client.unity.SceneManagerUtils.GotoScene("Play", true, false,
-                    new PolyMatchData { MatchType = EMatchType.FREE_FOR_ALL, TableNo = "LTGY.1.1", RoomID = 1, TableID = 1, SmallBlind = 10L });
-                Assert.True(player.WaitUntil(() => player.CurrentScene == "Play", 5));
-                com.melnezo.garvibex.core.share.signal.SignalManager.GetSignal<TakeseatEventSignalArgs>().AddListener(args => asked.Add(args[0].nSeatNo));
-
-                player.Click("ItemPlayerViews1 PolyMatchItemPlayerView.OnClicked");
-                player.RunFrames(1);
-                // The ping goes out only while the pointer is held (PolyMatchView.Update).
-                Assert.True(UnityEngine.Input.GetKey(UnityEngine.KeyCode.Mouse0));
-                player.Click("ItemPlayerViews3 PolyMatchItemPlayerView.OnClicked");
-                Assert.Equal(new[] { 1, 3 }, asked);
-            }
-            finally
-            {
-                UnityEngine.StubEngine.Reset();
-                UnityEngine.StubEngine.BuildScene = null;
-                UnityEngine.StubEngine.ResourceLoader = UnityEngine.StubEngine.DefaultResourceLoad;
-                Environment.SetEnvironmentVariable(UnityEngine.Application.PersistentDataPathVariable, saved);
-                System.IO.Directory.Delete(store, true);
-            }
-        }
     }
 }

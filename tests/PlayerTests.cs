@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.melnezo.garvibex.core.client.unity;
@@ -18,25 +19,13 @@ namespace Tests
     /// scene, and the answers of the win and lose dialogs. The deal, held by the expiry check in the
     /// path search, is never waited for.</summary>
     [Collection("UnityEngine stand-in")]
-    public class PlayerTests : IDisposable
+    public class PlayerTests : PlayerTestBase
     {
-        private readonly string _savedDataPath = Environment.GetEnvironmentVariable(Application.PersistentDataPathVariable);
-        private readonly string _store = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         private readonly Player _player;
 
-        public PlayerTests()
+        public PlayerTests() : base(false)
         {
-            Directory.CreateDirectory(_store);
-            _player = Player.Start(new PlayerOptions { DataPath = _store, MasterUrl = "http://127.0.0.1:1/MyWF.aspx" });
-        }
-
-        public void Dispose()
-        {
-            StubEngine.Reset();
-            StubEngine.BuildScene = null;
-            StubEngine.ResourceLoader = StubEngine.DefaultResourceLoad;
-            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, _savedDataPath);
-            Directory.Delete(_store, true);
+            _player = StartPlayer("http://127.0.0.1:1/MyWF.aspx");
         }
 
         private T Dialog<T>() where T : DialogBody
@@ -180,6 +169,24 @@ namespace Tests
                 Assert.Equal(0, InPlay().MapType);
             }
             Assert.Fail("no win led to the next stage");
+        }
+
+        [Fact]
+        public void OnThePlaySceneEachSeatPanelAsksForItsOwnSeatAndAClickHoldsThePointer()
+        {
+            var asked = new List<int>();
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Home", 5));
+            SceneManagerUtils.GotoScene("Play", true, false,
+                new PolyMatchData { MatchType = EMatchType.FREE_FOR_ALL, TableNo = "LTGY.1.1", RoomID = 1, TableID = 1, SmallBlind = 10L });
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Play", 5));
+            SignalManager.GetSignal<TakeseatEventSignalArgs>().AddListener(args => asked.Add(args[0].nSeatNo));
+
+            _player.Click("ItemPlayerViews1 PolyMatchItemPlayerView.OnClicked");
+            _player.RunFrames(1);
+            // The ping goes out only while the pointer is held (PolyMatchView.Update).
+            Assert.True(Input.GetKey(KeyCode.Mouse0));
+            _player.Click("ItemPlayerViews3 PolyMatchItemPlayerView.OnClicked");
+            Assert.Equal(new[] { 1, 3 }, asked);
         }
     }
 }

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityPlayer;
+
+namespace Tests
+{
+    /// <summary>One run of the player for a test: its stored data in a folder of its own and, where
+    /// the test asks for it, the stand-in server on free local ports with what it logs. All of it is
+    /// undone afterwards. Tests that drive the engine join the collection "UnityEngine stand-in".</summary>
+    public abstract class PlayerTestBase : IDisposable
+    {
+        private readonly string _savedDataPath = Environment.GetEnvironmentVariable(Application.PersistentDataPathVariable);
+        protected readonly string _store = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        protected readonly GameServer.ServerHost _host;
+        protected readonly List<string> _serverLog = new List<string>();
+
+        protected PlayerTestBase(bool withServer)
+        {
+            Directory.CreateDirectory(_store);
+            if (!withServer) return;
+            _host = new GameServer.ServerHost();
+            _host.Log = line => { lock (_serverLog) _serverLog.Add(line); };
+            _host.Start(0, 0);
+        }
+
+        protected Player StartPlayer(string masterUrl)
+        {
+            return Player.Start(new PlayerOptions { MasterUrl = masterUrl, DataPath = _store });
+        }
+
+        protected int ServerCount(string text)
+        {
+            lock (_serverLog) return _serverLog.Count(l => l.Contains(text));
+        }
+
+        public virtual void Dispose()
+        {
+            UnityEngine.Purchasing.StubStore.PurchasesPaid = false;
+            StubEngine.Reset();
+            StubEngine.BuildScene = null;
+            StubEngine.ResourceLoader = StubEngine.DefaultResourceLoad;
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, _savedDataPath);
+            _host?.Stop();
+            Directory.Delete(_store, true);
+        }
+    }
+}
