@@ -164,7 +164,7 @@ namespace Tests
             Assert.Null(MyProfile.Get(0));
             // Login disconnects the game server's link.
             Assert.True(_player.WaitUntil(() => ServerCount(": closed") > closed, 5));
-            Assert.Contains("label: PLAYER04", _player.Labels());
+            Assert.Contains("txtLoginAccountName: [PLAYER04]", _player.Labels());
         }
 
         [Fact]

@@ -153,15 +153,19 @@ namespace UnityPlayer
             return null;
         }
 
-        /// <summary>Visible labels (active UILabel and TMP texts that are not empty) as "name: text",
-        /// those of the scene (dialog == null) or of one dialog.</summary>
+        /// <summary>Visible labels (active UILabel and TMP texts that are not empty, check boxes and
+        /// inputs by their values) as "name: text", those of the scene (dialog == null) or of one
+        /// dialog.</summary>
         public IReadOnlyList<string> Labels(DialogBase dialog = null)
         {
             var list = new List<string>();
+            var inputLabels = new HashSet<UILabel>(Live<UIInput>().Select(i => i.label).Where(l => l != null));
             foreach (var c in Live<MonoBehaviour>())
             {
+                if (c is UILabel shown && inputLabels.Contains(shown)) continue;
                 string text = c is UILabel l ? l.text : c is TMPro.TMP_Text t ? t.text : null;
                 if (c is UIToggle toggle && c.isActiveAndEnabled) text = toggle.value ? "[x]" : "[ ]";
+                if (c is UIInput input && c.isActiveAndEnabled) text = "[" + input.value + "]";
                 if (string.IsNullOrEmpty(text) || DialogOf(c) != dialog) continue;
                 list.Add(c.name + ": " + text.Replace("\r", "").Replace("\n", " / "));
             }
