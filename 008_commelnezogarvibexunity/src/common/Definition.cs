@@ -55,16 +55,6 @@ namespace com.melnezo.garvibex.unity.common {
         public const String SCENE_SEVER = "Sever";
 
         /// <summary>
-        /// The same scene names under the names the table view uses.
-        /// </summary>
-        public const String SCENE_NAME_LOGIN = SCENE_LOGIN;
-        public const String SCENE_NAME_ROOM = SCENE_ROOM;
-        public const String SCENE_NAME_PLAY = SCENE_PLAY;
-        public const String SCENE_NAME_SHOP = SCENE_SHOP;
-        public const String SCENE_NAME_TOP = SCENE_TOP;
-        public const String SCENE_NAME_SEVER = SCENE_SEVER;
-
-        /// <summary>
         /// Frames per second the client asks of the engine (vSync is off).
         /// </summary>
         public const int Frame_Rate = 60;

@@ -274,7 +274,7 @@ namespace com.melnezo.garvibex.unity.table
             try
             {
                 WaitingPanel.Hide();
-                SceneManagerUtils.GotoScene(Definition.SCENE_NAME_PLAY, true, false, new PolyMatchData()
+                SceneManagerUtils.GotoScene(Definition.SCENE_PLAY, true, false, new PolyMatchData()
                 {
                     MatchType = EMatchType.FREE_FOR_ALL,
                     RoomID = _roomID,
@@ -298,7 +298,7 @@ namespace com.melnezo.garvibex.unity.table
             if (!AppView.HasClick()) return;
             SeverData data = new SeverData();
             data = data.Set(SceneManagerUtils.CurrentSceneName, _RomData);
-            SceneManagerUtils.GotoScene(Definition.SCENE_NAME_SEVER, true, true, data);
+            SceneManagerUtils.GotoScene(Definition.SCENE_SEVER, true, true, data);
         }
 
         private void OnTableCreationDialogClosed(int ret, object data)
@@ -375,7 +375,7 @@ namespace com.melnezo.garvibex.unity.table
 
             ShopData data = new ShopData();
             data = data.Set(SceneManagerUtils.CurrentSceneName, _RomData);
-            SceneManagerUtils.GotoScene(Definition.SCENE_NAME_SHOP, true, true, data);
+            SceneManagerUtils.GotoScene(Definition.SCENE_SHOP, true, true, data);
         }
 
         public void OnTopRankButtonClicked()
@@ -384,12 +384,12 @@ namespace com.melnezo.garvibex.unity.table
 
             TopData data = new TopData();
             data = data.Set(SceneManagerUtils.CurrentSceneName, _RomData);
-            SceneManagerUtils.GotoScene(Definition.SCENE_NAME_TOP, true, true, data);
+            SceneManagerUtils.GotoScene(Definition.SCENE_TOP, true, true, data);
         }
 
         public void OnBackButtonClicked()
         {
-            SceneManagerUtils.GotoScene(Definition.SCENE_NAME_ROOM, true, true);
+            SceneManagerUtils.GotoScene(Definition.SCENE_ROOM, true, true);
         }
 
         public void OnCreateTableButtonClick()
@@ -663,7 +663,7 @@ namespace com.melnezo.garvibex.unity.table
             AppView.MyShowTextBox(true, "Inform", "Change Password Ok!");
             // After a successful change the player is sent to login, so they must sign in with the
             // new password.
-            SceneManagerUtils.GotoScene(Definition.SCENE_NAME_LOGIN, true, true);
+            SceneManagerUtils.GotoScene(Definition.SCENE_LOGIN, true, true);
         }
 
         /// Xử lý khởi tạo màn hình change pass!
