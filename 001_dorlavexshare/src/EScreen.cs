@@ -26,16 +26,13 @@ namespace dorlavex.share
 
         /// <summary>
         /// The game's own screen names: new values for App, Home, Login, the lobby screens (rooms,
-        /// tables, top ranks), the play table (COMPONENT) and popups; the rest name screens above.
+        /// tables, top ranks), the play table (COMPONENT) and popups.
         /// </summary>
         App = 13,
         Home = 14,
         Login = 15,
         LOBBY = 16,
         COMPONENT = 17,
-        popup = 18,
-        none = None,
-        SHOP = CuaHang,
-        SEVER = SanhServer
+        popup = 18
     }
 }

@@ -26,7 +26,7 @@ namespace com.melnezo.garvibex.unity.sever
     {
         public SeverPresenter() : base()
         {
-            this._screen = EScreen.SEVER;
+            this._screen = EScreen.SanhServer;
         }
 
         private List<ItemData> _ListServers;

@@ -21,7 +21,7 @@ namespace com.melnezo.garvibex.unity.shop
     {
         public ShopPresenter()
         {
-            this._screen = EScreen.SHOP;
+            this._screen = EScreen.CuaHang;
         }
 
         public override void InitAwake(object sceneData)

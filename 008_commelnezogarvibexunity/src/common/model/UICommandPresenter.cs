@@ -19,7 +19,7 @@ namespace com.melnezo.garvibex.unity.common.model
 		/// <summary>
 		/// Subclasses set this; none and popup are never tracked.
 		/// </summary>
-		protected EScreen _screen = EScreen.none;
+		protected EScreen _screen = EScreen.None;
 		protected EGameType _gameTypeToTrackAnalytics = EGameType.ALL;
 		private DateTime _startTime;
 		private string _userID;
@@ -60,7 +60,7 @@ namespace com.melnezo.garvibex.unity.common.model
             try
             {
                 // Tracking failures are caught here so base.Destroy below always runs.
-                if (_screen != EScreen.none && _screen != EScreen.popup)
+                if (_screen != EScreen.None && _screen != EScreen.popup)
                 {
                     ////////////////////////////
                     /// Track
