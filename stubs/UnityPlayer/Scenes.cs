@@ -131,11 +131,15 @@ namespace UnityPlayer
         }
 
         /// <summary>StubEngine.PlaceholderComponentAdded: as in the game's scenes and prefabs, every
-        /// input's and check box's change goes to an InputValueManager, code-set values too.</summary>
+        /// input's and check box's change goes to an InputValueManager, code-set values too, and a
+        /// texture widget's loading spinner sits in a container of its own, which the widget hides
+        /// with it once its image is in.</summary>
         public static void WireInput(Component c)
         {
             if (c is UIInput input) input.onChange.Add(new EventDelegate(c.gameObject.AddComponent<InputValueManager>().OnInputValueChanged));
             else if (c is UIToggle toggle) toggle.onChange.Add(new EventDelegate(c.gameObject.AddComponent<InputValueManager>().OnCheckBoxValueChanged));
+            else if (c is TextureWidget texture && texture.SpriteWaiting != null)
+                texture.SpriteWaiting.transform.SetParent(Child(c.gameObject, "Waiting").transform, false);
         }
 
         private static GameObject Child(GameObject parent, string name)
