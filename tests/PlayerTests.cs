@@ -172,6 +172,34 @@ namespace Tests
         }
 
         [Fact]
+        public void HelpOpensTheHelpVideosAddress()
+        {
+            ToHome();
+            var output = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try { Assert.StartsWith("clicked", _player.Click("HomeView.OnHelpButtonClicked")); }
+            finally { Console.SetOut(output); }
+            Assert.Contains("[OpenURL] https://youtu.be/", written.ToString());
+        }
+
+        [Fact]
+        public void SettingsShowTheTogglesAndKeepMusicAndSoundOff()
+        {
+            ToHome();
+            Assert.DoesNotContain(_player.List(), c => c.Name.StartsWith("TogleMusic"));
+            _player.Click("SettingController.OnbuttonSetingClicked");
+
+            Assert.StartsWith("clicked", _player.Click("TogleMusic (toggle)"));
+            Assert.StartsWith("clicked", _player.Click("TogleSound (toggle)"));
+            Assert.Equal(0, LocalStorage.GetInt32("LSO_BGMusic", 1));
+            Assert.Equal(0, LocalStorage.GetInt32("LSO_SSound", 1));
+
+            _player.Click("SettingController.OnbuttonSetingClicked");
+            Assert.DoesNotContain(_player.List(), c => c.Name.StartsWith("TogleMusic"));
+        }
+
+        [Fact]
         public void OnThePlaySceneEachSeatPanelAsksForItsOwnSeatAndAClickHoldsThePointer()
         {
             var asked = new List<int>();
