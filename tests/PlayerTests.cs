@@ -172,6 +172,36 @@ namespace Tests
         }
 
         [Fact]
+        public void AMagicItemIsPaidFromTheOfflineGoldIntoThePot()
+        {
+            ToHome();
+            ToPlay();
+            Assert.StartsWith("clicked", _player.Click("Item0 MagicItemTemplate.myClick"));
+
+            Assert.Contains("MyGold: 0 Free", _player.Labels());
+            Assert.Contains("MatchGold: 1700", _player.Labels());
+            Assert.DoesNotContain(_player.List(), c => c.Name.EndsWith("MagicItemTemplate.myClick"));
+        }
+
+        [Fact]
+        public void WatchingOnlineHidesThePlayAreaForTheListUntilOk()
+        {
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Home", 5));
+            SceneManagerUtils.GotoScene("Play", true, false,
+                new PolyMatchData { MatchType = EMatchType.FREE_FOR_ALL, TableNo = "LTGY.1.1", RoomID = 1, TableID = 1, SmallBlind = 10L });
+            Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Play", 5));
+            _player.Wait(0.6);
+            var view = UnityEngine.Object.FindObjectOfType<PolyMatchView>();
+
+            _player.Click("PolyMatchView.OnviewButtonClicked");
+            Assert.Equal(0f, view.WgScenPlay.alpha);
+            Assert.True(view.WglistView.gameObject.activeSelf);
+            _player.Click("PolyMatchView.OnOKButtonClicked");
+            Assert.Equal(1f, view.WgScenPlay.alpha);
+            Assert.False(view.WglistView.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void HelpOpensTheHelpVideosAddress()
         {
             ToHome();
