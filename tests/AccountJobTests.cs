@@ -20,8 +20,6 @@ namespace Tests
     [Collection("UnityEngine stand-in")]
     public class AccountJobTests : PlayerTestBase
     {
-        private Player _player;
-
         public AccountJobTests() : base(true)
         {
             _player = StartGame();
@@ -51,17 +49,6 @@ namespace Tests
             lock (_serverLog) return _serverLog.Count;
         }
 
-        private MyShowBox Box()
-        {
-            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<MyShowBox>(true)).LastOrDefault();
-        }
-
-        private bool BoxShows(string text)
-        {
-            var box = Box();
-            return box != null && box.lbMain.text.Contains(text);
-        }
-
         private int Shown(string text)
         {
             return _player.Labels().Count(l => l.Contains(text));
@@ -77,11 +64,6 @@ namespace Tests
         {
             _player.Wait(0.6);
             Click(handler);
-        }
-
-        private void Type(string input, string text)
-        {
-            Assert.StartsWith("typed", _player.Type(input, text));
         }
 
         private void ToHome()

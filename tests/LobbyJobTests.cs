@@ -27,7 +27,6 @@ namespace Tests
     public class LobbyJobTests : PlayerTestBase
     {
         private readonly Stopwatch _sinceClick = Stopwatch.StartNew();
-        private readonly Player _player;
 
         public LobbyJobTests() : base(true)
         {
@@ -54,25 +53,9 @@ namespace Tests
             Click(cell.Number.ToString());
         }
 
-        private void Type(string input, string text)
-        {
-            Assert.StartsWith("typed", _player.Type(input, text));
-        }
-
         private void WaitFor(Func<bool> condition, double seconds = 5)
         {
             Assert.True(_player.WaitUntil(condition, seconds), _player.Screen() + ServerLog());
-        }
-
-        private MyShowBox Box()
-        {
-            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<MyShowBox>(true)).LastOrDefault();
-        }
-
-        private bool BoxShows(string text)
-        {
-            var box = Box();
-            return box != null && box.lbMain.text.Contains(text);
         }
 
         /// <summary>Waits for the message box with that text and closes it.</summary>
@@ -81,11 +64,6 @@ namespace Tests
             WaitFor(() => BoxShows(text));
             Click("MyShowBox.OnOkButtonClicked");
             WaitFor(() => !BoxShows(text));
-        }
-
-        private T Dialog<T>() where T : Component
-        {
-            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<T>(true)).FirstOrDefault();
         }
 
         /// <summary>The texts of the visible labels of that name, the scene's and then the dialogs'.</summary>

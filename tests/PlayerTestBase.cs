@@ -16,6 +16,7 @@ namespace Tests
         protected readonly string _store = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         protected readonly GameServer.ServerHost _host;
         protected readonly List<string> _serverLog = new List<string>();
+        protected Player _player;
 
         protected PlayerTestBase(bool withServer)
         {
@@ -29,6 +30,28 @@ namespace Tests
         protected Player StartPlayer(string masterUrl)
         {
             return Player.Start(new PlayerOptions { MasterUrl = masterUrl, DataPath = _store });
+        }
+
+        protected T Dialog<T>() where T : Component
+        {
+            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<T>(true)).FirstOrDefault();
+        }
+
+        /// <summary>The message box opened last, if one is open.</summary>
+        protected com.melnezo.garvibex.unity.app.MyShowBox Box()
+        {
+            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<com.melnezo.garvibex.unity.app.MyShowBox>(true)).LastOrDefault();
+        }
+
+        protected bool BoxShows(string text)
+        {
+            var box = Box();
+            return box != null && box.lbMain.text.Contains(text);
+        }
+
+        protected void Type(string input, string text)
+        {
+            Xunit.Assert.StartsWith("typed", _player.Type(input, text));
         }
 
         protected int ServerCount(string text)

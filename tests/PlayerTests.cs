@@ -21,16 +21,9 @@ namespace Tests
     [Collection("UnityEngine stand-in")]
     public class PlayerTests : PlayerTestBase
     {
-        private readonly Player _player;
-
         public PlayerTests() : base(false)
         {
             _player = StartPlayer("http://127.0.0.1:1/MyWF.aspx");
-        }
-
-        private T Dialog<T>() where T : DialogBody
-        {
-            return _player.Dialogs().SelectMany(d => d.GetComponentsInChildren<T>(true)).FirstOrDefault();
         }
 
         private void ToHome()
