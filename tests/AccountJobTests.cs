@@ -133,6 +133,13 @@ namespace Tests
         }
 
         [Fact]
+        public void HotlineOpensThePhoneNumbersAddress()
+        {
+            ToLogin();
+            Assert.Contains("[OpenURL] tel:0123456789", Printed(() => ClickLater("LoginView.OnHotlineButtonClicked")));
+        }
+
+        [Fact]
         public void BackInTheRoomLogsOutToLogin()
         {
             Account("PLAYER04", "secret4");

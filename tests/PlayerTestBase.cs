@@ -54,6 +54,17 @@ namespace Tests
             Xunit.Assert.StartsWith("typed", _player.Type(input, text));
         }
 
+        /// <summary>What the action prints to the console (an opened address, say).</summary>
+        protected static string Printed(Action action)
+        {
+            var output = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try { action(); }
+            finally { Console.SetOut(output); }
+            return written.ToString();
+        }
+
         protected int ServerCount(string text)
         {
             lock (_serverLog) return _serverLog.Count(l => l.Contains(text));

@@ -177,6 +177,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheChatKeepsSubmittedLinesInOrderWithTheirTimesAndIgnoresAnEmptyOne()
+        {
+            ToHome();
+            ToPlay();
+            Type("TMP_ChatInput", "hello dragon");
+            Type("TMP_ChatInput", "");
+            Type("TMP_ChatInput", "second line");
+
+            var time = @"\[<#FFFF80>\d\d:\d\d:\d\d</color>\] ";
+            Assert.Matches("^TMP_ChatOutput: " + time + "hello dragon / " + time + "second line / $",
+                _player.Labels().Single(l => l.StartsWith("TMP_ChatOutput:")));
+        }
+
+        [Fact]
         public void WatchingOnlineHidesThePlayAreaForTheListUntilOk()
         {
             Assert.True(_player.WaitUntil(() => _player.CurrentScene == "Home", 5));
@@ -198,12 +212,7 @@ namespace Tests
         public void HelpOpensTheHelpVideosAddress()
         {
             ToHome();
-            var output = Console.Out;
-            var written = new StringWriter();
-            Console.SetOut(written);
-            try { Assert.StartsWith("clicked", _player.Click("HomeView.OnHelpButtonClicked")); }
-            finally { Console.SetOut(output); }
-            Assert.Contains("[OpenURL] https://youtu.be/", written.ToString());
+            Assert.Contains("[OpenURL] https://youtu.be/", Printed(() => Assert.StartsWith("clicked", _player.Click("HomeView.OnHelpButtonClicked"))));
         }
 
         [Fact]

@@ -297,10 +297,18 @@ namespace UnityPlayer
 
         /// <summary>Types into the active UIInput on the object of that name: its value is set and its
         /// onChange runs with UIInput.current set, reaching the InputValueManager the scene wires to
-        /// every input.</summary>
+        /// every input. Into a TMP input (the Play scene's chat) the line is typed and submitted, as
+        /// Enter does.</summary>
         public string Type(string inputName, string text)
         {
             var input = Live<UIInput>().FirstOrDefault(i => i.name == inputName);
+            var field = Live<TMPro.TMP_InputField>().FirstOrDefault(i => i.name == inputName);
+            if (input == null && field != null)
+            {
+                field.text = text;
+                field.onSubmit.Invoke(field.text);
+                return "typed into " + inputName + " and submitted";
+            }
             if (input == null) return "no input " + inputName;
             if (input.onChange.Count == 0)
             {

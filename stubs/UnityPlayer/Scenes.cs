@@ -2,8 +2,8 @@
 // UI Root (UIRoot, UIPanel) holding the scene's root view, whose serialized fields are blank
 // placeholders; "App" also holds what the code needs there and never creates (UnityThread, AppView
 // with its AudioSource, Purchaser, an object named MyTextureManager); Home and Play hold the
-// settings controller, Login its remember check box, Sever its region button, Shop its item cells;
-// inputs and check boxes are wired to an InputValueManager. A Resources prefab is a blank
+// settings controller, Play the chat, Login its remember check box, Sever its region button, Shop
+// its item cells; inputs and check boxes are wired to an InputValueManager. A Resources prefab is a blank
 // placeholder panel (the table creator's holds its TablesCreator, its slider wired).
 using System;
 using System.Collections.Generic;
@@ -86,6 +86,10 @@ namespace UnityPlayer
                 for (int i = 0; i < match.ItemPlayerViews.Length; i++) match.ItemPlayerViews[i].SeatActive = i;
                 // A seat's name label sits in its name container, which the seat hides when it is left.
                 match.SeatTemplate.NameLabel.transform.SetParent(match.SeatTemplate.NameLabelContainer.transform, false);
+                // The chat: a TMP input whose submitted lines go into a TMP output.
+                var chat = Child(root, "MyChatController").AddComponent<MyChatController>();
+                StubEngine.FillSerializedFields(chat);
+                chat.TMP_ChatOutput = Child(chat.gameObject, "TMP_ChatOutput").AddComponent<TMPro.TextMeshProUGUI>();
             }
         }
 

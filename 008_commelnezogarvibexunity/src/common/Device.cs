@@ -363,6 +363,7 @@ namespace com.melnezo.garvibex.unity.common {
 		/// Opens phone call
 		/// </summary>
 		public static void OpenPhoneCall(string phoneNumber) {
+			Application.OpenURL("tel:" + phoneNumber);
 		}
 
 		/// <summary>
@@ -377,6 +378,7 @@ namespace com.melnezo.garvibex.unity.common {
 		/// Vibrate
 		/// </summary>
 		public static void Vibrate(int milliseconds = 0) {
+			Handheld.Vibrate();
 		}
 
 		#endregion

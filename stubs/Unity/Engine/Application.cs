@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Application, Screen, SystemInfo, QualitySettings, Time, Input,
-// Debug, Random and AndroidJNI: they answer for this machine as a desktop player.
+// Debug, Random, AndroidJNI and Handheld: they answer for this machine as a desktop player.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -100,6 +100,12 @@ namespace UnityEngine
     {
         public static string deviceModel { get { return "PC (" + RuntimeInformation.OSArchitecture + ")"; } }
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+    }
+
+    /// <summary>No motor on a desktop player: a vibration is printed, as an opened address is.</summary>
+    public static class Handheld
+    {
+        public static void Vibrate() { Console.WriteLine("[Vibrate]"); }
     }
 
     public static class QualitySettings
