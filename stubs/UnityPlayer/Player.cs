@@ -302,14 +302,14 @@ namespace UnityPlayer
         public string Type(string inputName, string text)
         {
             var input = Live<UIInput>().FirstOrDefault(i => i.name == inputName);
-            var field = Live<TMPro.TMP_InputField>().FirstOrDefault(i => i.name == inputName);
-            if (input == null && field != null)
+            if (input == null)
             {
+                var field = Live<TMPro.TMP_InputField>().FirstOrDefault(i => i.name == inputName);
+                if (field == null) return "no input " + inputName;
                 field.text = text;
                 field.onSubmit.Invoke(field.text);
                 return "typed into " + inputName + " and submitted";
             }
-            if (input == null) return "no input " + inputName;
             if (input.onChange.Count == 0)
             {
                 var manager = Live<InputValueManager>().FirstOrDefault() ?? input.gameObject.AddComponent<InputValueManager>();

@@ -3,8 +3,8 @@
 // placeholders; "App" also holds what the code needs there and never creates (UnityThread, AppView
 // with its AudioSource, Purchaser, an object named MyTextureManager); Home and Play hold the
 // settings controller, Play the chat, Login its remember check box, Sever its region button, Shop
-// its item cells; inputs and check boxes are wired to an InputValueManager. A Resources prefab is a blank
-// placeholder panel (the table creator's holds its TablesCreator, its slider wired).
+// its item cells; inputs and check boxes are wired to an InputValueManager. A Resources prefab is a
+// blank placeholder panel (the table creator's holds its TablesCreator, its slider wired).
 using System;
 using System.Collections.Generic;
 using com.melnezo.garvibex.core.client.unity.threading;
