@@ -287,6 +287,8 @@ namespace UnityPlayer
             // The press is held for the next frame, as Input.GetKey(KeyCode.Mouse0) sees a click or touch.
             StubEngine.PressKey(KeyCode.Mouse0);
             if (found.Target is UIToggle toggle) toggle.value = !toggle.value;
+            // A tap on a trigger's button goes to every script on it, as NGUI sends "OnClick" (its press animation too).
+            else if (found.Target is UIEventTrigger) StubEngine.SendMessage(found.Target.gameObject, "OnClick");
             else
             {
                 try { found.Method.Invoke(found.Target, null); }
