@@ -239,7 +239,7 @@ namespace UnityPlayer
                 {
                     // A button the scene wires to its handlers through the trigger (with an argument, say).
                     if (trigger.onClick.Count > 0)
-                        target.Add(new Clickable { Name = ObjectName(c) + "UIEventTrigger.OnClick", Target = c, Method = typeof(UIEventTrigger).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic) });
+                        target.Add(new Clickable { Name = ObjectName(c) + "UIEventTrigger.OnClick", Target = c });
                     continue;
                 }
                 var type = c.GetType();
