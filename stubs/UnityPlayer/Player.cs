@@ -11,7 +11,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using com.melnezo.garvibex.unity.common;
 using com.melnezo.garvibex.unity.widgets.dialog;
-using com.melnezo.garvibex.unity.widgets.input;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -311,11 +310,6 @@ namespace UnityPlayer
                 field.text = text;
                 field.onSubmit.Invoke(field.text);
                 return "typed into " + inputName + " and submitted";
-            }
-            if (input.onChange.Count == 0)
-            {
-                var manager = Live<InputValueManager>().FirstOrDefault() ?? input.gameObject.AddComponent<InputValueManager>();
-                input.onChange.Add(new EventDelegate(manager.OnInputValueChanged));
             }
             input.value = text;
             return "typed into " + inputName;
