@@ -652,14 +652,15 @@ namespace com.melnezo.garvibex.core.client.network.subscription
                     });
                     foreach (var queued in _queuedToWaitForSnapshot)
                     {
-                        // Replayed updates go straight to ProcessUpdate, so _updateSequence keeps
-                        // the snapshot's number rather than the highest replayed one.
+                        // Each replayed update advances _updateSequence, so it ends at the highest
+                        // replayed number.
                         if (queued == null || queued.SequenceNo <= updateSequence)
                         {
                             // ignore the queued updates that are outdated after requesting snapshot
                         }
                         else
                         {
+                            _updateSequence = queued.SequenceNo;
                             ProcessUpdate(queued);
                         }
                     }
