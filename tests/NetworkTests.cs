@@ -157,5 +157,38 @@ namespace Tests
             server.Join(10000);
             listener.Stop();
         }
+
+        [Fact]
+        public void AnUnsubscribeReplyLeavesTheItemSubscribedAgainMeanwhile()
+        {
+            NetworkManager.InitGlobal();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var delivered = new ManualResetEventSlim();
+            var server = new Thread(() =>
+            {
+                using Socket s = Accept(listener, 3, 9);
+                Thread.Sleep(500); // the client leaves the table and comes back once connected
+                Send(s, new Dictionary<short, object> { { 10, (short)51 }, { 19, "0" }, { 300, "T1" } });
+                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "T1" }, { 41, 1 }, { 42, (byte)1 }, { 500, "x" } });
+                delivered.Wait(10000);
+            });
+            server.Start();
+
+            var manager = new NetworkManager(78);
+            manager.Connect("NT02", "", "922", "test", "C", $"Type=TCP:IP:P;Address=127.0.0.1:{port};TimeOut=3000;Password=", "", "");
+            var left = new Subscription(manager, "T1", SubscriptionMode.LISTENING_AND_POLLING);
+            left.Subscribe(false);
+            left.Unsubscribe();
+            var back = new Subscription(manager, "T1", SubscriptionMode.LISTENING_AND_POLLING);
+            back.OnDataChanged += (sub, key, oldValue, newValue, initial) => { if (key == 500) delivered.Set(); };
+            back.Subscribe(false);
+            Assert.True(delivered.Wait(5000));
+            Assert.Equal("x", back.GetValueString(500));
+            manager.Destroy();
+            server.Join(10000);
+            listener.Stop();
+        }
     }
 }

@@ -433,6 +433,8 @@ namespace com.melnezo.garvibex.core.client.network.subscription
                                 subscription.Status,
                                 resultCode
                             });
+                            // The entry is a newer subscription for the same item, so it is kept.
+                            continue;
                         }
                         // result code
                         if (resultCode == "0")
