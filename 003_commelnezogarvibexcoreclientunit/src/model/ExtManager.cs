@@ -262,6 +262,8 @@ namespace com.melnezo.garvibex.core.client.unity.model
 			catch (Exception ex)
 			{
 				ExceptionManager.ProcessException(ex);
+				if (callback != null)
+					callback(-1, false);
 			}
 		}
 
@@ -631,6 +633,8 @@ namespace com.melnezo.garvibex.core.client.unity.model
 			catch (Exception ex)
 			{
 				ExceptionManager.ProcessException(ex);
+				if (callback != null)
+					callback(false);
 			}
 		}
 
