@@ -132,7 +132,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
                 }
 
                 Reposition();
-                if (UpdateType == EUpdateType.OnStart)
+                if (UpdateType == EUpdateType.OnStart || UpdateType == EUpdateType.OnEnable)
                 {
                     // A single pass in Start is enough, so Update is switched off.
                     if (Application.isPlaying) enabled = false;
@@ -203,7 +203,7 @@ namespace com.melnezo.garvibex.core.client.unity.model
                 if (UpdateType == EUpdateType.OnEnable)
                 {
                     Reposition();
-                    if (Application.isPlaying) enabled = false;
+                    if (Application.isPlaying && _isInitStart) enabled = false;
                 }
             }
             catch (Exception ex)
