@@ -28,6 +28,8 @@ namespace com.melnezo.garvibex.core.client.unity.threading
         private static ConcurrentDictionary<object, ConcurrentQueue<ActionInfo>> _listTasks =
             new ConcurrentDictionary<object, ConcurrentQueue<ActionInfo>>();
 
+        private static readonly object _swapLock = new object();
+
         #endregion Static variables
 
         #region MonoBehaviour
@@ -57,8 +59,12 @@ namespace com.melnezo.garvibex.core.client.unity.threading
                 // Swaps in a new dictionary before draining, so tasks queued while this loop runs,
                 // even by the tasks themselves, wait for the next frame instead of growing this
                 // pass.
-                var listOldData = _listTasks;
-                _listTasks = new ConcurrentDictionary<object, ConcurrentQueue<ActionInfo>>();
+                ConcurrentDictionary<object, ConcurrentQueue<ActionInfo>> listOldData;
+                lock (_swapLock)
+                {
+                    listOldData = _listTasks;
+                    _listTasks = new ConcurrentDictionary<object, ConcurrentQueue<ActionInfo>>();
+                }
                 foreach (var oQueue in listOldData)
                 {
                     ConcurrentQueue<ActionInfo> tasks = oQueue.Value;
@@ -128,7 +134,8 @@ namespace com.melnezo.garvibex.core.client.unity.threading
 
                 // Tasks are grouped by src so RemoveAllTasks can drop one caller's pending work.
                 // Order is kept within one src but not across different src keys.
-                _listTasks.GetOrAdd(src, new ConcurrentQueue<ActionInfo>()).Enqueue(new ActionInfo(task, milliseconds));
+                lock (_swapLock)
+                    _listTasks.GetOrAdd(src, new ConcurrentQueue<ActionInfo>()).Enqueue(new ActionInfo(task, milliseconds));
             }
             catch (Exception e)
             {
