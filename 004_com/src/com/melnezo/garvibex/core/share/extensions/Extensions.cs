@@ -1068,7 +1068,9 @@ namespace com.melnezo.garvibex.core.share.extensions
                 ms.Position = 0;
                 using (var zc = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    zc.Read(buffer, 0, buffer.Length);
+                    int total = 0, read;
+                    while (total < buffer.Length && (read = zc.Read(buffer, total, buffer.Length - total)) > 0)
+                        total += read;
                 }
                 return Encoding.UTF8.GetString(buffer);
             }
