@@ -112,15 +112,11 @@ namespace com.melnezo.garvibex.core.share.signal
                 }
             }
 
-            // Every once listener is discarded after any dispatch, including those registered for
-            // other sources that were never invoked.
+            // Once listeners for the dispatched source are discarded after the dispatch; those
+            // registered for other sources stay until their own source is dispatched.
             try
             {
-                foreach (var pair in _dicOnceListeners)
-                {
-                    pair.Value.Clear();
-                }
-                _dicOnceListeners.Clear();
+                _dicOnceListeners.TryRemove(fromSource);
             }
             catch (Exception ex)
             {
