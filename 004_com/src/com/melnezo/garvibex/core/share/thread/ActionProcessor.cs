@@ -89,6 +89,7 @@ namespace com.melnezo.garvibex.core.share.thread
                 IsRunning = true;
                 _stop = false;
                 _isActionCompleted = true;
+                _autoResetEventForActionCompleted.Reset();
                 // In the single-thread model no thread is created; items are processed inline on
                 // the caller of Put.
                 if (IsMultiThreadModel) StartProcessInMultiThreadModel();
@@ -203,7 +204,8 @@ namespace com.melnezo.garvibex.core.share.thread
                                 // Cleared before invoking so that a ContinueProcessingAction call
                                 // made inside the action can set it back.
                                 if(needNotify && !IsMultiThreadModel) _isActionCompleted = false;
-                                _action.Invoke(workItem);
+                                try{ _action.Invoke(workItem); }
+                                catch{ if(needNotify && !IsMultiThreadModel) _isActionCompleted = true; throw; }
                                 if (needNotify) 
                                 {
                                     if(IsMultiThreadModel) 
