@@ -35,7 +35,7 @@ namespace DraviNex.ClientUnity.CmLib {
             }
             StringBuilder sbRs = new StringBuilder();
             foreach (int irs in arrintResult) {
-                sbRs.Append(CMyCharSet.DigitAndAlphabet[irs % 1296 / 36]).Append(CMyCharSet.DigitAndAlphabet[irs % 36]);
+                sbRs.Append(CMyCharSet.DigitAndAlphabet[(int)((uint)irs % 1296 / 36)]).Append(CMyCharSet.DigitAndAlphabet[(int)((uint)irs % 36)]);
             }
             return sbRs.ToString();
         }
