@@ -5,6 +5,7 @@ namespace DraviNex.ClientUnity.CmLib {
         private DraviNex.ClientUnity.CmLib.MyConcurrent.ConcurrentDictionary<string, string> _cdicResourceLocks = new ClientUnity.CmLib.MyConcurrent.ConcurrentDictionary<string, string>();
         public string GetOrInitResourceForLock(string strResourceCode) {
             string strR;
+            lock (_cdicResourceLocks) {
             if (!_cdicResourceLocks.ContainsKey(strResourceCode)) {
                 _cdicResourceLocks[strResourceCode] = strResourceCode;
                 var tsWait = CMyTimeSpan.GetMicroSecond(1000);
@@ -23,6 +24,7 @@ namespace DraviNex.ClientUnity.CmLib {
                 }
             }
             strR = _cdicResourceLocks.MyTryGetValue(strResourceCode);
+            }
             return strR;
         }
 
