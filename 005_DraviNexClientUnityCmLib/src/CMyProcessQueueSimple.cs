@@ -31,7 +31,14 @@ namespace DraviNex.ClientUnity.CmLib {
                     object objItem = null;
                     bool bSuc = _qItems.DeQueue(out objItem);
                     if (bSuc) {
-                        _funcProcessItem(objItem);
+                        try {
+                            _funcProcessItem(objItem);
+                        } catch (ThreadAbortException) {
+                            throw;
+                        } catch (Exception excItem) {
+                            //Log this error and continue with the next item
+                            CMyConsoleLog.LogInfo(excItem);
+                        }
                     }
                 }
             } catch (Exception exc) {
