@@ -17,7 +17,14 @@ namespace DraviNex.ClientUnity.CmLib {
                 while (this._bContinue) {
                     if (this._bSleepBeforeWork) Thread.Sleep(this._nMsLazy);
                     _bIsProcessing = true;
-                    this._ptsFuncProcessQueue(this._cqItems);
+                    try {
+                        this._ptsFuncProcessQueue(this._cqItems);
+                    } catch (ThreadAbortException) {
+                        throw;
+                    } catch (Exception excItem) {
+                        //Log this error
+                        CMyConsoleLog.LogInfo(excItem);
+                    }
                     _bIsProcessing = false;
                     if (!this._bSleepBeforeWork) Thread.Sleep(this._nMsLazy);
                 }
