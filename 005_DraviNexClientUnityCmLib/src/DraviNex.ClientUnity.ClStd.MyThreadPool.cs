@@ -127,7 +127,18 @@ public class CMyThreadPoolManager
                 // queued.
                 state.dtimeExpired = DateTime.Now.AddMilliseconds(state.nMsExpired);
                 state.tWorker = Thread.CurrentThread;
-                state.funcWorker(state.objWorkerData);
+                try
+                {
+                    state.funcWorker(state.objWorkerData);
+                }
+                catch { }
+
+                // Once cleared under the lock, the cleanup thread no longer aborts this thread for
+                // this item.
+                lock (state)
+                {
+                    state.tWorker = null;
+                }
             }
             finally
             {
@@ -181,8 +192,16 @@ public class CMyThreadPoolManager
 
                         // The entry is removed before aborting so that the same thread is not
                         // aborted twice on a later pass.
-                        _cdicThreadStates.MyTryRemove(nId);
-                        state.tWorker.MyAbort();
+                        lock (state)
+                        {
+                            if (null == state.tWorker)
+                            {
+                                continue;
+                            }
+
+                            _cdicThreadStates.MyTryRemove(nId);
+                            state.tWorker.MyAbort();
+                        }
                     }
 
                 }
