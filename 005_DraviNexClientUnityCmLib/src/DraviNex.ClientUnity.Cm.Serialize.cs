@@ -77,9 +77,17 @@ namespace DraviNex.ClientUnity.CmLib
             ref List<byte> listBuff,
             int nByteLength)
         {
-            // The length is cast to ushort, so anything above 65535 bytes is truncated without
-            // error; for example 70000 is written as 4464. BitConverter uses the machine's byte
+            // The length is written as a ushort, so anything above 65535 bytes is rejected with an
+            // exception before any byte is added. BitConverter uses the machine's byte
             // order, which is little-endian on x86/x64.
+            if (nByteLength < 0 || nByteLength > ushort.MaxValue)
+            {
+                CMyException exp = new CMyException(
+                   "DraviNex.CmLib.CMySerialize.Util_AddLength.OutOfRange"
+                    , null
+                    , "CMySerialize.ErrItem.nByteLength", nByteLength);
+                throw exp;
+            }
             listBuff.AddRange(BitConverter.GetBytes((ushort)nByteLength));
             return sizeof(ushort);
         }
