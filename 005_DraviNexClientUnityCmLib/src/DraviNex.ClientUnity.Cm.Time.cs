@@ -31,7 +31,7 @@ public class CMyTimeSpan
     /// <summary>
     /// 每次psield的时间区间
     /// </summary>
-    static TimeSpan s_tsStep = GetMicroSecond(100);
+    static TimeSpan s_tsStep;
 
     /// <summary>
     /// 初始化声明
@@ -47,6 +47,7 @@ public class CMyTimeSpan
                 = new TimeSpan(Second.Ticks / 1000);
             MicroSecond
                 = new TimeSpan(Second.Ticks / 1000 / 1000);
+            s_tsStep = GetMicroSecond(100);
             s_mre.Reset();
         }
         catch (System.Exception expTmp) 
