@@ -62,6 +62,9 @@ namespace Tests
             Assert.Equal(CMyPConnect.ConnectType_CrossLine, link.ConnectType);
             Assert.NotEmpty(moves);
 
+            // A record refused at its hash check leaves b's board as it was, so it applies afterwards.
+            Assert.Equal(CMyGamePolylineException.MapImportChanging_InvalidHashCheck,
+                Refusal(() => b.Map_ImportForConnect(true, change, hashAfter + 1, out _, out _, out _)));
             b.Map_ImportForConnect(true, change, hashAfter, out byte[] idsB, out List<int> pathB, out List<int> movesB);
             byte[] exportA = CMyMapManager.Map_Export(a.GetMapCells());
             Assert.Equal(exportA, CMyMapManager.Map_Export(b.GetMapCells()));

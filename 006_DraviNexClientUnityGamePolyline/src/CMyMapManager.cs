@@ -1891,6 +1891,15 @@ namespace DraviNex.ClientUnity.GamePolyline
             return MapCells;
         }
 
+        private static void Map_RestoreMovedCells(List<CMyCell> listCellsMoved, List<int> listPositionMoving)
+        {
+            for (int nScan = listCellsMoved.Count - 1; nScan >= 0; nScan--)
+            {
+                listCellsMoved[nScan].Row = listPositionMoving[nScan*4 + 0];
+                listCellsMoved[nScan].Col = listPositionMoving[nScan*4 + 1];
+            }
+        }
+
         /// <summary>
         /// Replays a change record from UtilsProcessDeletingAndMoving on a copy of the board and
         /// throws on any mismatch.
@@ -1988,27 +1997,37 @@ namespace DraviNex.ClientUnity.GamePolyline
                     ex.Data["MyErrItem.arrChangingData.Length"] = arrChangingData.Length;
                     throw ex;
                 }
-                for (int nScanTrans = nScanTransStart; nScanTrans < nScanTransEndX; nScanTrans = nScanTrans + 2)
+                List<CMyCell> listCellsMoved = new List<CMyCell>(8);
+                try
                 {
-                    // 元素的原坐标
-                    int nRowMoving = arrChangingData[nScanTrans + 0]/ColRealMax;
-                    int nColMoving = arrChangingData[nScanTrans + 0]%ColRealMax;
-                    // Moves are applied in recorded order. The encoder made each move into a slot
-                    // that was already empty, so the same order passes MoveCellWithCheck here. The
-                    // source must hold a valid tile, and the destination must be inside the play
-                    // area and empty.
-                    CheckPositionMustBeInExMap(nRowMoving, nColMoving);
-                    CMyCell cMoving = MapCells[nRowMoving][nColMoving];
+                    for (int nScanTrans = nScanTransStart; nScanTrans < nScanTransEndX; nScanTrans = nScanTrans + 2)
+                    {
+                        // 元素的原坐标
+                        int nRowMoving = arrChangingData[nScanTrans + 0]/ColRealMax;
+                        int nColMoving = arrChangingData[nScanTrans + 0]%ColRealMax;
+                        // Moves are applied in recorded order. The encoder made each move into a slot
+                        // that was already empty, so the same order passes MoveCellWithCheck here. The
+                        // source must hold a valid tile, and the destination must be inside the play
+                        // area and empty.
+                        CheckPositionMustBeInExMap(nRowMoving, nColMoving);
+                        CMyCell cMoving = MapCells[nRowMoving][nColMoving];
 
-                    // 交换的目标坐标
-                    int nRowDestCache = arrChangingData[nScanTrans + 1]/ColRealMax;
-                    int nColDestCache = arrChangingData[nScanTrans + 1]%ColRealMax;
+                        // 交换的目标坐标
+                        int nRowDestCache = arrChangingData[nScanTrans + 1]/ColRealMax;
+                        int nColDestCache = arrChangingData[nScanTrans + 1]%ColRealMax;
 
-                    // 移动有效格子
-                    MoveCellWithCheck(ref MapCells, cMoving, nRowDestCache, nColDestCache);
+                        // 移动有效格子
+                        MoveCellWithCheck(ref MapCells, cMoving, nRowDestCache, nColDestCache);
 
-                    // 缓存：原坐标 & 目标坐标
-                    listPositionMoving.MyAddRange(new[] {nRowMoving, nColMoving, nRowDestCache, nColDestCache});
+                        // 缓存：原坐标 & 目标坐标
+                        listPositionMoving.MyAddRange(new[] {nRowMoving, nColMoving, nRowDestCache, nColDestCache});
+                        listCellsMoved.Add(cMoving);
+                    }
+                }
+                catch (Exception)
+                {
+                    Map_RestoreMovedCells(listCellsMoved, listPositionMoving);
+                    throw;
                 }
 
                 // 变幻后的棋盘
@@ -2029,6 +2048,7 @@ namespace DraviNex.ClientUnity.GamePolyline
                 // different boards differ here.
                 if (nHashCheck_listIds != nHashCheckAfterChanging)
                 {
+                    Map_RestoreMovedCells(listCellsMoved, listPositionMoving);
                     CMyGamePolylineException ex = new CMyGamePolylineException(CMyGamePolylineException.MapImportChanging_InvalidHashCheck);
                     ex.Data["MyErrItem.nHashCheck"] = nHashCheck_listIds;
                     ex.Data["MyErrItem.nHashCheckAfterChanging"] = nHashCheckAfterChanging;
