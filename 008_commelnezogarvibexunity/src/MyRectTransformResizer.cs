@@ -60,9 +60,11 @@ public class MyRectTransformResizer : MonoBehaviour
             }
 
             var rectTransform = GetRectTransform();
-            // The child first takes the widget's full size, centered; subclasses may then shrink
-            // it.
-            rectTransform.sizeDelta = new Vector2(widget.width * 1.0f, widget.height * 1.0f);
+            // The child first takes the widget's size (less the padding when AutoResize), centered;
+            // subclasses may then shrink it.
+            rectTransform.sizeDelta = AutoResize
+                ? new Vector2(widget.width - PaddingResize.x, widget.height - PaddingResize.y)
+                : new Vector2(widget.width * 1.0f, widget.height * 1.0f);
             rectTransform.pivot = new Vector2(0.5f, 0.5f);
 
             var childWidth = rectTransform.sizeDelta.x;
