@@ -619,11 +619,11 @@ namespace com.melnezo.garvibex.unity.common {
         public static long RoundUp(long money, long multiple)
 		{
 			if ( (money % multiple) == 0 ) return money;
-			else return ((long)(((float)money / multiple)) + 1) * multiple;
+			else return ((money / multiple) + 1) * multiple;
         }
 
 		public static long RoundDown(long money, long multiple) {
-			return (long)(((float)money/multiple))*multiple;
+			return (money / multiple) * multiple;
 		}
 
 		public static string ConCat(params string[] args) {
