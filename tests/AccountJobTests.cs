@@ -109,6 +109,13 @@ namespace Tests
             Assert.True(ServerSaw("web: ML_GF"));
             Assert.Equal("Home", _player.CurrentScene);
 
+            // A minimum with one digit more is higher too, although it sorts lower as text.
+            _player = StartGame();
+            lock (_host.World.Sync) _host.World.MinClientVersion = "1000";
+            ToHome();
+            Click("HomeView.OnlineButtonClicked");
+            Assert.True(_player.WaitUntil(() => BoxShows("(M114)"), 5), _player.Screen());
+
             // Started again against a master that takes 922: neither help seen nor a stage won
             // gives M111, whose OK opens the help; the next click goes on to Login.
             _player = StartGame();

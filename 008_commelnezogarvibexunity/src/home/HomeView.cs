@@ -430,7 +430,7 @@ namespace com.melnezo.garvibex.unity.home
             }
 
             // check true version
-            if (System.String.Compare(CMyGlobalData.Client_strVersionCode, CMyGlobalData.Server_strMinClientVersionCode) < 0)
+            if (CompareVersionCode(CMyGlobalData.Client_strVersionCode, CMyGlobalData.Server_strMinClientVersionCode) < 0)
             {
                 string msg = CMyLanguage.GetMsgWithFormat(CMyLanguage.M114_HomeErr_VersionTooOld);  //* LANG: SYSTEM *. Null
                 CMyUtils.ShowMsgBox(msg, "Inform");
@@ -493,7 +493,7 @@ namespace com.melnezo.garvibex.unity.home
                 MyPanel.Show(ctlMyShowBox, DialogBase.AnimationType.SCALE, null);
                 return true;
             }
-            else if (String.Compare(CMyGlobalData.Server_strMinClientVersionCode, CMyGlobalData.Client_strVersionCode) > 0)
+            else if (CompareVersionCode(CMyGlobalData.Server_strMinClientVersionCode, CMyGlobalData.Client_strVersionCode) > 0)
             {
                 MyShowBox ctlMyShowBox = ClientExtensions.CreateGameObjectFromPrefab<MyShowBox>("Prefabs\\MyShowBox", true);
                 string messages = "Please reinstall new version for OnlinePlaying.";
@@ -502,6 +502,32 @@ namespace com.melnezo.garvibex.unity.home
                 return true;
             }
             return false;
+        }
+
+        // Compares dot-separated version codes part by part, numerically where both parts are numbers.
+        internal static int CompareVersionCode(string a, string b)
+        {
+            string[] pa = (a ?? "").Split('.');
+            string[] pb = (b ?? "").Split('.');
+            int n = Math.Max(pa.Length, pb.Length);
+            for (int i = 0; i < n; i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "0";
+                string sb = i < pb.Length ? pb[i] : "0";
+                long va;
+                long vb;
+                int c;
+                if (long.TryParse(sa, out va) && long.TryParse(sb, out vb))
+                {
+                    c = va.CompareTo(vb);
+                }
+                else
+                {
+                    c = String.Compare(sa, sb);
+                }
+                if (c != 0) return c;
+            }
+            return 0;
         }
 
         public void OnHelpButtonClicked()
