@@ -675,7 +675,8 @@ namespace com.melnezo.garvibex.unity.home
                 // goes to the newly selected master server URL.
                 CMyGlobalData.Server_DoSwitchEnvironment();
                 //=====
-                Mst_Location_GetFull_CheckVersionAndPing(objHomeView);
+                Mst_Location_GetFull_CheckVersionAndPing(objHomeView, () =>
+                {
                 //=====
                 string strMinClientVersionCode2 = CMyGlobalData.Server_strMinClientVersionCode;
                 // With no minimum version known, the method returns without opening the login
@@ -684,9 +685,9 @@ namespace com.melnezo.garvibex.unity.home
                 {
                     return;
                 }
-                // String.Compare compares the codes as text, character by character, not as
-                // numbers. For example, "2.10" sorts before "2.9".
-                if (String.Compare(CMyGlobalData.Client_strVersionCode, strMinClientVersionCode2) < 0)
+                // The codes are compared part by part between the dots, as numbers where both
+                // parts are numeric. For example, "2.10" sorts after "2.9".
+                if (HomeView.CompareVersionCode(CMyGlobalData.Client_strVersionCode, strMinClientVersionCode2) < 0)
                 {
                     // ShowErr
                     MyShowBox objShowBox = com.melnezo.garvibex.core.client.unity.extensions.Extensions.CreateGameObjectFromPrefab<MyShowBox>("Prefabs\\MyShowBox", true);
@@ -698,6 +699,7 @@ namespace com.melnezo.garvibex.unity.home
                     return;
                 }
                 objHomeView.OnlineButtonClicked_GotoSceneLogin();
+                });
             });
         }
         /// <summary>
@@ -705,6 +707,10 @@ namespace com.melnezo.garvibex.unity.home
         /// Errors go to a message box, and nothing is thrown to the caller.
         /// </summary>
         public static void Mst_Location_GetFull_CheckVersionAndPing(object objParamInput)
+        {
+            Mst_Location_GetFull_CheckVersionAndPing(objParamInput, null);
+        }
+        private static void Mst_Location_GetFull_CheckVersionAndPing(object objParamInput, Action actOnLoaded)
         {
             StringBuilder bufUrl = new StringBuilder(1024);
             string strUrlMaster = CMyGlobalData.Server_strMasterServerUrl;
@@ -716,7 +722,7 @@ namespace com.melnezo.garvibex.unity.home
                 {
                     UnityThread.Run(new object(), delegate
                     {
-                        Mst_Location_GetFull_CheckVersionAndPing(objParamInput);
+                        Mst_Location_GetFull_CheckVersionAndPing(objParamInput, actOnLoaded);
                     });
                     return;
                 }
@@ -771,6 +777,7 @@ namespace com.melnezo.garvibex.unity.home
                                 // This is written with LogError, so the line appears even in
                                 // builds that filter out lower log levels.
                                 LogManager.LogError(strLog);
+                                if (actOnLoaded != null) actOnLoaded();
                             }
                             return;
                         }
