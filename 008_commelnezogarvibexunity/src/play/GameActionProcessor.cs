@@ -277,6 +277,7 @@ namespace com.melnezo.garvibex.unity.play
                     if (dataManager == null)
                     {
                         LogManager.LogError("MY ERROR: not found gamePlayManager for tableNo={0} of action={1} in SubGameActionProcessor={2}", info.GameAction.TableNo, info.GameAction, this.Name);
+                        this.ContinueProcessingAction();
                         return;
                     }
                     dataManager.PostProcesss(info.GameAction);
@@ -285,8 +286,8 @@ namespace com.melnezo.garvibex.unity.play
                     if (animators == null || animators.Count <= 0)
                     {
                         LogManager.LogError("MY ERROR: not found animator for tableNo={0} of action={1} in SubGameActionProcessor={2}", info.GameAction.TableNo, info.GameAction, this.Name);
-                        // Returning without continuing leaves the queue waiting, because nothing
-                        // will report completion.
+                        // Nothing will report completion, so the queue is continued here.
+                        this.ContinueProcessingAction();
                         return;
                     }
 
@@ -306,6 +307,7 @@ namespace com.melnezo.garvibex.unity.play
                 catch (Exception ex)
                 {
                     core.share.ExceptionManager.ProcessException(ex);
+                    this.ContinueProcessingAction();
                 }
             }
 
@@ -419,7 +421,14 @@ namespace com.melnezo.garvibex.unity.play
                         continue;
                     }
                     // Every queued entry is drained within a single frame.
-                    info.Action(info.Data);
+                    try
+                    {
+                        info.Action(info.Data);
+                    }
+                    catch (Exception ex)
+                    {
+                        core.share.ExceptionManager.ProcessException(ex);
+                    }
                 }
             }
 
