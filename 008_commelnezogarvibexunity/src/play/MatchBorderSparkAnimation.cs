@@ -16,6 +16,8 @@ namespace com.melnezo.garvibex.unity.play
 
         [SerializeField] private float DurationTime = 5f;
 
+        private int _tweenId = -1;
+
         #region Unity Life Cycle
 
         private void Awake()
@@ -37,7 +39,7 @@ namespace com.melnezo.garvibex.unity.play
 
                 // t runs from 0 to 4 over DurationTime and repeats; each whole unit of t is one
                 // side of the widget, going clockwise from the top-left corner.
-                LeanTween.value(0f, 4f, DurationTime).setDelay(DelayTime).setLoopCount(Int32.MaxValue).setOnUpdate((float t) =>
+                _tweenId = LeanTween.value(0f, 4f, DurationTime).setDelay(DelayTime).setLoopCount(Int32.MaxValue).setOnUpdate((float t) =>
                 {
                     try
                     {
@@ -67,11 +69,20 @@ namespace com.melnezo.garvibex.unity.play
                     {
                         ExceptionManager.ProcessException(e);
                     }
-                });
+                }).id;
             }
             catch (Exception e)
             {
                 ExceptionManager.ProcessException(e);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (_tweenId != -1)
+            {
+                LeanTween.cancel(_tweenId);
+                _tweenId = -1;
             }
         }
 
