@@ -88,7 +88,7 @@ namespace com.melnezo.garvibex.unity.play
                     // Progress is shifted by one second and squared, so the pull eases in; for
                     // example, a lifetime of 3 with 1 remaining gives (1 - 2/3)² ≈ 0.11.
                     float t = 1f - (p.remainingLifetime + 1f) / p.startLifetime;
-                    t *= t;
+                    t = t < 0 ? 0 : t * t;
 
                     // Particles with less than one second of life used give negative values, which
                     // are clamped to 0 so they stay where they are.
