@@ -334,5 +334,22 @@ namespace Tests
             }
             finally { GameActionProcessor.INSTANCE.Unregister(table); }
         }
+
+        [Fact]
+        public void TheLoseNoticeShowsOnTheLabelADeadlockNoticeFadedOut()
+        {
+            var board = StubEngine.MakePlaceholder(new GameObject("Board"));
+            var container = board.AddComponent<PolyItemContainer>();
+            container.ActiveSeatNo = 0;
+            StubEngine.RunFrame();
+            container.DeadLock.alpha = 0f;   // as the deadlock notice's fade leaves it
+            container.DeadLock.gameObject.SetActive(false);
+
+            container.Chet(new DeadGameAction(9, false, "T-dead", "M1", -1, DateTime.Now, 0, EDeadReason.BLOOD_EMPTY));
+
+            Assert.True(container.DeadLock.gameObject.activeSelf);
+            Assert.Equal("Lose and Wait", container.DeadLock.text);
+            Assert.Equal(1f, container.DeadLock.alpha);
+        }
     }
 }

@@ -324,6 +324,7 @@ namespace com.melnezo.garvibex.unity.play
                 if (mapManager.MapCache_listPConnects.Count <= 0 && mapManager.GetTagsCount() > 0)
                 {
                     DeadLock.text = "Deadlock ....";
+                    DeadLock.alpha = 1f;
                     var go = DeadLock.gameObject;
                     NGUITools.SetActive(go, true);
                     var task1 = LeanTween.moveLocal(go, new Vector3(go.transform.position.x, go.transform.position.y + go.transform.position.y * 0.2f, go.transform.position.z), 0.5f);
@@ -368,6 +369,8 @@ namespace com.melnezo.garvibex.unity.play
                 }
                 DeadLock.text = "Lose and Wait";
                 var go = DeadLock.gameObject;
+                LeanTween.cancel(go);
+                DeadLock.alpha = 1f;
                 NGUITools.SetActive(go, true);
             }
             catch (Exception e)
