@@ -375,7 +375,7 @@ namespace com.melnezo.garvibex.unity.play
         /// </summary>
         private void ChangeCharacterState(ECharacterState state)
         {
-            if (_currentCharacterState == ECharacterState.DEAD && state != ECharacterState.IDLE)
+            if ((_currentCharacterState == ECharacterState.DEAD || _nextCharacterState == ECharacterState.DEAD) && state != ECharacterState.IDLE)
             {
                 return;
             }
