@@ -139,7 +139,11 @@ namespace com.melnezo.garvibex.unity.room
                 // Dropping the room map here means any room reply that arrives after destroy would
                 // fail on a null dictionary.
                 _dicRoom = null;
-
+                if (_timerCharacterAnimation != null)
+                {
+                    _timerCharacterAnimation.Cancel(true);
+                }
+                _timerCharacterAnimation = null;
             }
             catch (Exception ex)
             {

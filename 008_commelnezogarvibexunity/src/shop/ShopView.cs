@@ -88,6 +88,11 @@ namespace com.melnezo.garvibex.unity.shop
             {
                 SignalManager.GetSignal<ItemClickEventSignalArgs>().RemoveListener(this.OnItemClicked);
                 SignalManager.RemoveSignal<ItemClickEventSignalArgs>();
+                if (_timerCharacterAnimation != null)
+                {
+                    _timerCharacterAnimation.Cancel(true);
+                }
+                _timerCharacterAnimation = null;
             }
             catch (System.Exception ex)
             {

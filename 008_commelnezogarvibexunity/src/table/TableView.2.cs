@@ -131,6 +131,11 @@ namespace com.melnezo.garvibex.unity.table
                 // points at this destroyed view.
                 SignalManager.GetSignal<JoinTableEventSignalArgs>().RemoveListener(OnJoinTableButtonClicked);
                 SignalManager.RemoveSignal<JoinTableEventSignalArgs>();
+                if (_timerCharacterAnimation != null)
+                {
+                    _timerCharacterAnimation.Cancel(true);
+                }
+                _timerCharacterAnimation = null;
             }
             catch (Exception e)
             {
