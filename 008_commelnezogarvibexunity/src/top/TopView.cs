@@ -111,6 +111,9 @@ namespace com.melnezo.garvibex.unity.top
             // One ItemData object is reused and overwritten for every row.
             ItemData data = new ItemData();
 
+            foreach (Transform child in GridContain.transform)
+                UnityEngine.Object.Destroy(child.gameObject);
+
             for (int i = 0; i < listItem.Count; i++)
             {
                 string[] line = listItem[i].Split('|');

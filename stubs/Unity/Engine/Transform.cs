@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine's Transform and RectTransform: parent/children tree with local and
-// world position, rotation and scale; re-parenting updates active state as Unity does.
+// world position, rotation and scale; re-parenting updates active state as Unity does; foreach walks
+// the children.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -17,6 +19,7 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { Placeholders.EnsureChild(this, index); return m_Children[index]; }
+        public IEnumerator GetEnumerator() { return m_Children.GetEnumerator(); }
 
         public Vector3 position
         {
