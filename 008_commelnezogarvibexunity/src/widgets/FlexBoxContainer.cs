@@ -389,28 +389,28 @@ namespace com.melnezo.garvibex.unity.widgets
                             {
                                 if (MainAxisAlignment == FlexBoxAlignment.Stretch)
                                 {
-                                    i.Width = subMaxSizes[subIndex];
+                                    i.Width = mainMaxSizes[mainIndex];
                                     if (i.KeepAspectRatio == UIWidget.AspectRatioSource.BasedOnWidth ||
                                         i.KeepAspectRatio == UIWidget.AspectRatioSource.BasedOnHeight)
                                     {
                                         if (i.AspectRatio != 0)
                                         {
                                             i.Height = (int)(i.Width / i.AspectRatio);
-                                            if (mainMaxSizes[mainIndex] < i.Height) { mainMaxSizes[mainIndex] = i.Height; }
+                                            if (subMaxSizes[subIndex] < i.Height) { subMaxSizes[subIndex] = i.Height; }
                                         }
                                     }
                                 }
 
                                 if (SubAxisAlignment == FlexBoxAlignment.Stretch)
                                 {
-                                    i.Height = mainMaxSizes[mainIndex];
+                                    i.Height = subMaxSizes[subIndex];
                                     if (i.KeepAspectRatio == UIWidget.AspectRatioSource.BasedOnWidth ||
                                         i.KeepAspectRatio == UIWidget.AspectRatioSource.BasedOnHeight)
                                     {
                                         if (i.AspectRatio != 0)
                                         {
                                             i.Width = (int)(i.Height * i.AspectRatio);
-                                            if (subMaxSizes[subIndex] < i.Width) { subMaxSizes[subIndex] = i.Width; }
+                                            if (mainMaxSizes[mainIndex] < i.Width) { mainMaxSizes[mainIndex] = i.Width; }
                                         }
                                     }
                                 }
@@ -609,13 +609,13 @@ namespace com.melnezo.garvibex.unity.widgets
 
                         if (widgetInfo.Height < devHeight)
                         {
-                            if (IsVerticalDirection == false && MainAxisAlignment == FlexBoxAlignment.Start || 
-                                IsVerticalDirection == true && SubAxisAlignment == FlexBoxAlignment.Start)
+                            if (IsVerticalDirection == false && SubAxisAlignment == FlexBoxAlignment.Start || 
+                                IsVerticalDirection == true && MainAxisAlignment == FlexBoxAlignment.Start)
                             {
                                 ly -= (devHeight - widgetInfo.Height) / 2;
                             }
-                            else if (IsVerticalDirection == false && MainAxisAlignment == FlexBoxAlignment.End || 
-                                IsVerticalDirection == true && SubAxisAlignment == FlexBoxAlignment.End)
+                            else if (IsVerticalDirection == false && SubAxisAlignment == FlexBoxAlignment.End || 
+                                IsVerticalDirection == true && MainAxisAlignment == FlexBoxAlignment.End)
                             {
                                 ly += (devHeight - widgetInfo.Height) / 2;
                             }
