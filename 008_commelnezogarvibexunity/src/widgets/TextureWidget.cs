@@ -56,8 +56,7 @@ namespace com.melnezo.garvibex.unity.widgets
         #region API
 
         /// <summary>
-        /// A cached url notifies at once and then carries on; if it is not loading, it is
-        /// downloaded again and replaces the cached texture.
+        /// A cached url notifies at once and is not downloaded again.
         /// </summary>
         public void Register(string url) {
             try {
@@ -68,6 +67,7 @@ namespace com.melnezo.garvibex.unity.widgets
                 // Đã được load
                 if (_dicTextures.ContainsKey(url)) {
                     Notify(url);
+                    return;
                 }
 
                 // Đang chờ load
