@@ -107,10 +107,6 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 						return;
 					}
 
-					// Setting this marks the dialog as initialised, so assigning it before Awake
-					// makes Awake skip the rest of its setup.
-					_isInit = true;
-
 					// Removing before adding keeps the handler from being attached twice when the
 					// property is set more than once.
 					DimScreen.OnClicked -= OnDimScreenClicked;
@@ -148,6 +144,8 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 					throw new Exception("MY ERROR: not found root in DiaglogBase");
 				}
 
+				_isInit = true;
+
 				HideWhenClickBackground = true;
 
 				_panel = GetComponentInParent<UIPanel>();
@@ -178,8 +176,8 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 			{
 				base.InitStart();
 
-				// The dialog's own TextMeshPro texts start hidden at zero scale; the SCALE
-				// animation brings them back.
+				// The dialog's own TextMeshPro texts start hidden at zero scale; LateReposition
+				// brings them back.
 				var textMeshRoot = TextMeshProUtils.GetTextMeshList(_panel.gameObject);
 				TextMeshProUtils.SetTextMeshProperties(textMeshRoot, 0, Vector3.zero);
 
@@ -248,6 +246,11 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 				if (_widgetBody != null)
 				{
 					_widgetBody.alpha = 1;
+				}
+
+				if (_animationType != AnimationType.SCALE)
+				{
+					TextMeshProUtils.SetTextMeshProperties(TextMeshProUtils.GetTextMeshList(_panel.gameObject), 1, Vector3.one);
 				}
 
 				switch (_animationType)
@@ -471,9 +474,9 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 		{
 			try
 			{
-				// Reset to -1 here, which replaces the body's DefaultCancelResult if AddDialogBody
-				// ran first, as it does in Dialog.Show.
-				_dialogResult = -1;
+				// Reset to the body's DefaultCancelResult if AddDialogBody ran first, as it does
+				// in Dialog.Show, and to -1 otherwise.
+				_dialogResult = _widgetDialogBody != null ? _widgetDialogBody.DefaultCancelResult : -1;
 
 				_actionOnFinish = actionOnFinish;
 				if (LabelTitle != null)
