@@ -184,9 +184,9 @@ namespace com.melnezo.garvibex.unity.widgets.dialog
 		{
 			try
 			{
-				// Resets the result for reuse; AddDialogBody's default-cancel value is overwritten
-				// if Show is called afterwards.
-				this._dialogResult = -1;
+				// Resets the result for reuse to the body's default-cancel value, or -1 when no
+				// body has been added.
+				this._dialogResult = this._widgetDialogBody != null ? this._widgetDialogBody.DefaultCancelResult : -1;
 				this._actionOnFinish = actionOnFinish;
 				if (LabelTitle != null) { LabelTitle.text = title; }
 				NGUITools.SetActive(this.gameObject, true);
