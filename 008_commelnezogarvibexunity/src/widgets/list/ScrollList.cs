@@ -221,6 +221,7 @@ namespace com.melnezo.garvibex.unity.widgets.list
             try
             {
                 SetupWrapContentManager();
+                if (ScrollView != null) _isHorizontalScroll = ScrollView.movement == UIScrollView.Movement.Horizontal;
 
                 // The array is copied into a new list so later changes to the caller's array do
                 // not reach the manager; null stays null.
