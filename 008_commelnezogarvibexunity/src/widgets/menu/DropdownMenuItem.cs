@@ -242,6 +242,17 @@ namespace com.melnezo.garvibex.unity.widgets.menu
 
                 if (obj.FirstChild != null)
                 {
+                    if (!hideOnZero && obj.IsShowingChildren)
+                    {
+                        // An open submenu whose rows were hidden by an ancestor's collapse shows
+                        // them again, transparent until they have height.
+                        for (DropdownMenuItem child = obj.FirstChild; child != null; child = child.NextSibling)
+                        {
+                            if (child._transform.GetActive()) continue;
+                            NGUITools.SetActive(child._transform.gameObject, true);
+                            if (child._widget != null) child._widget.alpha = 0f;
+                        }
+                    }
                     h += OnAnimated(obj.FirstChild, -h, scaleY, hideOnZero);
                 }
 
