@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The account jobs (jobs.md §2 A-B: 2, 3, 4, 8, 9, 10, 12, 14) from the player's start
+    /// <summary>The account jobs from the player's start
     /// against the stand-in server on free local ports: typed into the inputs by name and clicked on
     /// the handlers a scene wires, with what the screen shows and what the server saw.</summary>
     [Collection("UnityEngine stand-in")]

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The lobby and shop jobs (jobs.md §2 C and F: 5, 6, 16-22, 35, 36) from the player's
+    /// <summary>The lobby and shop jobs from the player's
     /// start against the stand-in server on free local ports. The account is made on the server and
     /// logged in through the Login scene; then the handlers a scene wires are clicked and the inputs
     /// typed into, and what the screen shows and what the server holds are checked.</summary>

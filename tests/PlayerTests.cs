@@ -256,7 +256,7 @@ namespace Tests
     using System.Collections.Generic;
     using DraviNex.ClientUnity.GamePolyline;
 
-    /// <summary>Slips on the offline path (game.md §4), each shown on the piece that gave the wrong
+    /// <summary>Slips on the offline path, each shown on the piece that gave the wrong
     /// result, built as a scene would hold it (blank placeholders); none reaches the path search.</summary>
     [Collection("UnityEngine stand-in")]
     public class PlaySlipTests : IDisposable

@@ -1,4 +1,4 @@
-// Stands in for the game server's match engine (issue 7): seats, the deal, each seat's board kept in
+// Stands in for the game server's match engine: seats, the deal, each seat's board kept in
 // step by replaying its change records, damage and blood, magic items, the end and the chips paid.
 // Every change goes to the table's item (its TableNo) as actions in the wire form that 008
 // play/PolySubscriptionDataProcessor reads: [code, id Int32, matchNo, causedSeat Int32, time, fields…].

@@ -26,7 +26,7 @@ namespace UnityPlayer
 {
     public static class Scenes
     {
-        /// <summary>The root view of each scene the game loads (jobs.md §1.4).</summary>
+        /// <summary>The root view of each scene the game loads.</summary>
         public static readonly IReadOnlyDictionary<string, Type> RootViews = new Dictionary<string, Type>
         {
             ["App"] = typeof(AppView), ["Home"] = typeof(HomeView), ["Login"] = typeof(LoginView),
