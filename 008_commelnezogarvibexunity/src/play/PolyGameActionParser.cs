@@ -23,9 +23,7 @@ public static class PolyGameActionParser
 	public static AnimationTask Parse (AbstractGameAction action, string tableNo, IBaseAnimator callback)
 	{
 		try {
-			// The extra comparison with (object)null bypasses any overloaded equality operator, so
-			// a reference null is caught even if == is overridden.
-			if (action == null || action == (object)null || callback == null || callback == (object)null) {
+			if (action == null || callback == null) {
 				return null;
 			}
 			// Actions for other tables are dropped silently, so one parser can serve several
@@ -41,7 +39,7 @@ public static class PolyGameActionParser
 			// GetValue is used instead of the indexer so a missing code yields null and reaches
 			// the explicit error below rather than a KeyNotFoundException.
 			var func = _dicActionFunctions.GetValue (action.ActionCode);
-			if (func == null || func == (object)null) {
+			if (func == null) {
 				throw new ArgumentException ("MY ERROR: cannot find function to process GameActionCode={0}".FormatWith (action.ActionCode));
 			}
 			return func (action, callback);
@@ -59,11 +57,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChotDanhSachGhe (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			FixSeatGameAction typedAction = action as FixSeatGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChotDanhSachGhe (typedAction);
@@ -77,11 +75,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChotGheCuaToi (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			MySeatGameAction typedAction = action as MySeatGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChotGheCuaToi (typedAction);
@@ -95,11 +93,11 @@ public static class PolyGameActionParser
 	private static AnimationTask BatDauVan (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			StartMatchGameAction typedAction = action as StartMatchGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.BatDauVan (typedAction);
@@ -113,11 +111,11 @@ public static class PolyGameActionParser
 	private static AnimationTask KetThucVan (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			EndMatchGameAction typedAction = action as EndMatchGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.KetThucVan (typedAction);
@@ -131,11 +129,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChiemGheChoi (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			TakeSeatGameAction typedAction = action as TakeSeatGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChiemGheChoi (typedAction);
@@ -149,11 +147,11 @@ public static class PolyGameActionParser
 	private static AnimationTask RoiGheChoi (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			LeaveSeatGameAction typedAction = action as LeaveSeatGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.RoiGheChoi (typedAction);
@@ -166,11 +164,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChangeCharacterID(AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ChangeCharacterID typedAction = action as ChangeCharacterID;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChangeCharacterID (typedAction);
@@ -184,11 +182,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChiaBai (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ShuffleGameAction typedAction = action as ShuffleGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChiaBai (typedAction);
@@ -202,11 +200,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChiaLaiBai (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ReshuffleGameAction typedAction = action as ReshuffleGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChiaLaiBai (typedAction);
@@ -224,11 +222,11 @@ public static class PolyGameActionParser
 	private static AnimationTask TanCongCheo (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			AttackGameAction typedAction = action as AttackGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.TanCong (typedAction);
@@ -242,11 +240,11 @@ public static class PolyGameActionParser
 	private static AnimationTask TanCongThuong (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			AttackGameAction typedAction = action as AttackGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.TanCong (typedAction);
@@ -260,11 +258,11 @@ public static class PolyGameActionParser
 	private static AnimationTask BiTanCong (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			BeAttackedGameAction typedAction = action as BeAttackedGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.BiTanCong (typedAction);
@@ -278,11 +276,11 @@ public static class PolyGameActionParser
 	private static AnimationTask DungBaoBoi (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			MagicGameAction typedAction = action as MagicGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.DungBaoBoi (typedAction);
@@ -296,11 +294,11 @@ public static class PolyGameActionParser
 	private static AnimationTask Chet (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			DeadGameAction typedAction = action as DeadGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.Chet (typedAction);
@@ -314,11 +312,11 @@ public static class PolyGameActionParser
 	private static AnimationTask TruTien (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			DecreaseMoneyGameAction typedAction = action as DecreaseMoneyGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.TruTien (typedAction);
@@ -332,11 +330,11 @@ public static class PolyGameActionParser
 	private static AnimationTask CongTien (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			IncreaseMoneyGameAction typedAction = action as IncreaseMoneyGameAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.CongTien (typedAction);
@@ -350,11 +348,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChangeDamageRatio (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ChangeDamageRatioAction typedAction = action as ChangeDamageRatioAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChangeDamageRatio (typedAction);
@@ -368,11 +366,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChangeSpecialRatio (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ChangeSpecialRatioAction typedAction = action as ChangeSpecialRatioAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChangeSpecialRatio (typedAction);
@@ -386,11 +384,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChangeBloodOffset (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ChangeBloodOffsetAction typedAction = action as ChangeBloodOffsetAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChangeBloodOffset (typedAction);
@@ -404,11 +402,11 @@ public static class PolyGameActionParser
 	private static AnimationTask ChangeBalBloodOffset (AbstractGameAction action, IBaseAnimator callback)
 	{
 		try {
-			if (action == null || action == (object)null) {
+			if (action == null) {
 				return null;
 			}
 			ChangeBalBloodOffsetAction typedAction = action as ChangeBalBloodOffsetAction;
-			if (typedAction == null || typedAction == (object)null) {
+			if (typedAction == null) {
 				return null;
 			}
 			return callback.ChangeBalBloodOffset (typedAction);

@@ -695,7 +695,7 @@ namespace com.melnezo.garvibex.unity.play
                         {
                             //Dac biet neu 1 duong thang dung
                             line.width = 4;
-                            line.height = Mathf.RoundToInt((float)Math.Abs(previous.y - currentPos.y));
+                            line.height = Mathf.RoundToInt(Math.Abs(previous.y - currentPos.y));
                             line.transform.localPosition = new Vector3(previous.x, (previous.y + currentPos.y) / 2,
                                 line.transform.localPosition.z);
                         }
@@ -722,7 +722,7 @@ namespace com.melnezo.garvibex.unity.play
                         {
                             //Duong thang ngang
                             line.height = 4;
-                            line.width = Mathf.RoundToInt((float)Math.Abs(previous.x - currentPos.x));
+                            line.width = Mathf.RoundToInt(Math.Abs(previous.x - currentPos.x));
                             line.transform.localPosition = new Vector3((previous.x + currentPos.x) / 2, previous.y,
                                 line.transform.localPosition.z);
                         }

@@ -230,7 +230,7 @@ namespace com.melnezo.garvibex.unity.play
                             _dtimeEffective = DateTime.Now.AddMilliseconds(_timeDoubleDamage3Min);
                         }
                         MagicGameAction action = new MagicGameAction(AbstractGameAction.GenerateID(polyDataManager.MySeatNo)
-                            , (int)_polyMatchData.MatchType == (int)EMatchType.OFFLINE && (arg.ItemInfo.MagicItemType == EMagicItemType.BLOOD_SINGLE || arg.ItemInfo.MagicItemType == EMagicItemType.BALLP_SINGLE) ? false : true
+                            , _polyMatchData.MatchType == EMatchType.OFFLINE && (arg.ItemInfo.MagicItemType == EMagicItemType.BLOOD_SINGLE || arg.ItemInfo.MagicItemType == EMagicItemType.BALLP_SINGLE) ? false : true
                             , _polyMatchData.TableNo
                             , polyDataManager.MatchNo
                             , polyDataManager.MySeatNo

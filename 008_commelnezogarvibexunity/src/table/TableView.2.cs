@@ -163,10 +163,7 @@ namespace com.melnezo.garvibex.unity.table
 
                 if (args[0].TableData.Gametype == EGameType.POLYLINE)
                 {
-                    // The new instance is replaced at once. tda ends up pointing at the clicked
-                    // table's data, and the dialog callback captures it.
-                    TableData tda = new TableData();
-                    tda = args[0].TableData;
+                    TableData tda = args[0].TableData;
                     if (!string.IsNullOrEmpty(tda.TablePass))
                     {
                         InputPassword tablePasswordWidget = TablePasswordWidgetPrefabResourceName.CreateGameObjectFromPrefab<InputPassword>();
