@@ -432,9 +432,9 @@ namespace com.melnezo.garvibex.unity.app
 				var pUserPublicInfo = MyProfile.PublicUser;
 			
 				// Cash
-				if (data.ContainsKey(1016))
+				if (data.ContainsKey(UserPublicInfoSubscription.CHIP_OVERFLOW_VALUE))
 				{
-					Int64 cash = pUserPublicInfo.GetValueInt64(1016, 0);
+					Int64 cash = pUserPublicInfo.GetValueInt64(UserPublicInfoSubscription.CHIP_OVERFLOW_VALUE, 0);
 				}
 			}
 			catch (System.Exception ex)

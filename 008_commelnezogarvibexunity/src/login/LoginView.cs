@@ -325,15 +325,15 @@ namespace com.melnezo.garvibex.unity.login
                 UIInput uiInput = null;
 
                 uiInput = this._txtSignUpAccountName.GetComponent<UIInput>();
-                uiInput.characterLimit = 20;
+                uiInput.characterLimit = CMyGlobalData.Login_nLengthMax;
                 uiInput.value = String.Empty;
 
                 uiInput = this._txtSignUpPassword.GetComponent<UIInput>();
-                uiInput.characterLimit = 20;
+                uiInput.characterLimit = CMyGlobalData.Login_nLengthMax;
                 uiInput.value = String.Empty;
 
                 uiInput = this._txtSignUpRetypedPassword.GetComponent<UIInput>();
-                uiInput.characterLimit = 20;
+                uiInput.characterLimit = CMyGlobalData.Login_nLengthMax;
                 uiInput.value = String.Empty;
 
                 uiInput = this._txtSignUpEmail.GetComponent<UIInput>();
@@ -362,11 +362,11 @@ namespace com.melnezo.garvibex.unity.login
                     UIInput uiInput = null;
 
                     uiInput = this._txtLoginAccountName.GetComponent<UIInput>();
-                    uiInput.characterLimit = 20;
+                    uiInput.characterLimit = CMyGlobalData.Login_nLengthMax;
                     uiInput.value = String.Empty;
 
                     uiInput = this._txtLoginPassword.GetComponent<UIInput>();
-                    uiInput.characterLimit = 20;
+                    uiInput.characterLimit = CMyGlobalData.Login_nLengthMax;
                     uiInput.value = String.Empty;
 
                     uiInput = this._txtForgotEmail.GetComponent<UIInput>();
@@ -567,8 +567,8 @@ namespace com.melnezo.garvibex.unity.login
                 InputBodyDialog body = Extensions.CreateGameObjectFromPrefab<InputBodyDialog>("InputBodyDialog");
                 body.SetData(CMyLanguage.GetMsgWithFormat(CMyLanguage.SL02_LOGIN_INPUT_PLAYER_NAME_DESCRIPTION, CMyLanguage.Cm_Sys_AppName),
                     null,
-                    CMyLanguage.GetMsgWithFormat(CMyLanguage.SL04_LOGIN_ERROR_INPUT_ACCOUNT_PATTERN, 6, 20),
-                    true, true, 20,
+                    CMyLanguage.GetMsgWithFormat(CMyLanguage.SL04_LOGIN_ERROR_INPUT_ACCOUNT_PATTERN, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax),
+                    true, true, CMyGlobalData.Login_nLengthMax,
                     this.ValidateUserName);
 
                 Dialog dlg = Dialog.Show(CMyLanguage.GetMsg(CMyLanguage.SL01_LOGIN_INPUT_PLAYER_NAME_TITLE), body,
@@ -767,11 +767,11 @@ namespace com.melnezo.garvibex.unity.login
                 if (String.IsNullOrEmpty(userName)) return String.Empty;
                 userName = userName.Trim(); if (String.IsNullOrEmpty(userName)) return String.Empty;
 
-                if (userName.Length < 6 || userName.Length > 20)
-                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL10_LOGIN_ERROR_INPUT_ACCOUNT_LENGTH, 6, 20);
+                if (userName.Length < CMyGlobalData.Login_nLengthMin || userName.Length > CMyGlobalData.Login_nLengthMax)
+                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL10_LOGIN_ERROR_INPUT_ACCOUNT_LENGTH, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax);
 
                 if (CMyUtils.MyCk_InvalidGameObjName(userName))
-                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL04_LOGIN_ERROR_INPUT_ACCOUNT_PATTERN, 6, 20);
+                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL04_LOGIN_ERROR_INPUT_ACCOUNT_PATTERN, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax);
 
                 return null;
             }
@@ -787,11 +787,11 @@ namespace com.melnezo.garvibex.unity.login
             try
             {
                 if (String.IsNullOrEmpty(password)) return String.Empty;
-                if ((password.Length < 6) || (password.Length > 20))
-                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL11_LOGIN_ERROR_INPUT_PASSWORD_LENGTH, 6, 20);
+                if ((password.Length < CMyGlobalData.Login_nLengthMin) || (password.Length > CMyGlobalData.Login_nLengthMax))
+                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL11_LOGIN_ERROR_INPUT_PASSWORD_LENGTH, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax);
 
                 if (CMyUtils.MyCk_InvalidGamePw(password))
-                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL05_LOGIN_ERROR_INPUT_PASSWORD_PATTERN, 6, 20);
+                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SL05_LOGIN_ERROR_INPUT_PASSWORD_PATTERN, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax);
 
                 return null;
             }

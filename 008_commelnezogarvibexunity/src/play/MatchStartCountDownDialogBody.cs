@@ -48,9 +48,7 @@ namespace com.melnezo.garvibex.unity.play
         {
             try
             {
-                // The 20 s and the start value of 20 are written here directly, not taken from the
-                // constants above.
-                LeanTween.value(this.gameObject, 20.0f, 0, 20)
+                LeanTween.value(this.gameObject, MAX_COUNT_DOWN, 0, MAX_TIME_IN_SECOND)
                     .setOnUpdate((float v) =>
                     {
                         try

@@ -295,7 +295,7 @@ namespace com.melnezo.garvibex.unity.play
                 if (data == null)
                     return;
 
-                if (data.ContainsKey((short)555) == true)
+                if (data.ContainsKey(common.data.UserPublicInfoSubscription.TABLE_ME) == true)
                 { 
                     if (isInitialData == true)
                         return;

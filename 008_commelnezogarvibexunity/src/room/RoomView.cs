@@ -445,10 +445,10 @@ namespace com.melnezo.garvibex.unity.room
             {
                 // Valid length is 6 to 20 characters inclusive, matching the input limit of 20 set
                 // in SetupChangePassPanel.
-                if (string.IsNullOrEmpty(password) || password.Length < 6 || password.Length > 20
+                if (string.IsNullOrEmpty(password) || password.Length < CMyGlobalData.Login_nLengthMin || password.Length > CMyGlobalData.Login_nLengthMax
                     || CMyUtils.MyCk_InvalidGamePw(password)) 
                 {
-                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SR02_LOGIN_ERROR_INPUT_PASSWORD_PATTERN, 6, 20);
+                    return CMyLanguage.GetMsgWithFormat(CMyLanguage.SR02_LOGIN_ERROR_INPUT_PASSWORD_PATTERN, CMyGlobalData.Login_nLengthMin, CMyGlobalData.Login_nLengthMax);
                 }
 
                 return null;
@@ -470,15 +470,15 @@ namespace com.melnezo.garvibex.unity.room
             try
             {
                 UIInput input = txtOldPass.GetComponent<UIInput>();
-                input.characterLimit = 20;
+                input.characterLimit = CMyGlobalData.Login_nLengthMax;
                 input.value = string.Empty;
 
                 input = txtNewPass.GetComponent<UIInput>();
-                input.characterLimit = 20;
+                input.characterLimit = CMyGlobalData.Login_nLengthMax;
                 input.value = string.Empty;
 
                 input = txtConfirmPass.GetComponent<UIInput>();
-                input.characterLimit = 20;
+                input.characterLimit = CMyGlobalData.Login_nLengthMax;
                 input.value = string.Empty;
             }
             catch (Exception ex)

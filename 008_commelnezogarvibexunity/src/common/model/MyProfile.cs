@@ -160,7 +160,7 @@ namespace com.melnezo.garvibex.unity.common.model
         {
             get
             {
-                return PublicUser.GetValueInt64(1013);
+                return PublicUser.GetValueInt64(UserPublicInfoSubscription.CHIP_AVAILABLE);
             }
         }
 
@@ -168,7 +168,7 @@ namespace com.melnezo.garvibex.unity.common.model
         {
             get
             {
-                return PublicUser.GetValueInt64(1012);
+                return PublicUser.GetValueInt64(UserPublicInfoSubscription.CHIP_CURRENT);
             }
         }
 
@@ -176,7 +176,7 @@ namespace com.melnezo.garvibex.unity.common.model
         {
             get
             {
-                return PublicUser.GetValueInt64(1046);
+                return PublicUser.GetValueInt64(UserPublicInfoSubscription.MATCH_COUNT);
             }
         }
 
@@ -184,7 +184,7 @@ namespace com.melnezo.garvibex.unity.common.model
         {
             get
             {
-                return PublicUser.GetValueInt64(1047);
+                return PublicUser.GetValueInt64(UserPublicInfoSubscription.MATCH_WIN_COUNT);
             }
         }
 
@@ -192,27 +192,27 @@ namespace com.melnezo.garvibex.unity.common.model
         {
             get
             {
-                return PublicUser.GetValueObject<DateTime>(506, default(DateTime));
+                return PublicUser.GetValueObject<DateTime>(UserPublicInfoSubscription.ACCOUNT_TIME_BONUS, default(DateTime));
             }
         }
 
         public long MyLevel
         {
-            get { return PublicUser.GetValueInt32(1017); }
+            get { return PublicUser.GetValueInt32(UserPublicInfoSubscription.LP_LEVEL); }
         }
         public long MyMaxBlood
         {
-            get { return PublicUser.GetValueInt64(1018); }
+            get { return PublicUser.GetValueInt64(UserPublicInfoSubscription.LP_VAL_MAX); }
         }
 
         public long MyEXP
         {
-            get { return PublicUser.GetValueInt64(1045); }
+            get { return PublicUser.GetValueInt64(UserPublicInfoSubscription.EXP_VAL); }
         }
 
         public long MyAvatar
         {
-            get { return PublicUser.GetValueInt64(504); }
+            get { return PublicUser.GetValueInt64(UserPublicInfoSubscription.ACCOUNT_AVATAR_DEFAULT_ID); }
         }
         
 

@@ -78,7 +78,7 @@ namespace com.melnezo.garvibex.unity.common.model
                 // zero.
                 int bufferSz = 0;
                 DateTime vStorageUpdateTime;
-                if (DateTime.TryParse(u.GetValueString((short)1032), out vStorageUpdateTime))
+                if (DateTime.TryParse(u.GetValueString(UserPublicInfoSubscription.STORAGE_TIME), out vStorageUpdateTime))
                 {
                     DateTime? vNetTime = MyProfile.Get(0).CoreNetworkManager.ServerTime;
                     // Without server time there is no report at all for this tick, unlike the zero
