@@ -743,8 +743,8 @@ namespace com.melnezo.garvibex.unity.play
                     double offlineTopTime = LocalStorage.GetFloat($"LS_OFF_BT_{_polyMatchData.MapType}", 480000);
 
                     string offlineTopTimeStr = DialogBody.MyFormatMs2Time(offlineTopTime);
-                    double koeChangeFlag = DialogBody.MyGetDiffTimeMs(DateTime.Now, PolyMatchView._polyMatchData.StartTime);
-                    string koeChangeFlagStr = DialogBody.MyFormatMs2Time(koeChangeFlag);
+                    double matchTimeMs = DialogBody.MyGetDiffTimeMs(DateTime.Now, PolyMatchView._polyMatchData.StartTime);
+                    string matchTimeStr = DialogBody.MyFormatMs2Time(matchTimeMs);
 
                     // Assumes the results arrive sorted with the winner first; offline, a prize
                     // above 0 for that entry counts as a win.
@@ -753,11 +753,11 @@ namespace com.melnezo.garvibex.unity.play
                     if (winner.PrizeMoney > 0)
                     {
                         // cap nhat ket qua local
-                        if (offlineTopTime > koeChangeFlag)
+                        if (offlineTopTime > matchTimeMs)
                         {
-                            LocalStorage.SetFloat($"LS_OFF_BT_{_polyMatchData.MapType}", koeChangeFlag.ToFloat(0f));
+                            LocalStorage.SetFloat($"LS_OFF_BT_{_polyMatchData.MapType}", matchTimeMs.ToFloat(0f));
                             LocalStorage.SetString($"LS_OFF_HS_{_polyMatchData.MapType}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                            offlineTopTimeStr = koeChangeFlagStr;
+                            offlineTopTimeStr = matchTimeStr;
                         }
 
                         // Vi tri hien tai nguoi choi do den
@@ -769,7 +769,7 @@ namespace com.melnezo.garvibex.unity.play
 
 
                         MatchOfflineWinDialogBody arg = Extensions.CreateGameObjectFromPrefab<MatchOfflineWinDialogBody>("Prefabs\\MatchOfflineWinDialogBody");
-                        arg.SetData(koeChangeFlagStr, offlineTopTimeStr, _polyMatchData.MapType);
+                        arg.SetData(matchTimeStr, offlineTopTimeStr, _polyMatchData.MapType);
                         MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
                         {
                             try
@@ -844,7 +844,7 @@ namespace com.melnezo.garvibex.unity.play
                     else
                     {
                         MatchOfflineLoseDialogBody arg = Extensions.CreateGameObjectFromPrefab<MatchOfflineLoseDialogBody>("Prefabs\\MatchOfflineLoseDialogBody");
-                        arg.SetData(koeChangeFlagStr, offlineTopTimeStr);
+                        arg.SetData(matchTimeStr, offlineTopTimeStr);
                         MyPanel.Show(arg, DialogBase.AnimationType.SCALE, delegate (int r, object d)
                         {
 

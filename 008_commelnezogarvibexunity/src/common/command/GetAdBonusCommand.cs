@@ -11,11 +11,11 @@ namespace com.melnezo.garvibex.unity.common.command
         /// Sends code 92. The bonus info and its check hash go into the first two custom slots, in
         /// that order.
         /// </summary>
-        public GetAdBonusCommand(string strAdBonusInfostrAdBonusInfo, string strHashCheck)
+        public GetAdBonusCommand(string strAdBonusInfo, string strHashCheck)
             : base(92)
         {
             short baseCmd = NetworkConstants.OP_PARAM_GAME_COMMAND_START_CUSTOM_INDEX;
-            Params[baseCmd++] = strAdBonusInfostrAdBonusInfo;
+            Params[baseCmd++] = strAdBonusInfo;
             Params[baseCmd++] = strHashCheck;
         }
     }
