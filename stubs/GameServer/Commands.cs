@@ -236,7 +236,7 @@ namespace GameServer
             string err = null;
             long amount = 0;
             if (a == null) err = "PrcCmd_9210_GetAdBonus";
-            else if (info == null || World.SimpleHash(info) != hash || info.Split('|').Length != 2
+            else if (info == null || CMyEncryptBase.GetSimpleHash(info) != hash || info.Split('|').Length != 2
                 || !long.TryParse(info.Split('|')[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out amount))
                 err = "PrcCmd_9215_GetAdBonus_InvalidHash";
             else

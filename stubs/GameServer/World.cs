@@ -326,27 +326,6 @@ namespace GameServer
         {
             return hash != null && hash.Length == 6 && hash.All(c => (c >= '0' && c <= '9') || (c >= 'A' && c <= 'Z'));
         }
-
-        /// <summary>The client's Extensions.GetSimpleHash (004): 3 slots, 2 base-36 chars each.</summary>
-        public static string SimpleHash(string text)
-        {
-            if (string.IsNullOrEmpty(text)) return null;
-            byte[] b = Encoding.UTF8.GetBytes(text);
-            int[] slot = { b.Length * 37, b.Length * 47, b.Length * 59 };
-            int sum = 0;
-            for (int i = 0; i < b.Length; i++)
-            {
-                unchecked { sum += i + b[i]; slot[i % 3] += sum; }
-            }
-            const string a36 = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            var sb = new StringBuilder(6);
-            foreach (int n in slot)
-            {
-                uint u = (uint)n;
-                sb.Append(a36[(int)(u % 1296 / 36)]).Append(a36[(int)(u % 36)]);
-            }
-            return sb.ToString();
-        }
         #endregion
     }
 }
