@@ -99,7 +99,7 @@ namespace GameServer
             int blind = (int)Commands.Long(m, 300, 0);
             if (!_w.Rooms.TryGetValue((byte)Commands.Long(m, 70, 0), out room)) { r[19] = NoRoom; return; }
             if (blind < 10) { r[19] = BadBlind; return; }
-            // The client's own limit (Definition.GetMaxTableSmallBlind, TableView.2): the table's stake
+            // The client's own limit (Definition.GetMaxTableSmallBlind, TableView): the table's stake
             // (blind x 100) at most a twentieth of the available chips.
             if (blind > (a.AvailableChips / 20 + 2) / 100) { r[19] = Unqualified; return; }
             if (room.Tables.Count >= room.MaxTables) { r[19] = RoomFull; return; }

@@ -50,7 +50,7 @@ namespace GameServer
         public const byte SeatViewing = 0, SeatPlaying = 1, SeatDead = 2, FreeForAll = 1, DeadBloodEmpty = 0;
         public const byte LeaveServerKick = 1, LeaveUnqualified = 2, LeaveLeave = 3, LeaveDisconnected = 6;
         /// <summary>The offline match's length (MatchOfflineController) and the map type the client's online
-        /// PolyMatchData carries (TableView.2 / RoomPresenter: MapType = 1).</summary>
+        /// PolyMatchData carries (TableView / RoomPresenter: MapType = 1).</summary>
         public const int MatchSeconds = 480, MapType = CMyMapManager.MapType_01_UpToDown;
         /// <summary>Chips, in small blinds: held while seated (the client's own check: 100 x small blind), the stake
         /// a loser pays the winner, the war fee every player of a match pays the house.</summary>

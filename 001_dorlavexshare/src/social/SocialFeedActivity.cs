@@ -1,241 +1,113 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
-using System.Linq;
-using com.melnezo.garvibex.core.share;
+using System.Threading;
+
 using com.melnezo.garvibex.core.share.extensions;
 
-// ReSharper disable once CheckNamespace
-namespace dorlavex.share.social {
+namespace dorlavex.share.social
+{
     /// <summary>
-    /// A group of feed activities that share one Group key. ActorCount falls back to int.MinValue
-    /// so that an absent count differs from 0.
+    /// Represents a Social Feed Activity.
     /// </summary>
-    public class SocialFeedAggregateActivity<TData> : IJsonDeserializable<SocialFeedAggregateActivity<TData>>
-        where TData : IJsonDeserializable<TData>, new() {
+    public class SocialFeedActivity<TData> : IJsonDeserializable<SocialFeedActivity<TData>> where TData : IJsonDeserializable<TData>, new()
+    {
+        /// <summary>
+        /// Id of the Social Activity.
+        /// </summary>
+        public string Id;
+        /// <summary>
+        /// External id we generated ourselves so we can keep track of uniqueness of the object
+        /// to avoid duplicates.
+        /// </summary>
+        public string ForeignId = Interlocked.Increment(ref _foreignIDCounter).ToString();
 
-        public SocialFeedAggregateActivity() {}
-
-        public IList<SocialFeedActivity<TData>> Activities { get; set; }
-
-        public int ActorCount { get; set; }
-
-        public DateTime? CreatedAt { get; set; }
-
-        public DateTime? UpdatedAt { get; set; }
-
-        public string Group { get; set; }
+        public string Actor;
+        public string Verb;
+        public string Object;
+        public string Target;
+        /// <summary>
+        /// Time when the Activity happened.
+        /// </summary>
+        public DateTime? Time = DateTime.UtcNow;
+        public IList<string> To;
+        public TData Data;
+        public SocialFeedRootInfo<TData> RootActivityInfo;
 
         /// <summary>
-        /// Only the first activity is used. Without its own root info, a new root is built that
-        /// shares that activity's Data instance.
+        /// Shared across every closed type of this generic class, so each TData gets its own
+        /// counter starting at zero; values are unique only within one process run.
         /// </summary>
-        public SocialFeedRootInfo<TData> RootActivity {
-            get {
-                if (this.Activities == null || this.Activities.Count <= 0) {
-                    return null;
-                }
+        private static long _foreignIDCounter = 0L;
 
-                var tActivity = this.Activities[0];
-                if (tActivity == null) {
-                    return null;
-                }
-
-                if (tActivity.RootActivityInfo != null) {
-                    return tActivity.RootActivityInfo;
-                } else {
-                    return new SocialFeedRootInfo<TData>() {
-                                                               Id = tActivity.Id,
-                                                               Actor = tActivity.Actor,
-                                                               Verb = tActivity.Verb,
-                                                               Time = tActivity.Time,
-                                                               Data = tActivity.Data
-                                                           };
-                }
-            }
+        public SocialFeedActivity()
+        {
         }
 
-        public virtual SocialFeedAggregateActivity<TData> ParseFromDictionary(System.Collections.Generic.Dictionary<string, object> dic) {
-            if (dic == null) {
-                return null;
+        public SocialFeedActivity<TData> ParseFromDictionary(Dictionary<string, object> dic)
+        {
+            if (dic == null) return null;
+
+            this.Id = dic.GetString("Id", null);
+            this.Actor = dic.GetString("Actor", null);
+            this.Verb = dic.GetString("Verb", null);
+            this.Object = dic.GetString("Object", null);
+            this.Target = dic.GetString("Target", null);
+            // Overwrites the generated ForeignId; a map without the key leaves it null rather than
+            // keeping the counter value.
+            this.ForeignId = dic.GetString("ForeignId", null);
+            
+            var time = dic.GetString("Time", null);
+            // An empty value or the literal text "null" in any letter case both clear Time, so the
+            // UtcNow default never survives a parse.
+            if (string.IsNullOrEmpty(time) || time.ToLower() == "null")
+            {
+                this.Time = null;
+            }
+            else
+            {
+                // A trailing "Z" marks the text as UTC; DateTime.Parse then converts it to local
+                // time, e.g. "2020-01-01T10:00:00" becomes 10:00 UTC shown in the machine's zone.
+                if (!time.Trim().ToUpper().EndsWith("Z")) time += "Z";
+                this.Time = DateTime.Parse(time);
             }
 
-            this.ActorCount = dic.GetInt32("ActorCount", int.MinValue);
-            this.Group = dic.GetString("Group");
-            var tCreatedAt = dic.GetString("CreatedAt");
-            if (string.IsNullOrEmpty(tCreatedAt) || tCreatedAt.ToLower() == "null") {
-                this.CreatedAt = null;
-            } else {
-                // Unlike SocialFeedRootInfo.Time, no "Z" is appended here, so the string alone
-                // decides how the time is interpreted.
-                this.CreatedAt = DateTime.Parse(tCreatedAt);
-            }
+            // Data is built through CreateInstance so a subclass can supply its own TData
+            // instance.
+            this.Data = (CreateInstance()).ParseFromDictionary(dic.GetObject<Dictionary<string, object>, string, object>("Data", null));
+            this.RootActivityInfo = new SocialFeedRootInfo<TData>().ParseFromDictionary(dic.GetObject<Dictionary<string, object>, string, object>("RootActivityInfo", null));
 
-            tCreatedAt = dic.GetString("UpdatedAt");
-            if (string.IsNullOrEmpty(tCreatedAt) || tCreatedAt.ToLower() == "null") {
-                this.UpdatedAt = null;
-            } else {
-                this.UpdatedAt = DateTime.Parse(tCreatedAt);
-            }
+            // A missing "To" leaves To null, and ToStringDebug below then calls ToStringDebug on
+            // that null list.
+            var toList = dic.GetObject<List<object>, string, object>("To", null);
+            if (toList == null) this.To = null;
+            else
+            {
+                this.To = new List<string>();
+                foreach (var to in toList)
+                    this.To.Add(Convert.ToString(to));
 
-            // A missing list leaves Activities null rather than empty. A non-dictionary element is
-            // passed to the parser as null.
-            List<object> liActivities = dic.GetObject<List<object>, string, object>("Activities");
-            if (liActivities == null) {
-                this.Activities = null;
-            } else {
-                this.Activities = new List<SocialFeedActivity<TData>>();
-
-                foreach (object o in liActivities) {
-                    this.Activities.Add(this.CreateInstance().ParseFromDictionary(o as Dictionary<string, object>));
-                }
             }
 
             return this;
         }
 
         /// <summary>
-        /// A subclass can override this to parse a derived activity type.
+        /// Override to build TData some other way than its parameterless constructor.
         /// </summary>
-        protected virtual SocialFeedActivity<TData> CreateInstance() {
-            return new SocialFeedActivity<TData>();
+        protected virtual TData CreateInstance()
+        {
+            return new TData();
         }
 
-        public override string ToString() {
+        public override string ToString()
+        {
             return this.ToStringDebug();
         }
 
-        public virtual string ToStringDebug() {
-            StringBuilder sb = new StringBuilder();
-            sb.AppendLine(string.Format("SocialFeedAggregateActivity: actorCount={0}, createdAt={1}, updatedAt={2}", ActorCount, CreatedAt, UpdatedAt));
-            if (this.Activities == null) {
-                sb.AppendLine("Activities=NULL");
-            } else {
-                int i = 0;
-                foreach (SocialFeedActivity<TData> socialFeedActivity in this.Activities) {
-                    sb.AppendLine(string.Format("Activity[{0}]={1}", i++, socialFeedActivity.ToStringDebug()));
-                }
-            }
-
-            return sb.ToString();
-        }
-    }
-
-    /// <summary>
-    /// One page of feed results. Unseen and Unread fall back to long.MinValue when the keys are
-    /// absent.
-    /// </summary>
-    public class SocialFeedResponse<T>
-        : IJsonDeserializable<SocialFeedResponse<T>>
-        where T : IJsonDeserializable<T>, new() {
-
-        public string Duration { get; set; }
-
-        public IEnumerable<T> Results { get; set; }
-
-        public long Unseen { get; set; }
-
-        public long Unread { get; set; }
-
-        public SocialFeedResponse<T> ParseFromDictionary(Dictionary<string, object> dic) {
-            if (dic == null) {
-                return null;
-            }
-
-            this.Duration = dic.GetString("Duration");
-            this.Unseen = dic.GetInt64("Unseen", long.MinValue);
-            this.Unread = dic.GetInt64("Unread", long.MinValue);
-            // Results stay in source order, and a missing list leaves them null rather than empty.
-            List<object> liItems = dic.GetObject<List<object>, string, object>("Results");
-            if (liItems == null) {
-                this.Results = null;
-            } else {
-                List<T> liResults = new List<T>();
-
-                foreach (object o in liItems) {
-                    liResults.Add(this.CreateInstance().ParseFromDictionary(o as Dictionary<string, object>));
-                }
-                this.Results = liResults;
-            }
-
-            return this;
-        }
-
-        protected virtual T CreateInstance() {
-            return new T();
-        }
-
-        public override string ToString() {
-            return this.ToStringDebug();
-        }
-
-        public string ToStringDebug() {
-            StringBuilder sb = new StringBuilder();
-            sb.AppendLine(string.Format("SocialFeedResponse: duration={0}, unRead={1}, unSeen={2}", Duration, Unread, Unseen));
-            if (this.Results == null) {
-                sb.AppendLine("Results=NULL");
-            } else {
-                int i = 0;
-                foreach (T result in this.Results) {
-                    sb.AppendLine(string.Format("Results[{0}]={1}", i++, result));
-                }
-            }
-
-            return sb.ToString();
-        }
-    }
-
-    /// <summary>
-    /// An aggregate activity carrying the read and seen flags. Its parse hides the base version,
-    /// because the return type differs.
-    /// </summary>
-    public class SocialFeedNotificationActivity<TData> : SocialFeedAggregateActivity<TData>, IJsonDeserializable<SocialFeedNotificationActivity<TData>>
-        where TData : IJsonDeserializable<TData>, new() {
-
-        public SocialFeedNotificationActivity() { }
-
-        public bool IsRead { get; set; }
-
-        public bool IsSeen { get; set; }
-
-
-        public SocialFeedNotificationActivity<TData> ParseFromDictionary(Dictionary<string, object> dic) {
-            if (dic == null) {
-                return null;
-            }
-
-            // The aggregate fields are read first. Bailing out on a null result keeps the flags
-            // unset for a failed base parse.
-            if (base.ParseFromDictionary(dic) == null) {
-                return null;
-            }
-
-            this.IsRead = dic.GetBool("IsRead");
-            this.IsSeen = dic.GetBool("IsSeen");
-
-            return this;
-        }
-
-        public override string ToString() {
-            return this.ToStringDebug();
-        }
-
-        /// <summary>
-        /// Replaces the base output, so the aggregate counts and times are not printed here.
-        /// </summary>
-        public override string ToStringDebug() {
-            StringBuilder sb = new StringBuilder();
-            sb.AppendLine(string.Format("SocialFeedNotificationActivity: isRead={0}, isSeen={1}", this.IsRead, this.IsSeen));
-            if (this.Activities == null) {
-                sb.AppendLine("\t\tActivities=NULL");
-            } else {
-                int i = 0;
-                foreach (SocialFeedActivity<TData> socialFeedActivity in this.Activities) {
-                    sb.AppendLine(string.Format("\t\tActivity[{0}]={1}", i++, socialFeedActivity.ToStringDebug()));
-                }
-            }
-
-            return sb.ToString();
+        public string ToStringDebug()
+        {
+            return string.Format("SocialFeedActivity: id={0}, actor={1}, verb={2}, obj={3}, target={4}, to={5}, foreignID={6}, time={7}, data={8}, rootInfo={9}",
+                Id, Actor, Verb, Object, Target, To.ToStringDebug(), ForeignId, Time, Data, RootActivityInfo);
         }
     }
 }

@@ -1,465 +1,352 @@
-using System.Collections.Generic;
-using com.melnezo.garvibex.unity.common;
-using UnityEngine;
-using com.melnezo.garvibex.core.share;
 using System;
-using System.Collections;
-using com.melnezo.garvibex.core.client.unity.extensions;
+using com.melnezo.garvibex.core.share;
+using com.melnezo.garvibex.core.share.signal;
+using UnityEngine;
 
 namespace com.melnezo.garvibex.unity.widgets
 {
     /// <summary>
-    /// Downloads each picture once per url and tells listeners when it arrives. The texture cache
-    /// is static and shared by every instance and by the static SetTexture.
+    /// Create widget texture
     /// </summary>
-    public class MyTextureManager : MonoBehaviour
+    [RequireComponent(typeof(UITexture))]
+    public class TextureWidget : MonoBehaviour
     {
+        #region Event
         /// <summary>
-        /// Static, so OnDestroy on any one instance destroys and clears textures used everywhere.
+        /// Raised only after a texture or the default texture is actually applied, never when
+        /// loading yields nothing.
         /// </summary>
-        private static readonly Dictionary<string, Texture2D> _dicTextures = new Dictionary<string, Texture2D>();
+        public event Action OnLoadCompleted;
+        #endregion
+        #region Properties
+
         /// <summary>
-        /// Kept per instance, so two managers can load the same url at once.
+        /// Object handle download texture
         /// </summary>
-        private readonly HashSet<string> _setLoadingUrls = new HashSet<string>();
+        public MyTextureManager TextureManager;
 
-        #region Event and signal
+        /// <summary>
+        /// Animation while waiting for the texture downloaded
+        /// </summary>
+        public UISprite SpriteWaiting;
+        public string Url;
+        public bool PixelPerfect;
+        public bool UseCache;
 
-        public event Action<string, Texture> OnTextureLoaded;
-        public class TextureLoadedSignalArgs
+        //control it will execute download texture when start game
+        public bool DownloadWhenStart = true;
+
+        //control it will show animation when load texture
+        public bool ShowLoadingAnimation = true;
+
+        /// <summary>
+        /// -1 means no spinner tween is running yet.
+        /// </summary>
+        private int _leanTweenID = -1;
+
+        /// <summary>
+        /// Keep the UITexture attach to this game object
+        /// </summary>
+        private UITexture _uiTexture;
+
+        /// <summary>
+        /// Control method StartDownload only call one when start game
+        /// </summary>
+        private bool _isStated;
+        private Texture _defaultTexture;
+
+        public UITexture GetUITexture
         {
-            public string Url;
-            public Texture Image;
+            get
+            {
+                if (_uiTexture == null)
+                {
+                    _uiTexture = GetComponent<UITexture>();
+                }
+                return _uiTexture;
+            }
         }
-        
+
+	    public bool FixAspect = true;
+	    public bool SetWidgetAspect = true;
+
         #endregion
 
-        #region Unity method
+        #region Unity Call backs
+        void Start()
+        {
+            try
+            {
+                // Marked before downloading so that later OnEnable calls download again, but the
+                // first enable, which runs before Start, does not.
+                _isStated = true;
 
-        protected virtual void OnDestroy() {
-            try {
-                foreach (var pair in _dicTextures) {
-                    try {
-                        Destroy(pair.Value);
-                    } catch (Exception) {
+                //create object download image
+                InitTextureManager();
+
+                if (_uiTexture == null)
+                {
+                    _uiTexture = GetComponent<UITexture>();
+                }
+
+                //show waiting animation
+                ShowWaitingAnimation(true);
+
+                //start download image (every time this widget be shown, we download it)
+                if (DownloadWhenStart)
+                {
+                    StartDownload();
+                }  
+            }
+            catch (Exception e)
+            {
+                ExceptionManager.ProcessException(e);
+            }
+        }
+
+
+        void OnDestroy()
+        {
+            try
+            {
+                Clear();
+                OnLoadCompleted = null;
+                _uiTexture = null;	
+                _defaultTexture = null;
+
+                LeanTween.cancel(_leanTweenID);
+
+                // Both subscription routes are removed, since InitTextureManager registers on the
+                // signal and on the manager event.
+                SignalManager.GetSignal<MyTextureManager.TextureLoadedSignalArgs>().RemoveListener(OnTextureLoaded);
+                //remove callback
+                if (TextureManager != null)
+                    TextureManager.OnTextureLoaded -= OnTextureLoaded;
+            }
+            catch (Exception e)
+            {
+                ExceptionManager.ProcessException(e);
+            }
+        }
+
+        /// <summary>
+        /// Each re-enable downloads again, so the image is refreshed whenever the widget is shown.
+        /// </summary>
+        void OnEnable()
+        {
+            if (_isStated)
+            {
+                StartDownload();
+            }
+        }
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Start download image
+        /// </summary>
+        /// <param name="url"></param>
+        /// <param name="defaultTexture"></param>
+        public void StartDownload(string url, Texture defaultTexture = null)
+        {
+            Url = url;
+            _defaultTexture = defaultTexture;
+            StartDownload();
+        }
+
+
+        public void StartDownload()
+        {
+            try
+            {
+                //init texture manager
+                if (TextureManager == null)
+                {
+                    // Throws inside the try if no manager can be found, so nothing is registered
+                    // and the error goes to ExceptionManager.
+                    InitTextureManager();
+                }
+                
+                //start download
+                TextureManager.Register(Url);
+            }
+            catch (Exception e)
+            {
+                ExceptionManager.ProcessException(e);
+            }
+        }
+
+        /// <summary>
+        /// Clear image showed by this widget, used for recalling this widget to show new url image.
+        /// </summary>
+        /// <param name="clearUrl"></param>
+        public void Clear(bool clearUrl = false)
+        {
+            try
+            {
+                //clear texture
+                if (_uiTexture == null)
+                {
+                    _uiTexture = GetComponent<UITexture>();
+                }
+
+                if (_uiTexture != null)
+                {
+                    _uiTexture.mainTexture = null;
+                }
+
+                //show waiting animation
+                ShowWaitingAnimation(true);
+            }
+            catch (Exception e)
+            {
+                ExceptionManager.ProcessException(e);
+            }
+
+            //reset url
+            if (clearUrl)
+            {
+                Url = null;
+            }
+        }
+
+
+        private void InitTextureManager()
+        {
+            if (TextureManager == null)
+            {
+                //find it in parent's object
+                MyTextureManager mTextureManager = GetComponentInParent<MyTextureManager>();
+                if (mTextureManager == null)
+                {
+                    // Fallback used only when no ancestor has a manager; looks up a scene object
+                    // by exact name.
+                    GameObject textureManagerObject = GameObject.Find("MyTextureManager");
+                    if (textureManagerObject != null)
+                    {
+                        TextureManager = textureManagerObject.GetComponent<MyTextureManager>();
                     }
                 }
-                _dicTextures.Clear();
-                OnTextureLoaded = null;
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
+                else
+                {
+                    TextureManager = mTextureManager;
+                }
             }
+
+            //add callback
+            TextureManager.OnTextureLoaded -= OnTextureLoaded;
+            TextureManager.OnTextureLoaded += OnTextureLoaded;
+
+            SignalManager.GetSignal<MyTextureManager.TextureLoadedSignalArgs>().RemoveListener(OnTextureLoaded);
+            SignalManager.GetSignal<MyTextureManager.TextureLoadedSignalArgs>().AddListener(OnTextureLoaded);
         }
 
-        #endregion
-
-        #region API
-
-        /// <summary>
-        /// A cached url notifies at once and is not downloaded again.
-        /// </summary>
-        public void Register(string url) {
-            try {
-                if (string.IsNullOrEmpty(url)) {
-                    return;
+        private void OnTextureLoaded(string url, Texture texture)
+        {
+            try
+            {
+                if (TextureManager == null)
+                {
+                    LogManager.LogError("MY ERROR: still call");
                 }
 
-                // Đã được load
-                if (_dicTextures.ContainsKey(url)) {
-                    Notify(url);
+                // Prefix match: a loaded url that starts with this widget's Url is accepted, so
+                // longer urls sharing the prefix also apply here.
+                if(string.IsNullOrEmpty(url) || string.IsNullOrEmpty(Url) || !url.StartsWith(Url))
                     return;
-                }
 
-                // Đang chờ load
-                if (IsLoading(url)) {
-                    return;
-                }
+                //clear image showed
+                Clear();
 
-                // Chưa load => load
-                Load(url);
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-        }
-        
-        #endregion
-
-        #region Private, protected, process, internal method
-
-        protected virtual void Load(string url) {
-            try {
-                // The url is marked before the coroutine starts, so a second Register call made
-                // meanwhile does not start a second load.
-                AddLoadingUrl(url);
-                StartCoroutine(GetLoadCoroutine(url));
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-        }
-
-        /// <summary>
-        /// Loads that are not plain web urls run without a coroutine, chosen by the url type.
-        /// </summary>
-        protected IEnumerator GetLoadCoroutine(string url) {
-            return Extensions.GetUrlTextureCoroutine(
-                url, 
-                texture => {
-                    try {
-                        // Bỏ lock
-                        _setLoadingUrls.Remove(url);
-
-                        // Dispose texture cũ nếu có
-                        if (_dicTextures.ContainsKey(url)) {
-                            try {
-                                // The old texture is destroyed before being replaced so a reload
-                                // does not leak the earlier texture.
-                                Destroy(_dicTextures[url]);
-                            } catch (Exception) {
-                            }
-                        }
-
-                        // Lưu texture mới
-                        _dicTextures[url] = texture;
-
-                        // Thông báo load texture xong
-                        Notify(url);
-                    } catch (Exception e) {
-                        ExceptionManager.ProcessException(e);
+                if (texture == null)
+                {
+                    if (_defaultTexture == null)
+                    {
+                        return;
                     }
-                },
-                (error) => {
-                    // A failed load only unmarks the url, so a later Register tries again.
-                    _setLoadingUrls.Remove(url);
-                    LogManager.LogError("MY ERROR: cannot load texture at url={0}, error={1}", url, error);
-                },
-                Definition.GetUrlType(url) != EUrlType.Url
-            );
-        }
-
-        protected virtual void Notify(string url) {
-            try {
-                if (OnTextureLoaded != null) {
-                    OnTextureLoaded(url, _dicTextures[url]);
-                }
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-        }
-
-        protected virtual bool IsLoading(string url) {
-            return _setLoadingUrls.Contains(url);
-        }
-        
-        #endregion
-
-        #region Static
-
-        /// <summary>
-        /// Images waiting for each url, filled in when that url's load finishes.
-        /// </summary>
-        private static readonly Dictionary<string, List<UITexture>> _dicTexturesToPropagation = new Dictionary<string, List<UITexture>>();
-
-        /// <summary>
-        /// An entry exists only while a load is running, so each url has at most one request.
-        /// </summary>
-        private static readonly Dictionary<string, bool> _dicIsLoading = new Dictionary<string, bool>();
-
-        /// <summary>
-        /// Shows defaultValue until the texture arrives. Images registered while a load is running
-        /// join the waiting list, and a failed load drops that list.
-        /// </summary>
-        public static void SetTexture(List<UITexture> uiTextures, string url, Texture defaultValue = null) {
-            try {
-                if (uiTextures == null) {
-                    return;
-                }
-
-                // Set default value
-                foreach (var uiTexture in uiTextures) {
-                    uiTexture.mainTexture = defaultValue;
-                }
-
-                if (String.IsNullOrEmpty(url)) {
-                    return;
-                }
-
-                // Đã được load => set image và out
-                if (_dicTextures.ContainsKey(url)) {
-                    var texture = _dicTextures[url];
-                    foreach (var uiTexture in uiTextures) {
-                        uiTexture.mainTexture = texture;
+                    else
+                    {
+                        texture = _defaultTexture;
                     }
-                    return;
+                }
+                
+                //close waiting animation
+                ShowWaitingAnimation(false);
+
+                //change main texture
+                _uiTexture.mainTexture = texture;
+			
+		        //set aspect
+		        _uiTexture.fixedAspect = FixAspect;
+
+                //set aspect ratio depend texture size
+                if (SetWidgetAspect && texture.height > 0)
+                {
+                    _uiTexture.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+                    // E.g. a 300x150 texture gives ratio 2, and the width follows the height. The
+                    // height check avoids division by zero.
+                    _uiTexture.aspectRatio = 1f * texture.width / texture.height;
+
+                    //if have anchor (may be parent set this widget is its child), ask this widget update once reposition
+                    MyUIAnchor anchor = _uiTexture.GetComponent<MyUIAnchor>();
+                    if (anchor != null)
+                    {
+                        anchor.ResetUpdateOnceReposition();
+                    }
                 }
 
-                // Add to list to propagation
-                if (!_dicTexturesToPropagation.ContainsKey(url)) {
-                    _dicTexturesToPropagation[url] = new List<UITexture>();
-                }
-                // The same image can be added twice and is simply set twice.
-                _dicTexturesToPropagation[url].AddRange(uiTextures);
-
-                // Nếu đang load hoặc chờ load effect thì out ra chờ
-                if (_dicIsLoading.ContainsKey(url)) {
-                    return;
+                if (PixelPerfect)
+                {
+                    _uiTexture.MakePixelPerfect();
                 }
 
-                // Không được load none coroutine nên phải dùng cơ chế dưới đây
-                _dicIsLoading[url] = true;
-
-                bool none_corotine = Definition.GetUrlType(url) != EUrlType.Url;
-
-                Extensions.LoadTexture(
-                    url,
-                    (ret) => {
-                        try {
-                            if (_dicTextures.ContainsKey(url)) {
-                                NGUITools.Destroy(_dicTextures[url]);
-                            }
-
-                            // Lưu lại texture cho các lần sau
-                            _dicTextures[url] = ret;
-
-                            // Cleared before the waiting images are set, so a call made from there
-                            // sees the cached texture.
-                            _dicIsLoading.Remove(url);
-
-                            // Thông báo cho các uitexture chờ update
-                            try {
-                                foreach (var uiTexture in _dicTexturesToPropagation[url]) {
-                                    try {
-                                        uiTexture.mainTexture = ret;
-                                    } catch (Exception e) {
-                                        ExceptionManager.ProcessException(e);
-                                    }
-                                }
-                            } catch (Exception e) {
-                                ExceptionManager.ProcessException(e);
-                            }
-                            // Waiting list is dropped so later requests read the cache directly.
-                            _dicTexturesToPropagation.Remove(url);
-                        } catch (Exception e) {
-                            ExceptionManager.ProcessException(e);
-                        }
-                    }, 
-                    (err) => {
-                        try {
-                            _dicIsLoading.Remove(url);
-                            // On failure the waiting images keep the default, and the next call
-                            // tries again.
-                            _dicTexturesToPropagation.Remove(url);
-                        } catch (Exception e) {
-                            ExceptionManager.ProcessException(e);
-                        }
-                    }, 
-                    none_corotine);
-            } catch (Exception e) {
+                //execute callback complete
+                if (OnLoadCompleted != null)
+                {
+                    OnLoadCompleted();
+                }
+            }
+            catch (Exception e)
+            {
                 ExceptionManager.ProcessException(e);
             }
         }
-        
-        public static Texture GetTexture(string url, Texture defaultValue = null) {
-            try {
-                if (string.IsNullOrEmpty(url)) {
-                    return defaultValue;
-                }
 
-                // Đã được load => hiển thị
-                if (_dicTextures.ContainsKey(url)) {
-                    return _dicTextures[url];
-                }
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-
-            return defaultValue; ;
-        }
-
-        protected void AddLoadingUrl(string url) {
-            _setLoadingUrls.Add(url);
-        }
-
-        #endregion
-    }
-
-    /// <summary>
-    /// Static cache with its own dictionaries, kept apart from MyTextureManager's cache.
-    /// </summary>
-    public class MyTextureManagerUtils
-    {
-        private static readonly Dictionary<string, Texture2D> _dicTextures = new Dictionary<string, Texture2D>();
-        private static readonly Dictionary<string, List<UITexture>> _dicTexturesToPropagation = new Dictionary<string, List<UITexture>>();
-        private static readonly Dictionary<string, bool> _dicIsLoading = new Dictionary<string, bool>();
-
-        public static void SetTexture(TextureWidget textureWidget, string url, Texture defaultValue = null) {
-            if (textureWidget == null) {
+        private void OnTextureLoaded(MyTextureManager.TextureLoadedSignalArgs[] args)
+        {
+            if(args == null || args.Length <= 0)
                 return;
-            }
 
-            SetTexture(textureWidget.GetUITexture, url, defaultValue);
+            foreach (var arg in args)
+            {
+                OnTextureLoaded(arg.Url, arg.Image);
+            }
         }
 
-        public static void SetTexture(List<TextureWidget> textureWidgets, string url, Texture defaultValue = null) {
-            if (textureWidgets == null) {
+        private void ShowWaitingAnimation(bool show)
+        {
+            if(SpriteWaiting == null)
                 return;
+
+            if (show && ShowLoadingAnimation)
+            {
+                // The parent is activated too, since the spinner sprite sits under a container
+                // that is hidden along with it.
+                NGUITools.SetActive(SpriteWaiting.transform.parent.gameObject, true);
+                NGUITools.SetActive(SpriteWaiting.gameObject, true);
+
+                LeanTween.cancel(_leanTweenID);
+                // One full turn clockwise per second, repeated forever until cancelled.
+                _leanTweenID = LeanTween.rotateAround(SpriteWaiting.gameObject, Vector3.forward, -360, 1.0f).setRepeat(-1).id;
             }
+            else
+            {
+                LeanTween.cancel(_leanTweenID);
 
-            var listUITexture = new List<UITexture>();
-            foreach (var textureWidget in textureWidgets) {
-                listUITexture.Add(textureWidget.GetUITexture);
-            }
-
-            SetTexture(listUITexture, url, defaultValue);
-        }
-
-        /// <summary>
-        /// A null uiTexture is added to the list, and setting its default then throws; the error
-        /// goes to ExceptionManager.
-        /// </summary>
-        public static void SetTexture(UITexture uiTexture, string url, Texture defaultValue = null) {
-            var listUITexture = new List<UITexture>();
-            listUITexture.Add(uiTexture);
-
-            SetTexture(listUITexture, url, defaultValue);
-        }
-
-        public static void SetTexture(List<UITexture> uiTextures, string url, Texture defaultValue = null) {
-            try {
-                if (uiTextures == null) {
-                    return;
-                }
-
-                // Set default value
-                foreach (var uiTexture in uiTextures) {
-                    uiTexture.mainTexture = defaultValue;
-                }
-
-                if (String.IsNullOrEmpty(url)) {
-                    return;
-                }
-
-                // Đã được load => set image và out
-                if (_dicTextures.ContainsKey(url)) {
-                    var texture = _dicTextures[url];
-                    foreach (var uiTexture in uiTextures) {
-                        uiTexture.mainTexture = texture;
-                    }
-                    return;
-                }
-
-                // Add to list to propagation
-                if (!_dicTexturesToPropagation.ContainsKey(url)) {
-                    _dicTexturesToPropagation[url] = new List<UITexture>();
-                }
-                _dicTexturesToPropagation[url].AddRange(uiTextures);
-
-                // Nếu đang load hoặc chờ load effect thì out ra chờ
-                if (_dicIsLoading.ContainsKey(url)) {
-                    return;
-                }
-
-                // Không được load none coroutine nên phải dùng cơ chế dưới đây
-                _dicIsLoading[url] = true;
-
-                bool none_corotine = Definition.GetUrlType(url) != EUrlType.Url;
-
-                Extensions.LoadTexture(
-                    url,
-                    (ret) => {
-                        try {
-                            if (_dicTextures.ContainsKey(url)) {
-                                NGUITools.Destroy(_dicTextures[url]);
-                            }
-
-                            // Lưu lại texture cho các lần sau
-                            _dicTextures[url] = ret;
-
-                            _dicIsLoading.Remove(url);
-
-                            // Thông báo cho các uitexture chờ update
-                            try {
-                                foreach (var uiTexture in _dicTexturesToPropagation[url]) {
-                                    try {
-                                        uiTexture.mainTexture = ret;
-                                    } catch (Exception e) {
-                                        ExceptionManager.ProcessException(e);
-                                    }
-                                }
-                            } catch (Exception e) {
-                                ExceptionManager.ProcessException(e);
-                            }
-                            _dicTexturesToPropagation.Remove(url);
-                        } catch (Exception e) {
-                            ExceptionManager.ProcessException(e);
-                        }
-                    }, 
-                    (err) => {
-                        try {
-                            _dicIsLoading.Remove(url);
-                            _dicTexturesToPropagation.Remove(url);
-                        } catch (Exception e) {
-                            ExceptionManager.ProcessException(e);
-                        }
-                    }, 
-                    none_corotine);
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
+                NGUITools.SetActive(SpriteWaiting.gameObject, false);
+                NGUITools.SetActive(SpriteWaiting.transform.parent.gameObject, false);
             }
         }
-
-        public static Texture GetTexture(string url, Texture defaultValue = null) {
-            try {
-                if (string.IsNullOrEmpty(url)) {
-                    return defaultValue;
-                }
-
-                // Đã được load => hiển thị
-                if (_dicTextures.ContainsKey(url)) {
-                    return _dicTextures[url];
-                }
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-
-            return defaultValue;
-        }
-
-        /// <summary>
-        /// Forgets one url so the next request downloads it again; images still waiting are not
-        /// updated.
-        /// </summary>
-        public static void Clear(string url) {
-            _dicIsLoading.Remove(url);
-            _dicTexturesToPropagation.Remove(url);
-
-            Texture2D texture;
-            if (_dicTextures.TryGetValue(url, out texture)) {
-                NGUITools.Destroy(texture);
-            }
-            _dicTextures.Remove(url);
-        }
-
-        /// <summary>
-        /// Destroys every cached texture; images already showing them are left with destroyed
-        /// textures.
-        /// </summary>
-        public static void Destroy() {
-            try {
-                _dicTexturesToPropagation.Clear();
-                _dicIsLoading.Clear();
-
-                try {
-                    foreach (var texture2D in _dicTextures.Values) {
-                        NGUITools.Destroy(texture2D);
-                    }
-                } catch (Exception e) {
-                    ExceptionManager.ProcessException(e);
-                }
-
-                _dicTextures.Clear();
-            } catch (Exception e) {
-                ExceptionManager.ProcessException(e);
-            }
-        }
+        #endregion
     }
 }
