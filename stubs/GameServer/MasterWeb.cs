@@ -188,7 +188,8 @@ namespace GameServer
                             break;
                         }
                     case "S_VV":
-                        err = string.Compare(Arg(2) ?? "", _w.MinClientVersion) < 0 ? ErrVersion : "0";
+                        err = (long.TryParse(Arg(2), out long v) && long.TryParse(_w.MinClientVersion, out long m) ? v.CompareTo(m)
+                            : string.Compare(Arg(2) ?? "", _w.MinClientVersion)) < 0 ? ErrVersion : "0";
                         break;
                     default:
                         err = ErrUnknownOp;
