@@ -61,6 +61,21 @@ namespace Tests
             s.Send(buff.ToArray());
         }
 
+        /// <summary>A server that takes the client on listener and, once it has had time to act,
+        /// pushes frames in order, then holds the connection until delivered is set.</summary>
+        static Thread Push(TcpListener listener, ManualResetEventSlim delivered, params Dictionary<short, object>[] frames)
+        {
+            var server = new Thread(() =>
+            {
+                using Socket s = Accept(listener, 3, 9);
+                Thread.Sleep(500);
+                foreach (var frame in frames) Send(s, frame);
+                delivered.Wait(10000);
+            });
+            server.Start();
+            return server;
+        }
+
         [Fact]
         public void ClientShakesHandsSendsFramedCommandsAndReceivesAResponse()
         {
@@ -128,15 +143,10 @@ namespace Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             var delivered = new ManualResetEventSlim();
-            var server = new Thread(() =>
-            {
-                using Socket s = Accept(listener, 3, 9);
-                Thread.Sleep(500); // the client subscribes once connected
-                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 1 }, { 42, (byte)1 }, { 500, "U7" }, { 1012, 5000L }, { 1013, 4000L } });
-                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 2 }, { 42, (byte)0 }, { 1012, 4500L } });
-                delivered.Wait(10000);
-            });
-            server.Start();
+            // The client subscribes once connected.
+            var server = Push(listener, delivered,
+                new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 1 }, { 42, (byte)1 }, { 500, "U7" }, { 1012, 5000L }, { 1013, 4000L } },
+                new Dictionary<short, object> { { 10, (short)53 }, { 40, "LACCU7" }, { 41, 2 }, { 42, (byte)0 }, { 1012, 4500L } });
 
             var manager = new NetworkManager(77);
             var subscription = new Subscription(manager, "laccU7 ", SubscriptionMode.LISTENING_AND_POLLING);
@@ -166,15 +176,10 @@ namespace Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             var delivered = new ManualResetEventSlim();
-            var server = new Thread(() =>
-            {
-                using Socket s = Accept(listener, 3, 9);
-                Thread.Sleep(500); // the client leaves the table and comes back once connected
-                Send(s, new Dictionary<short, object> { { 10, (short)51 }, { 19, "0" }, { 300, "T1" } });
-                Send(s, new Dictionary<short, object> { { 10, (short)53 }, { 40, "T1" }, { 41, 1 }, { 42, (byte)1 }, { 500, "x" } });
-                delivered.Wait(10000);
-            });
-            server.Start();
+            // The client leaves the table and comes back once connected.
+            var server = Push(listener, delivered,
+                new Dictionary<short, object> { { 10, (short)51 }, { 19, "0" }, { 300, "T1" } },
+                new Dictionary<short, object> { { 10, (short)53 }, { 40, "T1" }, { 41, 1 }, { 42, (byte)1 }, { 500, "x" } });
 
             var manager = new NetworkManager(78);
             manager.Connect("NT02", "", "922", "test", "C", $"Type=TCP:IP:P;Address=127.0.0.1:{port};TimeOut=3000;Password=", "", "");
