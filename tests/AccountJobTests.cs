@@ -203,10 +203,24 @@ namespace Tests
             Assert.True(ServerSaw("web: AL_GET NOBODY08 -> XWeb_1620_GetAccLocation_AccNameNotExist"));
             Assert.Equal("Login", _player.CurrentScene);
 
+            // The master out of reach: each try shows the error, not only the first.
+            string master = CMyGlobalData.Server_strMasterServerUrl;
+            CMyGlobalData.Server_strMasterServerUrl = "http://127.0.0.1:1/MyWF.aspx";
+            for (int i = 0; i < 2; i++)
+            {
+                ClickLater("LoginView.OnLoginButtonClicked");
+                Assert.True(_player.WaitUntil(() => BoxShows("(SL20)"), 5), _player.Screen());
+                Click("MyShowBox.OnOkButtonClicked");
+                Assert.True(_player.WaitUntil(() => Box() == null, 2));
+            }
+            CMyGlobalData.Server_strMasterServerUrl = master;
+
             LogIn("PLAYER08", "secret8");
             Assert.Contains("AccountNameLabel: PLAYER08", _player.Labels());
             Assert.Contains("GoldLabel: 60K", _player.Labels());
             Assert.Equal("PLAYER08", CMyGlobalData.LoginOk_AccName);
+            // Not asked to remember it, the password is not kept on the device.
+            Assert.Equal("", LocalStorage.GetString("LSLOk_AccPw"));
         }
 
         [Fact]

@@ -217,6 +217,7 @@ namespace com.melnezo.garvibex.unity.login
                             else
                             {
                                 LocalStorage.SetString("LSLOk_IsSavePw", "0");
+                                LocalStorage.SetString("LSLOk_AccPw", String.Empty, true);
                             }
                         }
                         else
@@ -805,7 +806,10 @@ namespace com.melnezo.garvibex.unity.login
         private void DisableInput(Boolean disable)
         {
             if (disable)
+            {
+                this._isShowingDialogAlertNetworkConnectionError = false;
                 WaitingPanel.Show(CMyLanguage.Cm_Sys_NetworkConnecting, true, false);
+            }
             else
                 WaitingPanel.Hide();
         }
