@@ -55,6 +55,13 @@ namespace Tests
             Assert.Equal(-1, ranOn);
             StubEngine.RunFrame();
             Assert.Equal(mainThread, ranOn);
+
+            // A task that throws does not drop the ones queued after it.
+            bool ranAfter = false;
+            UnityThread.Run(this, () => { throw new System.InvalidOperationException(); });
+            UnityThread.Run(this, () => ranAfter = true);
+            StubEngine.RunFrame();
+            Assert.True(ranAfter);
         }
 
         [Fact]

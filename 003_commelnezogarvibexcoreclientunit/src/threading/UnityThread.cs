@@ -79,18 +79,25 @@ namespace com.melnezo.garvibex.core.client.unity.threading
                             continue;
                         }
                         // Delayed tasks become coroutines here, so their delay counts from the
-                        // Update that picked them up.
-                        if (action.DelayedInMilliseconds <= 0)
-                            action.Action();
-                        else
-                            StartCoroutine(DelayedCall(action.DelayedInMilliseconds, action.Action));
+                        // Update that picked them up. A throwing task is reported and the rest
+                        // still run.
+                        try
+                        {
+                            if (action.DelayedInMilliseconds <= 0)
+                                action.Action();
+                            else
+                                StartCoroutine(DelayedCall(action.DelayedInMilliseconds, action.Action));
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogException(e);
+                            ExceptionManager.ProcessException(e);
+                        }
                     }
                 }
             }
             catch (Exception e)
             {
-                // One throwing task ends this pass; any tasks still in the swapped-out dictionary
-                // are dropped.
                 Debug.LogException(e);
                 ExceptionManager.ProcessException(e);
             }
