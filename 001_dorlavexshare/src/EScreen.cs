@@ -19,7 +19,7 @@ namespace dorlavex.share
         Truyen = 9,
         Xoso = 10,
         DHBC = 11,
-        ThemBan = 12,
+        ThemBan = 19,
         Linh = 98,
         Other = 99,
         Unknown = 100,

@@ -12,7 +12,7 @@ namespace dorlavex.share.analytics
 
         CoreSysUpgradeBonus = 2,
 
-        Support = 2,
+        Support = 4,
 
         Bot = 3,
 
