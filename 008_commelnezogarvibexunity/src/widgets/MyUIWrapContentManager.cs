@@ -109,13 +109,13 @@ namespace com.melnezo.garvibex.unity.widgets{
 						else
 							_data.InsertRange(insertIndex, data);
 					}
-					if( _allowSort ) {
-						try {
-							// Sort throws when T has no comparer; the data is then left unsorted.
-							_data.Sort();
-						}
-						catch (Exception) {}
+				}
+				if( _allowSort ) {
+					try {
+						// Sort throws when T has no comparer; the data is then left unsorted.
+						_data.Sort();
 					}
+					catch (Exception) {}
 				}
 				// Trims from the end, after sorting, so only the first MaxDataItems items are
 				// kept.
